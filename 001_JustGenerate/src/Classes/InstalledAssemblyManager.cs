@@ -1,0 +1,46 @@
+using System.Reflection;
+using Microsoft.SqlServer.Management.Smo;
+
+namespace JustGenerate.Classes
+{
+   public class InstalledAssemblyManager
+    {
+       /// <summary>
+       /// Returns the Smo assembly, or null if any of the three partial-name loads returns null.
+       /// </summary>
+       public static System.Reflection.Assembly LoadSmoAssemblies()
+       {
+           System.Reflection.Assembly loadedAssemblies = null;
+
+           //Try to load the assembly 
+           // - Requires the ConnectInfo to be loaded first
+           loadedAssemblies = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.ConnectionInfo");
+
+           if (loadedAssemblies != null)
+           {
+               // Only reached when ConnectionInfo loaded; a null from Sfc stops the chain so Smo
+               // is never attempted without both prerequisites.
+               loadedAssemblies = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.Management.Sdk.Sfc");
+           }
+           else
+           {
+               return loadedAssemblies = null;
+           }
+
+           if (loadedAssemblies != null)
+           {
+               loadedAssemblies = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.Smo");
+           }
+           else
+           {
+               return loadedAssemblies = null;
+           }
+
+           return loadedAssemblies;
+       }
+
+    }
+
+
+
+}
