@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using JustGenerate.Constants.Enums;
+using static JustGenerate.Constants.Enums;
 using JustGenerate.Data;
 using System.Windows.Forms;
 using JustGenerate.Constants;
@@ -71,64 +71,64 @@ namespace JustGenerate.Classes
             // continues the line so the attribute and the class declaration form one statement.
             if (_wcfLayer)
             {
-                if (_languageType == Language.CS)
+                if (_languageType == Language.CSharp)
                     generatedCode.AppendLine("\t[DataContract()]");
                 else
                     generatedCode.AppendLine("\t<DataContract()> _");
 
             }
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendFormat("\tpublic class {0}", Helper.CapitaliseFirstChar(_objectName));
             else
                 generatedCode.AppendFormat("\tPublic Class {0}", Helper.CapitaliseFirstChar(_objectName));
 
             generatedCode.AppendLine();
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t{");
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t#region Private Fields");
             else
                 generatedCode.AppendLine("\t\t#Region \"Private Fields\"");
 
             AppendPrivateFields(generatedCode);
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t#endregion");
             else
                 generatedCode.AppendLine("\t\t#End Region");
 
             generatedCode.AppendLine();
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t#region Public Fields");
             else
                 generatedCode.AppendLine("\t\t#Region \"Public Fields\"");
 
             AppendPublicFields(generatedCode);
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t#endregion");
             else
                 generatedCode.AppendLine("\t\t#End Region");
 
             generatedCode.AppendLine();
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t#region Constructors");
             else
                 generatedCode.AppendLine("\t\t#Region \"Constructors\"");
 
             AppendConstructors(generatedCode);
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t#endregion");
             else
                 generatedCode.AppendLine("\t\t#End Region");
             // This closes the class and then the namespace opened in AppendHeader. C# uses braces,
             // and VB uses End Class and End Namespace.
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
             {
                 generatedCode.AppendLine("\t}");
                 generatedCode.AppendLine("}");
@@ -148,7 +148,7 @@ namespace JustGenerate.Classes
         /// </summary>
         private void AppendConstructors(StringBuilder generatedCode)
         {
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
             {
                 generatedCode.AppendFormat("\t\tpublic {0}()", Helper.CapitaliseFirstChar(_objectName));
                 generatedCode.AppendLine("\t\t{");
@@ -161,7 +161,7 @@ namespace JustGenerate.Classes
                 generatedCode.AppendLine("\t\tEnd Sub");
             }
 
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
             {
                 generatedCode.AppendFormat("\t\tpublic {0}({1})", Helper.CapitaliseFirstChar(_objectName),
                     CreateFieldList());
@@ -179,15 +179,15 @@ namespace JustGenerate.Classes
             // AppendPublicFields, or the generated code will not compile.
             foreach (Field field in _fields)
             {
-                if (_languageType == Language.CS)
-                    generatedCode.AppendFormat("\t\t\t_{0} = {0}" + (_languageType == Language.CS ? ";" : ""),
+                if (_languageType == Language.CSharp)
+                    generatedCode.AppendFormat("\t\t\t_{0} = {0}" + (_languageType == Language.CSharp ? ";" : ""),
                     Helper.SetFirstCharLowercase(field.Name));
                 else
-                    generatedCode.AppendFormat("\t\t\tm_{0} = {0}" + (_languageType == Language.CS ? ";" : ""),
+                    generatedCode.AppendFormat("\t\t\tm_{0} = {0}" + (_languageType == Language.CSharp ? ";" : ""),
                     Helper.SetFirstCharLowercase(field.Name));
                 generatedCode.AppendLine();
             }
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
                 generatedCode.AppendLine("\t\t}");
             else
                 generatedCode.AppendLine("\t\tEnd Sub");
@@ -206,7 +206,7 @@ namespace JustGenerate.Classes
                 // The first parameter has no leading comma.
                 if (i == 0)
                 {
-                    if (_languageType == Language.CS)
+                    if (_languageType == Language.CSharp)
                         returnValue = string.Format("{0}{1} {2}", returnValue, Helper.ResolveDbVersionDataType(_fields[i].DBDataType,
                             _dBVersion, _languageType), Helper.SetFirstCharLowercase(_fields[i].Name), _dBVersion);
                     else
@@ -216,7 +216,7 @@ namespace JustGenerate.Classes
 
                 }
                 else
-                    if (_languageType == Language.CS)
+                    if (_languageType == Language.CSharp)
                         returnValue = string.Format("{0},{1} {2}", returnValue, Helper.ResolveDbVersionDataType(_fields[i].DBDataType,
                             _dBVersion, _languageType), Helper.SetFirstCharLowercase(_fields[i].Name), _dBVersion);
                     else
@@ -247,7 +247,7 @@ namespace JustGenerate.Classes
                 // For example, a generation path of C:\Out and a C# class give
                 // C:\Out\DataAccessLayer\ followed by the capitalised object name and ".cs".
                 var fileName = Path.Combine(Settings.Default.GenerationWritePath, "DataAccessLayer") + "\\" + Helper.CapitaliseFirstChar(_objectName) +
-                               (_languageType == Language.CS ? ".cs" : ".vb");
+                               (_languageType == Language.CSharp ? ".cs" : ".vb");
 
                 var deResult = DialogResult.Yes;
 
@@ -256,7 +256,7 @@ namespace JustGenerate.Classes
                     streamWriter = new StreamWriter(fileName);
                     streamWriter.Write(generatedCode.ToString());
                 }
-                FireUpdateUIEvent(Helper.CapitaliseFirstChar(_objectName) + (_languageType == Language.CS ? ".cs" : ".vb")
+                FireUpdateUIEvent(Helper.CapitaliseFirstChar(_objectName) + (_languageType == Language.CSharp ? ".cs" : ".vb")
                     );
             }
             catch (Exception ex)
@@ -290,12 +290,12 @@ namespace JustGenerate.Classes
                     {
                         // The VB form ends with " _" so the attribute continues onto the Property
                         // line.
-                        if (_languageType == Language.CS)
+                        if (_languageType == Language.CSharp)
                             generatedCode.AppendLine("\t\t[DataMember]");
                         else
                             generatedCode.AppendLine("\t\t<DataMember()> _");
                     }
-                    if (_languageType == Language.CS)
+                    if (_languageType == Language.CSharp)
                     {
                         generatedCode.AppendFormat("\t\tpublic {0} {1}", Helper.ResolveDbVersionDataType(field.DBDataType, _dBVersion, _languageType),
                             Helper.CapitaliseFirstChar(field.Name));
@@ -343,19 +343,19 @@ namespace JustGenerate.Classes
         private void AppendHeader(StringBuilder generatedCode)
         {
             // Only C# lines get a trailing semicolon; VB statements have none.
-            string usingString = _languageType == Language.CS ? "using" : "Imports";
+            string usingString = _languageType == Language.CSharp ? "using" : "Imports";
 
-            generatedCode.AppendLine(usingString + " System" + (_languageType == Language.CS ? ";" : ""));
-            generatedCode.AppendLine(usingString + " System.Collections.Generic" + (_languageType == Language.CS ? ";" : ""));
-            generatedCode.AppendLine(usingString + " System.Data.SqlTypes" + (_languageType == Language.CS ? ";" : ""));
+            generatedCode.AppendLine(usingString + " System" + (_languageType == Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(usingString + " System.Collections.Generic" + (_languageType == Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(usingString + " System.Data.SqlTypes" + (_languageType == Language.CSharp ? ";" : ""));
             if (_version == DotNetVersion.VERSION3_5)
-                generatedCode.AppendLine(usingString + " System.Linq" + (_languageType == Language.CS ? ";" : ""));
-            generatedCode.AppendLine(usingString + " System.Text" + (_languageType == Language.CS ? ";" : ""));
+                generatedCode.AppendLine(usingString + " System.Linq" + (_languageType == Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(usingString + " System.Text" + (_languageType == Language.CSharp ? ";" : ""));
             if (_wcfLayer)
-                generatedCode.AppendLine(usingString + " System.Runtime.Serialization" + (_languageType == Language.CS ? ";" : ""));
+                generatedCode.AppendLine(usingString + " System.Runtime.Serialization" + (_languageType == Language.CSharp ? ";" : ""));
 
             generatedCode.AppendLine();
-            if (_languageType == Language.CS)
+            if (_languageType == Language.CSharp)
             {
                 generatedCode.AppendFormat("namespace {0}.DataAccess", _nameSpaceName);
                 generatedCode.AppendLine();
@@ -377,7 +377,7 @@ namespace JustGenerate.Classes
         {
             foreach (Field field in _fields)
             {
-                if (_languageType == Language.CS)
+                if (_languageType == Language.CSharp)
                     generatedCode.AppendFormat("\t\tprivate {0} _{1};", Helper.ResolveDbVersionDataType(field.DBDataType, _dBVersion, _languageType),
                        Helper.SetFirstCharLowercase(field.Name));
                 else

@@ -175,7 +175,7 @@ namespace JustGenerate.Classes
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                Drarofen.ExceptionLogging.ExceptionLogger.LogException(ex);
+                ExceptionLogger.LogException(ex);
             }
             finally
             {

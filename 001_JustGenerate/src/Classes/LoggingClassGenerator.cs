@@ -3,7 +3,7 @@ using System.Text;
 using JustGenerate.Data;
 using System.Windows.Forms;
 using System.IO;
-using JustGenerate.Constants.Enums;
+using static JustGenerate.Constants.Enums;
 
 namespace JustGenerate.Classes
 {

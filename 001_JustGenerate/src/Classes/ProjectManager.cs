@@ -5,13 +5,12 @@ using MySqlStoredProcGenerator.Data;
 using System.Windows.Forms;
 using System.Xml.Schema;
 using System.Xml;
-using JustGenerate.Classes.DBMapper;
 using JustGenerate.Data;
 using System.IO;
 using System.Data.SqlClient;
 using System.Data;
 using JustGenerate.Constants;
-using JustGenerate.Constants.Enums;
+using static JustGenerate.Constants.Enums;
 using JustGenerate.Properties;
 using JustGenerate.Interfaces;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using JustGenerate.Data;
 using JustGenerate.Constants;
-using Drarofen.ExceptionLogging;
 using IBM.Data.DB2;
 using JustGenerate.Interfaces;
 using System.Windows.Forms;

@@ -39,11 +39,11 @@ namespace JustGenerate.Constants
         {
             string returnType = null;
 
-            // Only MSSql2005 is handled; any other DBVersion leaves returnType null, and callers
+            // Only SQLSERVER is handled; any other DBVersion leaves returnType null, and callers
             // receive null rather than the unknown marker.
             switch (dbVersion)
             {
-                case Enums.DBVersion.MSSql2005:
+                case Enums.DBVersion.SQLSERVER:
                     #region Data Types
 
                     // Matching is case-insensitive because the input is lowercased, so each case
@@ -168,7 +168,7 @@ namespace JustGenerate.Constants
 
             switch (_dBVersion)
             {
-                case Enums.DBVersion.MSSql2005:
+                case Enums.DBVersion.SQLSERVER:
                     // lowercase to normalize and ignore
                     switch (rawSqlType.ToLower())
                     {
