@@ -1717,6 +1717,7 @@ namespace JustGenerate.Forms
             this.cbCustom.TabIndex = 16;
             this.cbCustom.Text = "Custom Methods";
             this.cbCustom.UseVisualStyleBackColor = true;
+            this.cbCustom.CheckedChanged += new EventHandler(this.cbCustom_CheckedChanged);
             // 
             // label12
             // 
