@@ -14,7 +14,7 @@ if [ -z "${DISPLAY:-}" ]; then
 fi
 export MONO_IOMAP=all
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-mono "$RUNNER" tests/JustGenerate.Tests/bin/Debug/net48/JustGenerate.Tests.dll -parallel none 2>&1 | tee /tmp/justgenerate-tests.log
+(cd tests/JustGenerate.Tests/bin/Debug/net48 && mono "$RUNNER" JustGenerate.Tests.dll -parallel none) 2>&1 | tee /tmp/justgenerate-tests.log
 SUMMARY=$(grep -E "Total: [0-9]+" /tmp/justgenerate-tests.log | tail -1)
 TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')
 FAILED=$(echo "$SUMMARY" | sed -E 's/.*Failed: ([0-9]+).*/\1/')

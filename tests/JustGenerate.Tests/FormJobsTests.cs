@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using JustGenerate.Classes;
+using JustGenerate.Data;
+using JustGenerate.Forms;
+using JustGenerate.Properties;
+using Xunit;
+
+/// <summary>Jobs of the main window that need no database: the table lists, the trial's limits,
+/// the custom method list, the settings kept on closing, the dialogs and the error log.</summary>
+public class FormJobsTests
+{
+    static frmJustGenerate Open(params string[] tables)
+    {
+        var form = new frmJustGenerate();
+        form.Show();
+        Ui.Get<CheckedListBox>(form, "lbxTable").Items.AddRange(tables);
+        Ui.Call(form, "LoadTableObjectMapping", (object)tables);
+        return form;
+    }
+
+    static GenerationItemData.TableObjectMappingDataTable Rows(frmJustGenerate form)
+    {
+        return Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping;
+    }
+
+    [Fact]
+    public void TablesMoveToTheGridAndBack()
+    {
+        using (var form = Open("orders", "customer", "product"))
+        {
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("orders"), true);
+            list.SetItemChecked(list.Items.IndexOf("product"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            Assert.Equal(new object[] { "customer" }, list.Items.Cast<object>());
+            var grid = Ui.Get<DataGridView>(form, "dgObjectsToGen");
+            Assert.Equal(2, grid.Rows.Count);
+            Assert.Equal(new[] { "orders", "product" }, Rows(form).Where(r => r.Visible && r.Selected).Select(r => r.DBTableName));
+
+            Ui.Get<CheckBox>(form, "cbSelectAllGeneration").Checked = false;
+            Assert.DoesNotContain(Rows(form), r => r.Selected);
+
+            Ui.Click(form, "btSelectFrom_Click");
+            Assert.Equal(new object[] { "customer", "orders", "product" }, list.Items.Cast<object>());
+            Assert.Equal(0, grid.Rows.Count);
+        }
+    }
+
+    [Fact]
+    public void GenerateKeepsTheTrialLimit()
+    {
+        using (var form = Open("orders", "customer"))
+        {
+            Assert.Equal(new[] { "|No items selected" }, Ui.Answering(() => Ui.Click(form, "btGenerate_Click")));
+            foreach (var row in Rows(form))
+            {
+                row.Visible = true;
+                row.Selected = true;
+            }
+            Assert.Equal(new[] { "|Trial Version allows generation for no more than 1 table at one instant" }, Ui.Answering(() => Ui.Click(form, "btGenerate_Click")));
+        }
+    }
+
+    [Fact]
+    public void RemoveWithoutAPickedMethodAsksForOne()
+    {
+        using (var form = Open())
+        {
+            Assert.Equal(new[] { "No Selection Made|Please select a method" }, Ui.Answering(() => Ui.Click(form, "btRemove_Click")));
+        }
+    }
+
+    [Fact]
+    public void ClosingSavesTheDatabaseVersionAndSchema()
+    {
+        var schema = Settings.Default.DB2Schema;
+        using (var form = Open())
+        {
+            Ui.Get<TextBox>(form, "txtSchema").Text = "SHOPSCHEMA";
+            form.Close();
+        }
+        Settings.Default.Reload();
+        Assert.Equal("SHOPSCHEMA", Settings.Default.DB2Schema);
+        Assert.Equal("SQLSERVER", Settings.Default.DBVersion);
+        Settings.Default.DB2Schema = schema;
+        Settings.Default.Save();
+    }
+
+    [Fact]
+    public void DatabaseConnectionDialogSavesBothStrings()
+    {
+        var sql = Settings.Default.SqlServerConnection;
+        var db2 = Settings.Default.DB2Connection;
+        using (var form = Open())
+        {
+            Ui.Answering(() => Ui.Click(form, "mnDatabaseConfig_Click"), dialog =>
+            {
+                dialog.Controls["txtSqlServer"].Text = "Data Source=127.0.0.1,1;Initial Catalog=other";
+                dialog.Controls["txtDB2"].Text = "Server=127.0.0.1:1;Database=other";
+                ((Button)dialog.Controls["btSave"]).PerformClick();
+                return DialogResult.OK;
+            });
+        }
+        Settings.Default.Reload();
+        Assert.Equal("Data Source=127.0.0.1,1;Initial Catalog=other", Settings.Default.SqlServerConnection);
+        Assert.Equal("Server=127.0.0.1:1;Database=other", Settings.Default.DB2Connection);
+        Settings.Default.SqlServerConnection = sql;
+        Settings.Default.DB2Connection = db2;
+        Settings.Default.Save();
+    }
+
+    [Fact]
+    public void ErrorLogAppendsWhenEnabled()
+    {
+        var log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "JustGenerate_ErrorLog.txt");
+        var marker = Guid.NewGuid().ToString();
+        ExceptionLogger.LogException(new ApplicationException(marker));
+        Assert.Contains(marker, File.ReadAllText(log));
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using JustGenerate.Data;
+using JustGenerate.Forms;
+using Xunit;
+
+public class ProjectTests
+{
+    /// <summary>Answers a file dialog with the given path and its Save or Open button.</summary>
+    static Func<Form, DialogResult> FileName(string path)
+    {
+        return dialog =>
+        {
+            var name = dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+            name.Text = path;
+            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            return DialogResult.OK;
+        };
+    }
+
+    [Fact]
+    public void NewSaveOpenCloseKeepTheProjectsChoices()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "project" + Guid.NewGuid().ToString("N") + ".xml");
+        using (var form = new frmJustGenerate())
+        {
+            form.Show();
+            Ui.Click(form, "mnNewProject_Click");
+            Assert.EndsWith(" - New Project", form.Text);
+            Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "DB2";
+            Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
+            Ui.Get<CheckBox>(form, "cbGetAll").Checked = false;
+            Ui.Call(form, "LoadTableObjectMapping", (object)new[] { "ORDERS", "CUSTOMER" });
+            Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping.ElementAt(1).ObjectName = "Client";
+            var seen = Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), FileName(path));
+            Assert.Single(seen);
+            Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
+        }
+        using (var form = new frmJustGenerate())
+        {
+            form.Show();
+            var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), FileName(path));
+            Assert.Single(seen);
+            Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
+            Assert.Equal("Shop", Ui.Get<TextBox>(form, "txtNamespace").Text);
+            Assert.False(Ui.Get<CheckBox>(form, "cbGetAll").Checked);
+            var rows = Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping;
+            Assert.Equal(new[] { "ORDERS:ORDERS", "CUSTOMER:Client" }, rows.Select(r => r.DBTableName + ":" + r.ObjectName));
+            Assert.Equal(2, Ui.Get<DataGridView>(form, "dgObjectsToGen").Rows.Count);
+
+            Ui.Click(form, "mnCloseProject_Click");
+            Assert.Equal("JustGenerate - C#/VB Code Generator for .NET ", form.Text);
+            Assert.Empty(rows);
+        }
+        File.Delete(path);
+    }
+}
