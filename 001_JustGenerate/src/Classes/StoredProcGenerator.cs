@@ -125,9 +125,9 @@ namespace JustGenerate.Classes
         /// </summary>
         private void GenerateSP()
         {
-            if (!System.IO.Directory.Exists(Properties.Settings.Default.GenerationWritePath + @"\StoredProc"))
+            if (!System.IO.Directory.Exists(Path.Combine(Properties.Settings.Default.GenerationWritePath, "StoredProc")))
             {
-                System.IO.Directory.CreateDirectory(Properties.Settings.Default.GenerationWritePath + @"\StoredProc");
+                System.IO.Directory.CreateDirectory(Path.Combine(Properties.Settings.Default.GenerationWritePath, "StoredProc"));
             }
 
             List<String> generatedFiles = new List<string>();

@@ -1,0 +1,154 @@
+// Stand-in for IBM.Data.DB2's DB2Command: runs SQL on PostgreSQL through ODBC; procedure DDL is recorded in the DB2 catalog instead.
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.Odbc;
+using System.Text.RegularExpressions;
+
+namespace IBM.Data.DB2
+{
+    public partial class DB2Command : DbCommand
+    {
+        private DB2Connection connection;
+        private readonly DB2ParameterCollection parameters = new DB2ParameterCollection();
+
+        // CREATE [OR REPLACE] PROCEDURE / DROP [SPECIFIC] PROCEDURE [schema.]name, after any leading comment lines.
+        private static readonly Regex ProcedureDdl = new Regex(
+            @"^(?:\s*--[^\n]*\n)*\s*(?<verb>CREATE(?<replace>\s+OR\s+REPLACE)?|DROP(?:\s+SPECIFIC)?)\s+PROCEDURE\s+" +
+            @"(?:(?<schema>""[^""]+""|[\w$#@]+)\s*\.\s*)?(?<name>""[^""]+""|[\w$#@]+)",
+            RegexOptions.IgnoreCase);
+
+        public DB2Command() : this("", null) { }
+
+        public DB2Command(string cmdText) : this(cmdText, null) { }
+
+        public DB2Command(string cmdText, DB2Connection connection)
+        {
+            CommandText = cmdText;
+            this.connection = connection;
+        }
+
+        public override string CommandText { get; set; }
+        public override int CommandTimeout { get; set; }
+        public override CommandType CommandType { get; set; } = CommandType.Text;
+        public override bool DesignTimeVisible { get; set; }
+        public override UpdateRowSource UpdatedRowSource { get; set; }
+        protected override DbTransaction DbTransaction { get; set; }
+
+        public new DB2Connection Connection
+        {
+            get { return connection; }
+            set { connection = value; }
+        }
+
+        protected override DbConnection DbConnection
+        {
+            get { return connection; }
+            set { connection = (DB2Connection)value; }
+        }
+
+        public new DB2ParameterCollection Parameters { get { return parameters; } }
+
+        protected override DbParameterCollection DbParameterCollection { get { return parameters; } }
+
+        protected override DbParameter CreateDbParameter()
+        {
+            return new DB2Parameter();
+        }
+
+        public new DB2DataReader ExecuteReader()
+        {
+            return ExecuteReader(CommandBehavior.Default);
+        }
+
+        public new DB2DataReader ExecuteReader(CommandBehavior behavior)
+        {
+            OdbcCommand cmd = Build(CommandText);
+            try
+            {
+                return new DB2DataReader(cmd.ExecuteReader(behavior));
+            }
+            catch (OdbcException e)
+            {
+                throw DB2Exception.FromStatement(e);
+            }
+        }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            return ExecuteReader(behavior);
+        }
+
+        public override int ExecuteNonQuery()
+        {
+            Match ddl = ProcedureDdl.Match(CommandText ?? "");
+            if (ddl.Success)
+                return RecordProcedure(ddl);
+            OdbcCommand cmd = Build(CommandText);
+            try
+            {
+                return cmd.ExecuteNonQuery();
+            }
+            catch (OdbcException e)
+            {
+                throw DB2Exception.FromStatement(e);
+            }
+        }
+
+        public override object ExecuteScalar()
+        {
+            using (DB2DataReader reader = ExecuteReader())
+                return reader.Read() ? reader.GetValue(0) : null;
+        }
+
+        public override void Cancel() { }
+
+        public override void Prepare() { }
+
+        /// <summary>
+        /// The procedure's text goes to the catalog (sysibm.sysroutines) rather than being run; the catalog
+        /// functions report a missing or duplicate procedure as PostgreSQL errors, mapped like any other.
+        /// </summary>
+        private int RecordProcedure(Match ddl)
+        {
+            bool drop = ddl.Groups["verb"].Value.StartsWith("DROP", StringComparison.OrdinalIgnoreCase);
+            OdbcCommand cmd = Build(drop ? "select sysibm.drop_procedure(?, ?)" : "select sysibm.create_procedure(?, ?, ?, ?)");
+            if (!drop)
+            {
+                cmd.Parameters.AddWithValue("text", CommandText.Trim());
+                cmd.Parameters.AddWithValue("replace", ddl.Groups["replace"].Success ? 1 : 0);
+            }
+            string schema = ddl.Groups["schema"].Success ? Fold(ddl.Groups["schema"].Value) : connection.Keys.DefaultSchema;
+            string name = Fold(ddl.Groups["name"].Value);
+            cmd.Parameters.Insert(0, new OdbcParameter("schema", schema));
+            cmd.Parameters.Insert(1, new OdbcParameter("name", name));
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            catch (OdbcException e)
+            {
+                throw DB2Exception.FromStatement(e);
+            }
+            return -1;
+        }
+
+        // DB2 folds an ordinary identifier to upper case and keeps a delimited one as written.
+        private static string Fold(string identifier)
+        {
+            return identifier.StartsWith("\"") ? identifier.Trim('"') : identifier.ToUpperInvariant();
+        }
+
+        private OdbcCommand Build(string sql)
+        {
+            if (connection == null)
+                throw new InvalidOperationException("The command has no connection.");
+            OdbcCommand cmd = connection.Opened().Odbc.CreateCommand();
+            cmd.CommandText = sql;
+            cmd.CommandTimeout = CommandTimeout;
+            foreach (DB2Parameter p in parameters)
+                cmd.Parameters.Add(new OdbcParameter(p.ParameterName, p.Value ?? DBNull.Value) { Direction = p.Direction });
+            return cmd;
+        }
+    }
+}

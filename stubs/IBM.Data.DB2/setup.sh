@@ -1,0 +1,13 @@
+#!/bin/bash
+# Stand-in for a DB2 server: creates the PostgreSQL database justdb2 (Database=JUSTDB2 in a DB2 connection string),
+# loads the DB2 catalog (every *.sql here) and the sample schema JUSTDB2 from tests/data/db2-sample.sql. Safe to run again.
+set -e
+HERE=$(cd "$(dirname "$0")" && pwd)
+ROOT=$(cd "$HERE/../.." && pwd)
+DB=justdb2
+if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = '$DB'")" ]; then
+    psql -q -d postgres -c "CREATE DATABASE $DB"
+fi
+for sql in "$HERE"/*.sql "$ROOT/tests/data/db2-sample.sql"; do
+    psql -q -v ON_ERROR_STOP=1 -d "$DB" -c "SET client_min_messages = warning" -f "$sql" >/dev/null
+done
