@@ -319,7 +319,7 @@ namespace JustGenerate.Classes
                         Field field = new Field(reader.GetString(0).ToLower(),
                             reader.GetString(1),
                             (!reader.IsDBNull(2) && reader.GetInt32(2)  <= SQL_SERVER_MAX_DATATYPE_LENGTH) ? reader.GetInt32(2).ToString() : null,
-                            reader.GetString(3) == "YES" ? true : false);
+                            reader.GetString(3).StartsWith("Y") ? true : false);
 
                         // PK and FK are only set when a constraint type is present; otherwise they
                         // keep Field's defaults.
