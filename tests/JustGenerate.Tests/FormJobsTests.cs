@@ -90,6 +90,28 @@ public class FormJobsTests
     }
 
     [Fact]
+    public void OutputPathIsTheFolderPicked()
+    {
+        var path = Settings.Default.GenerationWritePath;
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+        Settings.Default.GenerationWritePath = folder.FullName;
+        using (var form = Open())
+        {
+            Ui.Answering(() => Ui.Click(form, "mnOutputPath_Click"), dialog =>
+            {
+                var tree = dialog.Controls.OfType<TreeView>().Single();
+                tree.SelectedNode = tree.Nodes[0]; // the Desktop
+                dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                return DialogResult.OK;
+            });
+        }
+        Settings.Default.Reload();
+        Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), Settings.Default.GenerationWritePath);
+        Settings.Default.GenerationWritePath = path;
+        Settings.Default.Save();
+    }
+
+    [Fact]
     public void DatabaseConnectionDialogSavesBothStrings()
     {
         var sql = Settings.Default.SqlServerConnection;
