@@ -235,7 +235,7 @@ namespace JustGenerate.Forms
                 totalItemsToGen = 0;
                 progressBar1.Value = 0;
                 this.lbxGeneratedFiles.Items.Clear();
-                if (cmbDotNetVersion.SelectedText == "2.0")
+                if (cmbDotNetVersion.Text == "2.0")
                 {
                     _dotNetVersion = Enums.DotNetVersion.VERSION2;
                 }

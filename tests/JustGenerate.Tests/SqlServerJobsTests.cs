@@ -1,0 +1,226 @@
+// JustGenerate's SQL Server jobs against the SQL Server stand-in (stubs/SqlServer, database JustDemo with the sample of tests/data/sqlserver-sample.sql).
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using JustGenerate.Classes;
+using JustGenerate.Constants;
+using JustGenerate.Data;
+using JustGenerate.Forms;
+using JustGenerate.Properties;
+using MySqlStoredProcGenerator.Data;
+using Xunit;
+
+public class SqlServerJobsTests : IDisposable
+{
+    const string SqlServer = "Data Source=127.0.0.1,1433;Initial Catalog=JustDemo;User ID=justgen;Password=justgen";
+    readonly string connection = Settings.Default.SqlServerConnection;
+    readonly string writePath = Settings.Default.GenerationWritePath;
+    readonly string output = Path.Combine(Path.GetTempPath(), "sqljobs" + Guid.NewGuid().ToString("N"));
+
+    public SqlServerJobsTests()
+    {
+        Settings.Default.SqlServerConnection = SqlServer;
+        Settings.Default.GenerationWritePath = output;
+    }
+
+    public void Dispose()
+    {
+        Settings.Default.SqlServerConnection = connection;
+        Settings.Default.GenerationWritePath = writePath;
+        if (Directory.Exists(output))
+            Directory.Delete(output, true);
+    }
+
+    static frmJustGenerate OpenWithSqlServer()
+    {
+        var form = new frmJustGenerate();
+        form.Show();
+        Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "SQLSERVER";
+        return form;
+    }
+
+    /// <summary>Runs each statement through the stand-in, then returns the procedures SYSOBJECTS lists.</summary>
+    static List<string> Procedures(params string[] statements)
+    {
+        var names = new List<string>();
+        using (var conn = new SqlConnection(SqlServer))
+        {
+            conn.Open();
+            foreach (var statement in statements)
+                new SqlCommand(statement, conn).ExecuteNonQuery();
+            var cmd = new SqlCommand("SELECT NAME FROM SYSOBJECTS WHERE XTYPE = @type ORDER BY NAME", conn);
+            cmd.Parameters.AddWithValue("@type", "P");
+            using (var reader = cmd.ExecuteReader())
+                while (reader.Read())
+                    names.Add(reader.GetString(0));
+        }
+        return names;
+    }
+
+    static void DropAllProcedures()
+    {
+        Procedures(Procedures().Select(name => "DROP PROCEDURE dbo." + name).ToArray());
+    }
+
+    string Read(string folder, string file)
+    {
+        return File.ReadAllText(Path.Combine(output, folder) + "\\" + file);
+    }
+
+    [Fact]
+    public void RefreshedTableGeneratesInCSharpAndVB()
+    {
+        using (var form = OpenWithSqlServer())
+        {
+            Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            Assert.Equal(new object[] { "Customer", "CustomerOrder" }, list.Items.Cast<object>());
+            list.SetItemChecked(list.Items.IndexOf("Customer"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            Assert.Equal(new object[] { "CustomerOrder" }, list.Items.Cast<object>());
+            Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping.Single(r => r.DBTableName == "Customer").ObjectName = "Client";
+            foreach (var csharp in new[] { true, false })
+            {
+                Ui.Get<RadioButton>(form, csharp ? "rbCSharp" : "rbVB").Checked = true;
+                var seen = Ui.Answering(() =>
+                {
+                    Ui.Click(form, "btGenerate_Click");
+                    var worker = Ui.Get<BackgroundWorker>(form, "backgroundWorker1");
+                    while (worker.IsBusy)
+                        Ui.Pump(100);
+                    Ui.Pump(300);
+                });
+                Assert.Equal(new[] { "|All artifacts were successfully generated" }, seen);
+            }
+        }
+        var script = Read("StoredProc", "GeneratedSP.sql");
+        Assert.Contains("CREATE PROCEDURE dbo.CustomerInsert(", script);
+        Assert.Contains("@CustomerId int OUTPUT", script);
+        Assert.Contains("@Notes nvarchar(MAX)", script);
+        Assert.Contains("@Name varchar(50)", script);
+        Assert.Contains("SET @CustomerId = SCOPE_IDENTITY();", script);
+        Assert.Contains("WHERE [CustomerId] = @CustomerId", script);
+        Assert.Contains("SqlConnection", Read("DataAccessLayer", "ClientData.cs"));
+        Assert.Contains("Class Client", Read("DataAccessLayer", "Client.vb"));
+        Assert.Contains("ClientManager", Read("BusinessLayer", "ClientManager.cs"));
+        Assert.Contains("connectionString=\"" + SqlServer + "\"", Read("DataAccessLayer", "App.config"));
+    }
+
+    [Fact]
+    public void CustomMethodsFromTheCustomTabAreGenerated()
+    {
+        Dictionary<string, List<CustomField>> methods;
+        using (var form = OpenWithSqlServer())
+        {
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefreshTable_Click")));
+            var tables = Ui.Get<ListBox>(form, "lbxTables");
+            Assert.Equal(new object[] { "Customer", "CustomerOrder" }, tables.Items.Cast<object>());
+            Assert.Empty(Ui.Answering(() => tables.SelectedItem = "CustomerOrder"));
+            var columns = Ui.Get<CheckedListBox>(form, "cbxColumns");
+            Assert.Equal(new object[] { "customerid", "orderid", "quantity", "shippedon", "total" }, columns.Items.Cast<object>());
+            Ui.Get<RadioButton>(form, "rbGetBy").Checked = true;
+            columns.SetItemChecked(0, true);
+            columns.SelectedIndex = 0;
+            Assert.Equal("CustomerOrderGetBycustomerid", Ui.Get<TextBox>(form, "txtGetByName").Text);
+            Ui.Click(form, "btAdd_Click");
+            Assert.Equal(new object[] { "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
+            methods = Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods");
+        }
+        // The project's Custom option sits behind the trial: this is what generation does with it on.
+        var crud = new CRUDOptions { GetAll = true, Custom = true };
+        var meta = new SqlMetaDataManager(Enums.DBVersion.SQLSERVER);
+        Assert.Equal(2, new StoredProcGenerator(Enums.DBVersion.SQLSERVER, new[] { "CustomerOrder" }, methods, crud, "dbo").Create());
+        new DataAccessGenerator(Enums.DBVersion.SQLSERVER, "CustomerOrder", "CustomerOrder", "Shop", meta.GetFieldsFromTableStructure("CustomerOrder", Enums.DBVersion.SQLSERVER),
+            new string[] { }, Enums.DotNetVersion.VERSION3_5, crud, false, false, methods, Enums.Language.CSharp, false, "dbo", false).Create();
+        var script = Read("StoredProc", "GeneratedSP.sql");
+        Assert.Contains("CREATE PROCEDURE dbo.CustomerOrderGetBycustomerid(@customerid int)", script);
+        Assert.Contains("WHERE [customerid] = @customerid", script);
+        Assert.Contains("CustomerOrderGetBycustomerid", Read("DataAccessLayer", "CustomerOrderData.cs"));
+    }
+
+    [Fact]
+    public void WcfLayerWritesInterfacesAndServiceEntries()
+    {
+        // The WCF option sits behind the trial: these are the calls generation makes with it on.
+        var crud = new CRUDOptions { Add = true, GetAll = true };
+        Field[] fields = null;
+        Assert.Empty(Ui.Answering(() => fields = new SqlMetaDataManager(Enums.DBVersion.SQLSERVER).GetFieldsFromTableStructure("Customer", Enums.DBVersion.SQLSERVER)));
+        Assert.Contains(fields, f => f.Name == "customerid" && f.PK && !f.Nullable);
+        new BusinessObjectGenerator(Enums.DBVersion.SQLSERVER, "Customer", "Shop", fields, null, Enums.DotNetVersion.VERSION3_5, true, Enums.Language.CSharp, false).Create();
+        new DataAccessGenerator(Enums.DBVersion.SQLSERVER, "Customer", "Customer", "Shop", fields, new string[] { }, Enums.DotNetVersion.VERSION3_5, crud,
+            false, true, new Dictionary<string, List<CustomField>>(), Enums.Language.CSharp, false, "dbo", false).Create();
+        new ConfigurationFileGenerator(SqlServer, new Dictionary<string, string> { { "Customer", "Shop.ICustomer" } }, "Shop", false, Enums.DBVersion.SQLSERVER).Create();
+        Assert.Contains("interface ICustomer", Read("DataAccessLayer", "ICustomerData.cs"));
+        Assert.Contains("Shop.ICustomer", Read("DataAccessLayer", "App.config"));
+    }
+
+    [Fact]
+    public void UpdateServerRecordsTheProceduresInTheCatalog()
+    {
+        DropAllProcedures();
+        var crud = new CRUDOptions { Add = true, Delete = true, GetAll = true, GetById = true, Modify = true };
+        var generator = new StoredProcGenerator(Enums.DBVersion.SQLSERVER, new[] { "CustomerOrder" }, new Dictionary<string, List<CustomField>>(), crud, "dbo");
+        Assert.Equal(5, generator.Create());
+        Assert.Empty(Ui.Answering(() => generator.UpdateServer()));
+        Assert.Equal(new[] { "CustomerOrderDeleteByOrderId", "CustomerOrderInsert", "CustomerOrderSelect", "CustomerOrderSelectByOrderId", "CustomerOrderUpdate" }, Procedures());
+        Assert.Empty(Ui.Answering(() => generator.UpdateServer()));
+        Assert.Equal(5, Procedures().Count);
+    }
+
+    [Fact]
+    public void ScriptStopsAtADropOfAMissingProcedure()
+    {
+        DropAllProcedures();
+        Directory.CreateDirectory(output);
+        string script = Path.Combine(output, "missing.sql");
+        File.WriteAllText(script, "CREATE PROCEDURE dbo.First AS SELECT 1\nGO\nDROP PROCEDURE dbo.Missing\nGO\nCREATE PROCEDURE dbo.After AS SELECT 1\nGO\n");
+        var e = Assert.Throws<Exception>(() => SqlScriptManager.RunSqlServerScript(script));
+        Assert.Equal("Problem running sql script. Please try to run the generated sql script manually", e.Message);
+        Assert.Equal(new[] { "First" }, Procedures());
+    }
+
+    [Fact]
+    public void OpeningAProjectWarnsOfADroppedTable()
+    {
+        string path = Path.Combine(output, "project.xml");
+        Directory.CreateDirectory(output);
+        Procedures("DROP TABLE IF EXISTS dbo.\"Discontinued\"", "CREATE TABLE dbo.\"Discontinued\" (\"Id\" int PRIMARY KEY)");
+        using (var form = OpenWithSqlServer())
+        {
+            Ui.Click(form, "mnNewProject_Click");
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("Customer"), true);
+            list.SetItemChecked(list.Items.IndexOf("Discontinued"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), FileName(path)));
+        }
+        Procedures("DROP TABLE dbo.\"Discontinued\"");
+        using (var form = OpenWithSqlServer())
+        {
+            var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), FileName(path));
+            Assert.Equal(2, seen.Count);
+            Assert.Equal("Verification Complete|Changes made to the Database produced the following:\nDatabase table Discontinued does not exist or was renamed. REMEDY : Removed object Discontinued from items to generate" + Environment.NewLine, seen[1]);
+            Assert.EndsWith(" - project.xml", form.Text);
+        }
+    }
+
+    /// <summary>Answers a file dialog with the given path and its Save or Open button, and any other dialog with OK.</summary>
+    static Func<Form, DialogResult> FileName(string path)
+    {
+        return dialog =>
+        {
+            var name = dialog.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+            if (name == null)
+                return DialogResult.OK;
+            name.Text = path;
+            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            return DialogResult.OK;
+        };
+    }
+}
