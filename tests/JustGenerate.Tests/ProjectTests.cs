@@ -8,18 +8,6 @@ using Xunit;
 
 public class ProjectTests
 {
-    /// <summary>Answers a file dialog with the given path and its Save or Open button.</summary>
-    static Func<Form, DialogResult> FileName(string path)
-    {
-        return dialog =>
-        {
-            var name = dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-            name.Text = path;
-            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
-            return DialogResult.OK;
-        };
-    }
-
     [Fact]
     public void NewSaveOpenCloseKeepTheProjectsChoices()
     {
@@ -34,14 +22,14 @@ public class ProjectTests
             Ui.Get<CheckBox>(form, "cbGetAll").Checked = false;
             Ui.Call(form, "LoadTableObjectMapping", (object)new[] { "ORDERS", "CUSTOMER" });
             Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping.ElementAt(1).ObjectName = "Client";
-            var seen = Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), FileName(path));
+            var seen = Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(path));
             Assert.Single(seen);
             Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
         }
         using (var form = new frmJustGenerate())
         {
             form.Show();
-            var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), FileName(path));
+            var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(path));
             Assert.Single(seen);
             Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
             Assert.Equal("Shop", Ui.Get<TextBox>(form, "txtNamespace").Text);

@@ -112,6 +112,39 @@ public class SqlServerJobsTests : IDisposable
     }
 
     [Fact]
+    public void GenerateOptionsShapeTheCode()
+    {
+        using (var form = OpenWithSqlServer())
+        {
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("CustomerOrder"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            Ui.Get<ComboBox>(form, "cmbDotNetVersion").SelectedItem = "2.0";
+            Ui.Get<CheckBox>(form, "cbUseEntLib").Checked = true;
+            Ui.Get<CheckBox>(form, "cbUseTransactions").Checked = true;
+            Ui.Get<CheckBox>(form, "cbLogException").Checked = false;
+            var seen = Ui.Answering(() =>
+            {
+                Ui.Click(form, "btGenerate_Click");
+                var worker = Ui.Get<BackgroundWorker>(form, "backgroundWorker1");
+                while (worker.IsBusy)
+                    Ui.Pump(100);
+                Ui.Pump(300);
+            });
+            Assert.Equal(new[] { "|All artifacts were successfully generated" }, seen);
+            Assert.Equal(new object[] { "CustomerOrder.cs", "CustomerOrderData.cs", "CustomerOrderManager.cs" }, Ui.Get<ListBox>(form, "lbxGeneratedFiles").Items.Cast<object>());
+        }
+        Assert.DoesNotContain("System.Linq", Read("DataAccessLayer", "CustomerOrder.cs"));
+        var data = Read("DataAccessLayer", "CustomerOrderData.cs");
+        Assert.Contains("DatabaseFactory.CreateDatabase()", data);
+        Assert.Contains("BeginTransaction()", data);
+        Assert.Contains("<loggingConfiguration", Read("DataAccessLayer", "App.config"));
+        Assert.False(File.Exists(Path.Combine(output, "DataAccessLayer") + "\\Helper.cs"));
+        Assert.False(File.Exists(Path.Combine(output, "DataAccessLayer") + "\\Logger.cs"));
+    }
+
+    [Fact]
     public void CustomMethodsFromTheCustomTabAreGenerated()
     {
         Dictionary<string, List<CustomField>> methods;
@@ -198,29 +231,15 @@ public class SqlServerJobsTests : IDisposable
             list.SetItemChecked(list.Items.IndexOf("Customer"), true);
             list.SetItemChecked(list.Items.IndexOf("Discontinued"), true);
             Ui.Click(form, "btSelectInto_Click");
-            Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), FileName(path)));
+            Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(path)));
         }
         Procedures("DROP TABLE dbo.\"Discontinued\"");
         using (var form = OpenWithSqlServer())
         {
-            var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), FileName(path));
+            var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(path));
             Assert.Equal(2, seen.Count);
             Assert.Equal("Verification Complete|Changes made to the Database produced the following:\nDatabase table Discontinued does not exist or was renamed. REMEDY : Removed object Discontinued from items to generate" + Environment.NewLine, seen[1]);
             Assert.EndsWith(" - project.xml", form.Text);
         }
-    }
-
-    /// <summary>Answers a file dialog with the given path and its Save or Open button, and any other dialog with OK.</summary>
-    static Func<Form, DialogResult> FileName(string path)
-    {
-        return dialog =>
-        {
-            var name = dialog.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-            if (name == null)
-                return DialogResult.OK;
-            name.Text = path;
-            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
-            return DialogResult.OK;
-        };
     }
 }

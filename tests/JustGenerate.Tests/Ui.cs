@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -80,5 +81,19 @@ static class Ui
             Application.DoEvents();
             System.Threading.Thread.Sleep(20);
         }
+    }
+
+    /// <summary>Answers a file dialog with the given path and its Save or Open button, and any other dialog with OK.</summary>
+    public static Func<Form, DialogResult> FileName(string path)
+    {
+        return dialog =>
+        {
+            var name = dialog.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+            if (name == null)
+                return DialogResult.OK;
+            name.Text = path;
+            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            return DialogResult.OK;
+        };
     }
 }
