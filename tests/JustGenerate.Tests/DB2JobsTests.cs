@@ -1,7 +1,6 @@
 // JustGenerate's DB2 jobs against the DB2 stand-in (stubs/IBM.Data.DB2, database justdb2 with the sample of tests/data/db2-sample.sql).
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -14,33 +13,13 @@ using JustGenerate.Properties;
 using MySqlStoredProcGenerator.Data;
 using Xunit;
 
-public class DB2JobsTests : IDisposable
+public class DB2JobsTests : GenerationJobs
 {
     const string Db2 = "Server=127.0.0.1:5433;Database=justdb2;UID=justgen;PWD=justgen";
-    readonly string connection = Settings.Default.DB2Connection;
-    readonly string writePath = Settings.Default.GenerationWritePath;
-    readonly string output = Path.Combine(Path.GetTempPath(), "db2jobs" + Guid.NewGuid().ToString("N"));
 
     public DB2JobsTests()
     {
         Settings.Default.DB2Connection = Db2;
-        Settings.Default.GenerationWritePath = output;
-    }
-
-    public void Dispose()
-    {
-        Settings.Default.DB2Connection = connection;
-        Settings.Default.GenerationWritePath = writePath;
-        if (Directory.Exists(output))
-            Directory.Delete(output, true);
-    }
-
-    static frmJustGenerate OpenWithDB2()
-    {
-        var form = new frmJustGenerate();
-        form.Show();
-        Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "DB2";
-        return form;
     }
 
     /// <summary>Names of the procedures the catalog holds in schema JUSTDB2, after running sql (with schema as its parameter).</summary>
@@ -65,17 +44,12 @@ public class DB2JobsTests : IDisposable
         return names;
     }
 
-    string Read(string folder, string file)
-    {
-        return File.ReadAllText(Path.Combine(output, folder) + "\\" + file);
-    }
-
     [Fact]
     public void RefreshTablesListsTheDB2Tables()
     {
-        using (var form = OpenWithDB2())
+        using (var form = OpenWith("DB2"))
         {
-            Ui.Click(form, "btRefresh_Click");
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
             Assert.Equal(new object[] { "DEPARTMENT", "EMPLOYEE" }, Ui.Get<CheckedListBox>(form, "lbxTable").Items.Cast<object>());
         }
     }
@@ -83,12 +57,12 @@ public class DB2JobsTests : IDisposable
     [Fact]
     public void CustomTabListsTheDB2TablesAndColumns()
     {
-        using (var form = OpenWithDB2())
+        using (var form = OpenWith("DB2"))
         {
-            Ui.Click(form, "btRefreshTable_Click");
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefreshTable_Click")));
             var tables = Ui.Get<ListBox>(form, "lbxTables");
             Assert.Equal(new object[] { "DEPARTMENT", "EMPLOYEE" }, tables.Items.Cast<object>());
-            tables.SelectedItem = "EMPLOYEE";
+            Assert.Empty(Ui.Answering(() => tables.SelectedItem = "EMPLOYEE"));
             Assert.Equal(new object[] { "changed", "empno", "firstname", "hiredate", "lastname", "salary", "starttime", "workdept" },
                 Ui.Get<CheckedListBox>(form, "cbxColumns").Items.Cast<object>());
         }
@@ -97,26 +71,18 @@ public class DB2JobsTests : IDisposable
     [Fact]
     public void GenerateOneDB2TableInCSharpAndVB()
     {
-        using (var form = OpenWithDB2())
+        using (var form = OpenWith("DB2"))
         {
             Ui.Get<TextBox>(form, "txtSchema").Text = "JUSTDB2";
             Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
-            Ui.Click(form, "btRefresh_Click");
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
             var list = Ui.Get<CheckedListBox>(form, "lbxTable");
             list.SetItemChecked(list.Items.IndexOf("EMPLOYEE"), true);
             Ui.Click(form, "btSelectInto_Click");
             foreach (var csharp in new[] { true, false })
             {
                 Ui.Get<RadioButton>(form, csharp ? "rbCSharp" : "rbVB").Checked = true;
-                var seen = Ui.Answering(() =>
-                {
-                    Ui.Click(form, "btGenerate_Click");
-                    var worker = Ui.Get<BackgroundWorker>(form, "backgroundWorker1");
-                    while (worker.IsBusy)
-                        Ui.Pump(100);
-                    Ui.Pump(300);
-                });
-                Assert.Equal(new[] { "|All artifacts were successfully generated" }, seen);
+                Assert.Equal(new[] { "|All artifacts were successfully generated" }, Generate(form));
             }
         }
         var script = Read("StoredProc", "GeneratedSP.sql");

@@ -1,7 +1,6 @@
 // JustGenerate's SQL Server jobs against the SQL Server stand-in (stubs/SqlServer, database JustDemo with the sample of tests/data/sqlserver-sample.sql).
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -14,33 +13,13 @@ using JustGenerate.Properties;
 using MySqlStoredProcGenerator.Data;
 using Xunit;
 
-public class SqlServerJobsTests : IDisposable
+public class SqlServerJobsTests : GenerationJobs
 {
     const string SqlServer = "Data Source=127.0.0.1,1433;Initial Catalog=JustDemo;User ID=justgen;Password=justgen";
-    readonly string connection = Settings.Default.SqlServerConnection;
-    readonly string writePath = Settings.Default.GenerationWritePath;
-    readonly string output = Path.Combine(Path.GetTempPath(), "sqljobs" + Guid.NewGuid().ToString("N"));
 
     public SqlServerJobsTests()
     {
         Settings.Default.SqlServerConnection = SqlServer;
-        Settings.Default.GenerationWritePath = output;
-    }
-
-    public void Dispose()
-    {
-        Settings.Default.SqlServerConnection = connection;
-        Settings.Default.GenerationWritePath = writePath;
-        if (Directory.Exists(output))
-            Directory.Delete(output, true);
-    }
-
-    static frmJustGenerate OpenWithSqlServer()
-    {
-        var form = new frmJustGenerate();
-        form.Show();
-        Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "SQLSERVER";
-        return form;
     }
 
     /// <summary>Runs each statement through the stand-in, then returns the procedures SYSOBJECTS lists.</summary>
@@ -66,15 +45,10 @@ public class SqlServerJobsTests : IDisposable
         Procedures(Procedures().Select(name => "DROP PROCEDURE dbo." + name).ToArray());
     }
 
-    string Read(string folder, string file)
-    {
-        return File.ReadAllText(Path.Combine(output, folder) + "\\" + file);
-    }
-
     [Fact]
     public void RefreshedTableGeneratesInCSharpAndVB()
     {
-        using (var form = OpenWithSqlServer())
+        using (var form = OpenWith("SQLSERVER"))
         {
             Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
             Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
@@ -87,15 +61,7 @@ public class SqlServerJobsTests : IDisposable
             foreach (var csharp in new[] { true, false })
             {
                 Ui.Get<RadioButton>(form, csharp ? "rbCSharp" : "rbVB").Checked = true;
-                var seen = Ui.Answering(() =>
-                {
-                    Ui.Click(form, "btGenerate_Click");
-                    var worker = Ui.Get<BackgroundWorker>(form, "backgroundWorker1");
-                    while (worker.IsBusy)
-                        Ui.Pump(100);
-                    Ui.Pump(300);
-                });
-                Assert.Equal(new[] { "|All artifacts were successfully generated" }, seen);
+                Assert.Equal(new[] { "|All artifacts were successfully generated" }, Generate(form));
             }
         }
         var script = Read("StoredProc", "GeneratedSP.sql");
@@ -114,7 +80,7 @@ public class SqlServerJobsTests : IDisposable
     [Fact]
     public void GenerateOptionsShapeTheCode()
     {
-        using (var form = OpenWithSqlServer())
+        using (var form = OpenWith("SQLSERVER"))
         {
             Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
             var list = Ui.Get<CheckedListBox>(form, "lbxTable");
@@ -124,15 +90,7 @@ public class SqlServerJobsTests : IDisposable
             Ui.Get<CheckBox>(form, "cbUseEntLib").Checked = true;
             Ui.Get<CheckBox>(form, "cbUseTransactions").Checked = true;
             Ui.Get<CheckBox>(form, "cbLogException").Checked = false;
-            var seen = Ui.Answering(() =>
-            {
-                Ui.Click(form, "btGenerate_Click");
-                var worker = Ui.Get<BackgroundWorker>(form, "backgroundWorker1");
-                while (worker.IsBusy)
-                    Ui.Pump(100);
-                Ui.Pump(300);
-            });
-            Assert.Equal(new[] { "|All artifacts were successfully generated" }, seen);
+            Assert.Equal(new[] { "|All artifacts were successfully generated" }, Generate(form));
             Assert.Equal(new object[] { "CustomerOrder.cs", "CustomerOrderData.cs", "CustomerOrderManager.cs" }, Ui.Get<ListBox>(form, "lbxGeneratedFiles").Items.Cast<object>());
         }
         Assert.DoesNotContain("System.Linq", Read("DataAccessLayer", "CustomerOrder.cs"));
@@ -148,7 +106,7 @@ public class SqlServerJobsTests : IDisposable
     public void CustomMethodsFromTheCustomTabAreGenerated()
     {
         Dictionary<string, List<CustomField>> methods;
-        using (var form = OpenWithSqlServer())
+        using (var form = OpenWith("SQLSERVER"))
         {
             Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefreshTable_Click")));
             var tables = Ui.Get<ListBox>(form, "lbxTables");
@@ -223,7 +181,7 @@ public class SqlServerJobsTests : IDisposable
         string path = Path.Combine(output, "project.xml");
         Directory.CreateDirectory(output);
         Procedures("DROP TABLE IF EXISTS dbo.\"Discontinued\"", "CREATE TABLE dbo.\"Discontinued\" (\"Id\" int PRIMARY KEY)");
-        using (var form = OpenWithSqlServer())
+        using (var form = OpenWith("SQLSERVER"))
         {
             Ui.Click(form, "mnNewProject_Click");
             Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
@@ -234,7 +192,7 @@ public class SqlServerJobsTests : IDisposable
             Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(path)));
         }
         Procedures("DROP TABLE dbo.\"Discontinued\"");
-        using (var form = OpenWithSqlServer())
+        using (var form = OpenWith("SQLSERVER"))
         {
             var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(path));
             Assert.Equal(2, seen.Count);
