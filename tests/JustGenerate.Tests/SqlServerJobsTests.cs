@@ -120,7 +120,12 @@ public class SqlServerJobsTests : GenerationJobs
             Assert.Equal("CustomerOrderGetBycustomerid", Ui.Get<TextBox>(form, "txtGetByName").Text);
             Ui.Click(form, "btAdd_Click");
             Assert.Equal(new object[] { "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
-            methods = Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods");
+            methods = new Dictionary<string, List<CustomField>>(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
+            var picked = Ui.Get<ListBox>(form, "lbxCustomMethod");
+            picked.SelectedIndex = 0;
+            Ui.Click(form, "btRemove_Click");
+            Assert.Empty(picked.Items);
+            Assert.Empty(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
         }
         // The project's Custom option sits behind the trial: this is what generation does with it on.
         var crud = new CRUDOptions { GetAll = true, Custom = true };
