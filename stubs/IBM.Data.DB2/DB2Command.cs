@@ -143,7 +143,8 @@ namespace IBM.Data.DB2
         {
             if (connection == null)
                 throw new InvalidOperationException("The command has no connection.");
-            OdbcCommand cmd = connection.Opened().Odbc.CreateCommand();
+            DB2Bind.CheckPackages(connection.Opened());
+            OdbcCommand cmd = connection.Odbc.CreateCommand();
             cmd.CommandText = sql;
             cmd.CommandTimeout = CommandTimeout;
             foreach (DB2Parameter p in parameters)

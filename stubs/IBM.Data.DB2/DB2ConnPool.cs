@@ -31,10 +31,10 @@ namespace IBM.Data.DB2
             return GetVersion();
         }
 
-        /// <summary>The provider's home: the folder it was loaded from, which also holds its directory file.</summary>
+        /// <summary>The provider's home: the folder it was installed in (not a shadow copy's), which also holds its directory file and CLI bind list.</summary>
         public static string GetHome()
         {
-            return Path.GetDirectoryName(typeof(DB2ConnPool).Assembly.Location);
+            return Path.GetDirectoryName(new Uri(typeof(DB2ConnPool).Assembly.CodeBase).LocalPath);
         }
 
         public static string InternalOperation7()

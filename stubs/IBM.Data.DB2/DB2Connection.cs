@@ -14,6 +14,9 @@ namespace IBM.Data.DB2
         private string serverVersion;
         internal OdbcConnection Odbc;
         internal DB2Keys Keys;
+        /// <summary>Whether statements need the CLI packages (DB2Bind.CheckPackages): not on an Informix server, nor in a bind.</summary>
+        internal bool NeedsPackages = true;
+        internal bool PackagesFound;
 
         public DB2Connection() { }
 
@@ -66,6 +69,7 @@ namespace IBM.Data.DB2
             if (Odbc != null)
                 Odbc.Close();
             Odbc = null;
+            PackagesFound = false;
         }
 
         protected override void Dispose(bool disposing)
@@ -85,15 +89,12 @@ namespace IBM.Data.DB2
             return CreateCommand();
         }
 
-        /// <summary>Only the Tables collection is asked for; it is answered from syscat.tables.</summary>
+        /// <summary>Only the Tables collection is asked for; the server's schema routine sysibm.sqltables answers it.</summary>
         public override DataTable GetSchema(string collectionName)
         {
             if (!string.Equals(collectionName, "Tables", StringComparison.OrdinalIgnoreCase))
                 throw new ArgumentException("The requested collection (" + collectionName + ") is not defined.");
-            DB2Command cmd = new DB2Command(
-                "SELECT upper(current_database()) AS \"TABLE_CATALOG\", tabschema AS \"TABLE_SCHEMA\", tabname AS \"TABLE_NAME\", " +
-                "CASE WHEN ownertype = 'S' THEN 'SYSTEM TABLE' WHEN type = 'V' THEN 'VIEW' ELSE 'TABLE' END AS \"TABLE_TYPE\", " +
-                "remarks AS \"REMARKS\" FROM syscat.tables ORDER BY 2, 3", Opened());
+            DB2Command cmd = new DB2Command("SELECT * FROM sysibm.sqltables()", Opened());
             DataTable table = new DataTable("Tables");
             using (DB2DataReader reader = cmd.ExecuteReader())
                 table.Load(reader);

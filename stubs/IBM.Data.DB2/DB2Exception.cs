@@ -60,12 +60,14 @@ namespace IBM.Data.DB2
             string state = e.Errors.Count > 0 ? e.Errors[0].SQLState : "HY000";
             string text = e.Errors.Count > 0 ? e.Errors[0].Message : e.Message;
             text = Regex.Replace(text, @"^ERROR:\s*|;\s*Error while executing the query\s*$", "");
-            Match name = Regex.Match(text, "\"([^\"]*)\"");
+            Match name = Regex.Match(text, "\"([^\"]*)\"|^function ([^(]+)\\(");
+            if (state == "42883" && name.Groups[2].Success) // function x(...) does not exist: a missing routine
+                state = "42704";
             switch (state)
             {
                 case "42P01": // relation "x" does not exist
                 case "42704": // undefined object, as the catalog reports a missing procedure
-                    return new DB2Exception("42704", -204, "SQL0204N  \"" + name.Groups[1].Value.ToUpperInvariant() + "\" is an undefined name.");
+                    return new DB2Exception("42704", -204, "SQL0204N  \"" + (name.Groups[1].Value + name.Groups[2].Value).ToUpperInvariant() + "\" is an undefined name.");
                 case "42723": // the catalog already holds the procedure
                     return new DB2Exception(state, -454, "SQL0454N  The signature provided in the definition for routine \"" +
                         name.Groups[1].Value + "\" matches the signature of some other routine that already exists in the schema or for the type.");

@@ -1,4 +1,4 @@
--- Stand-in for the DB2 catalog: syscat/sysibm views over PostgreSQL's own catalog, and a table of recorded procedures. Safe to run again.
+-- Stand-in for the DB2 catalog: syscat/sysibm views over PostgreSQL's own catalog, tables of recorded procedures and bound packages, and the schema routine. Safe to run again.
 CREATE SCHEMA IF NOT EXISTS sysibm;
 CREATE SCHEMA IF NOT EXISTS syscat;
 
@@ -15,6 +15,16 @@ CREATE TABLE IF NOT EXISTS sysibm.sysroutines (
     text          text         NOT NULL,
     create_time   timestamp    NOT NULL DEFAULT localtimestamp,
     PRIMARY KEY (routineschema, routinename)
+);
+
+-- Packages bound to the database (-bind records a list's packages); the provider runs no statement before the CLI list's are here.
+CREATE TABLE IF NOT EXISTS sysibm.syspackages (
+    pkgschema  varchar(128) NOT NULL,
+    pkgname    varchar(128) NOT NULL,
+    bindfile   varchar(254) NOT NULL,
+    boundby    varchar(128) NOT NULL DEFAULT upper(current_user),
+    bind_time  timestamp    NOT NULL DEFAULT localtimestamp,
+    PRIMARY KEY (pkgschema, pkgname)
 );
 
 CREATE OR REPLACE FUNCTION sysibm.create_procedure(p_schema varchar, p_name varchar, p_text text, p_replace int) RETURNS void
@@ -121,3 +131,11 @@ FROM syscat.routines WHERE routinetype = 'P';
 CREATE OR REPLACE VIEW sysibm.systables AS
 SELECT tabname AS name, tabschema AS creator, type, colcount, remarks
 FROM syscat.tables;
+
+-- Schema routine the provider's GetSchema(Tables) calls, answering in the columns of that collection.
+CREATE OR REPLACE FUNCTION sysibm.sqltables()
+RETURNS TABLE ("TABLE_CATALOG" varchar(128), "TABLE_SCHEMA" varchar(128), "TABLE_NAME" varchar(128), "TABLE_TYPE" varchar(128), "REMARKS" varchar(254))
+LANGUAGE sql STABLE AS $$
+SELECT CAST(upper(current_database()) AS varchar(128)), tabschema, tabname,
+       CAST(CASE WHEN ownertype = 'S' THEN 'SYSTEM TABLE' WHEN type = 'V' THEN 'VIEW' ELSE 'TABLE' END AS varchar(128)), remarks
+FROM syscat.tables ORDER BY 2, 3 $$;

@@ -1,13 +1,4 @@
--- Catalog tables the TestConn programs read: packages recorded by -bind, and informix.systables for an Informix (IDS) client. Safe to run again.
-CREATE TABLE IF NOT EXISTS sysibm.syspackages (
-    pkgschema  varchar(128) NOT NULL,
-    pkgname    varchar(128) NOT NULL,
-    bindfile   varchar(254) NOT NULL,
-    boundby    varchar(128) NOT NULL DEFAULT upper(current_user),
-    bind_time  timestamp    NOT NULL DEFAULT localtimestamp,
-    PRIMARY KEY (pkgschema, pkgname)
-);
-
+-- Catalog table an Informix (IDS) client of the TestConn programs reads: informix.systables. Safe to run again.
 CREATE SCHEMA IF NOT EXISTS informix;
 
 -- Informix keeps names in lower case, as PostgreSQL does; the owner of a table is its schema here.

@@ -11,10 +11,7 @@ public class TestConnTests
     static string Run(string program, params string[] args)
     {
         DirectoryInfo bin = new FileInfo(new System.Uri(typeof(TestConnTests).Assembly.CodeBase).LocalPath).Directory;
-        DirectoryInfo root = bin;
-        while (!Directory.Exists(Path.Combine(root.FullName, "002_TestConn")))
-            root = root.Parent;
-        string folder = Path.Combine(root.FullName, program == "testconn11" ? "002_TestConn" : "003_TestConn", "src", "bin", bin.Parent.Name, bin.Name);
+        string folder = Path.Combine(Root(), program == "testconn11" ? "002_TestConn" : "003_TestConn", "src", "bin", bin.Parent.Name, bin.Name);
         ProcessStartInfo start = new ProcessStartInfo("mono", program + ".exe")
         {
             WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
@@ -27,6 +24,30 @@ public class TestConnTests
             string output = p.StandardOutput.ReadToEnd() + err.Result;
             Assert.True(p.WaitForExit(60000), output);
             return output;
+        }
+    }
+
+    static string Root()
+    {
+        DirectoryInfo root = new FileInfo(new System.Uri(typeof(TestConnTests).Assembly.CodeBase).LocalPath).Directory;
+        while (!Directory.Exists(Path.Combine(root.FullName, "002_TestConn")))
+            root = root.Parent;
+        return root.FullName;
+    }
+
+    /// <summary>Runs psql with these arguments against the stand-ins' PostgreSQL.</summary>
+    static void Psql(string args)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("psql", "-q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p 5433 -U justgen " + args)
+        {
+            UseShellExecute = false, RedirectStandardError = true
+        };
+        start.EnvironmentVariables["PGPASSWORD"] = "justgen";
+        using (Process p = Process.Start(start))
+        {
+            string error = p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            Assert.True(p.ExitCode == 0, error);
         }
     }
 
@@ -145,13 +166,43 @@ public class TestConnTests
     [InlineData("testconn20", "Database=JUSTDB2;Server=127.0.0.1:1;User ID=justgen;Password=justgen", "Unable to open socket to server", "SQL30081N")]
     [InlineData("testconn11", "Database=JUSTDB2;Server=127.0.0.1:5433;User ID=justgen;Password=wrong", "Server located, but security error", "SQL30082N")]
     [InlineData("testconn20", "Database=JUSTDB2;Server=127.0.0.1:5433;User ID=justgen;Password=wrong", "Server located, but security error", "SQL30082N")]
-    [InlineData("testconn11", "Database=POSTGRES;Server=127.0.0.1:5433;User ID=justgen;Password=justgen", "Step 3: Selecting rows", "SQL0204N  \"SYSIBM.SYSTABLES\" is an undefined name.")]
-    [InlineData("testconn20", "Database=POSTGRES;Server=127.0.0.1:5433;User ID=justgen;Password=justgen", "Step 3: Selecting rows", "SQL0204N  \"SYSIBM.SYSTABLES\" is an undefined name.")]
     public void FailurePrintsItsHints(string program, string connectionString, string hint, string error)
     {
         string output = Run(program, connectionString);
         Assert.Contains(hint, output);
         Assert.Contains(error, output);
         Assert.Contains("Test failed.", output);
+    }
+
+    /// <summary>
+    /// A scratch database with the DB2 catalog loaded: before its CLI packages are bound, then bound but without
+    /// the schema routine, then without the catalog table the select step reads.
+    /// </summary>
+    [Theory, InlineData("testconn11"), InlineData("testconn20")]
+    public void CatalogFaultsPrintTheirHints(string program)
+    {
+        string db = program + "_scratch", connectionString = Good.Replace("JUSTDB2", db);
+        Psql("-d postgres -c \"DROP DATABASE IF EXISTS " + db + " WITH (FORCE)\" -c \"CREATE DATABASE " + db + "\"");
+        Psql("-d " + db + " -c \"SET client_min_messages = warning\" -f \"" + Path.Combine(Root(), "stubs", "IBM.Data.DB2", "db2-catalog.sql") + "\"");
+        string output = Run(program, connectionString);
+        Assert.Contains("SQL0805N  Package \"NULLID.CLICON\" was not found.", output);
+        Assert.Contains("Packages not bound. To resolve the problem", output);
+        Assert.Contains("Test failed.", output);
+
+        Assert.Contains("completed: 3 packages.", Run(program, "-bind", db, "@db2cli.lst", "127.0.0.1", "5433", "justgen", "justgen"));
+        Psql("-d " + db + " -c \"DROP FUNCTION sysibm.sqltables\"");
+        output = Run(program, connectionString);
+        Assert.Contains("Step 4: Calling GetSchema", output);
+        Assert.Contains("SQL0204N  \"SYSIBM.SQLTABLES\" is an undefined name.", output);
+        Assert.Contains("Schema routines or a component of them are missing", output);
+        Assert.Contains("Test failed.", output);
+
+        Psql("-d " + db + " -c \"DROP VIEW sysibm.systables\"");
+        output = Run(program, connectionString);
+        Assert.Contains("SQL0204N  \"SYSIBM.SYSTABLES\" is an undefined name.", output);
+        Assert.DoesNotContain("Packages not bound", output);
+        Assert.DoesNotContain("Step 4", output);
+        Assert.Contains("Test failed.", output);
+        Psql("-d postgres -c \"DROP DATABASE " + db + " WITH (FORCE)\"");
     }
 }
