@@ -7,14 +7,11 @@ ROOT=$(cd "$(dirname "$0")/.." && pwd)
 cd "$ROOT"
 dotnet build Programs.slnx -v q -nologo || { echo "0 passed, 1 failed"; exit 1; }
 bash stubs/start.sh || { echo "0 passed, 1 failed"; exit 1; }
-if [ -z "${DISPLAY:-}" ]; then
-    Xvfb :87 -screen 0 1280x800x24 >/dev/null 2>&1 &
-    export DISPLAY=:87
-    sleep 1
-fi
+X=()
+[ -n "${DISPLAY:-}" ] || X=(xvfb-run -a -s "-screen 0 1280x800x24")
 export MONO_IOMAP=all
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-(cd tests/JustGenerate.Tests/bin/Debug/net48 && mono "$RUNNER" JustGenerate.Tests.dll -parallel none) 2>&1 | tee /tmp/justgenerate-tests.log
+(cd tests/JustGenerate.Tests/bin/Debug/net48 && "${X[@]}" mono "$RUNNER" JustGenerate.Tests.dll -parallel none) 2>&1 | tee /tmp/justgenerate-tests.log
 SUMMARY=$(grep -E "Total: [0-9]+" /tmp/justgenerate-tests.log | tail -1)
 TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')
 FAILED=$(echo "$SUMMARY" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
