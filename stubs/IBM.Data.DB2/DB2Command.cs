@@ -64,14 +64,7 @@ namespace IBM.Data.DB2
         public new DB2DataReader ExecuteReader(CommandBehavior behavior)
         {
             OdbcCommand cmd = Build(CommandText);
-            try
-            {
-                return new DB2DataReader(cmd.ExecuteReader(behavior));
-            }
-            catch (OdbcException e)
-            {
-                throw DB2Exception.FromStatement(e);
-            }
+            return DB2Exception.Mapped(() => new DB2DataReader(cmd.ExecuteReader(behavior)));
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
@@ -84,15 +77,7 @@ namespace IBM.Data.DB2
             Match ddl = ProcedureDdl.Match(CommandText ?? "");
             if (ddl.Success)
                 return RecordProcedure(ddl);
-            OdbcCommand cmd = Build(CommandText);
-            try
-            {
-                return cmd.ExecuteNonQuery();
-            }
-            catch (OdbcException e)
-            {
-                throw DB2Exception.FromStatement(e);
-            }
+            return DB2Exception.Mapped(Build(CommandText).ExecuteNonQuery);
         }
 
         public override object ExecuteScalar()
@@ -122,14 +107,7 @@ namespace IBM.Data.DB2
             string name = Fold(ddl.Groups["name"].Value);
             cmd.Parameters.Insert(0, new OdbcParameter("schema", schema));
             cmd.Parameters.Insert(1, new OdbcParameter("name", name));
-            try
-            {
-                cmd.ExecuteNonQuery();
-            }
-            catch (OdbcException e)
-            {
-                throw DB2Exception.FromStatement(e);
-            }
+            DB2Exception.Mapped(cmd.ExecuteNonQuery);
             return -1;
         }
 

@@ -18,14 +18,7 @@ namespace IBM.Data.DB2
 
         public override bool Read()
         {
-            try
-            {
-                return reader.Read();
-            }
-            catch (OdbcException e)
-            {
-                throw DB2Exception.FromStatement(e);
-            }
+            return DB2Exception.Mapped(reader.Read);
         }
 
         public override void Close() { reader.Close(); }

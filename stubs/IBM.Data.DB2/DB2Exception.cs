@@ -54,6 +54,19 @@ namespace IBM.Data.DB2
             new[] { "No route to host", "113" }, new[] { "Network is unreachable", "101" },
         };
 
+        /// <summary>Runs an ODBC call, a failure of which is thrown as the DB2 error it stands for.</summary>
+        internal static T Mapped<T>(Func<T> run)
+        {
+            try
+            {
+                return run();
+            }
+            catch (OdbcException e)
+            {
+                throw FromStatement(e);
+            }
+        }
+
         /// <summary>A failed statement, mapped by the SQLSTATE PostgreSQL reported.</summary>
         internal static DB2Exception FromStatement(OdbcException e)
         {
