@@ -74,19 +74,30 @@ public class FormJobsTests
     }
 
     [Fact]
-    public void ClosingSavesTheDatabaseVersionAndSchema()
+    public void ClosingSavesTheDatabaseVersionAndSchemaForTheNextStart()
     {
-        var schema = Settings.Default.DB2Schema;
-        using (var form = Open())
-        {
-            Ui.Get<TextBox>(form, "txtSchema").Text = "SHOPSCHEMA";
-            form.Close();
-        }
-        Settings.Default.Reload();
-        Assert.Equal("SHOPSCHEMA", Settings.Default.DB2Schema);
-        Assert.Equal("SQLSERVER", Settings.Default.DBVersion);
-        Settings.Default.DB2Schema = schema;
-        Settings.Default.Save();
+        Ui.Start(PickDB2AndSchema);
+        Assert.Equal("DB2|SHOPSCHEMA|" + Settings.Default.SqlServerConnection, Ui.Start(ShownSettings));
+        Ui.Start(PickSqlServerAndNoSchema);
+    }
+
+    static string PickDB2AndSchema(Form form)
+    {
+        Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "DB2";
+        Ui.Get<TextBox>(form, "txtSchema").Text = "SHOPSCHEMA";
+        return null;
+    }
+
+    static string PickSqlServerAndNoSchema(Form form)
+    {
+        Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "SQLSERVER";
+        Ui.Get<TextBox>(form, "txtSchema").Text = "";
+        return null;
+    }
+
+    static string ShownSettings(Form form)
+    {
+        return Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").Text + "|" + Ui.Get<TextBox>(form, "txtSchema").Text + "|" + Settings.Default.SqlServerConnection;
     }
 
     [Fact]
@@ -112,26 +123,44 @@ public class FormJobsTests
     }
 
     [Fact]
-    public void DatabaseConnectionDialogSavesBothStrings()
+    public void DatabaseConnectionDialogSavesBothStringsForTheNextStart()
     {
-        var sql = Settings.Default.SqlServerConnection;
-        var db2 = Settings.Default.DB2Connection;
-        using (var form = Open())
+        Ui.Start(SaveOtherConnections);
+        Assert.Equal("Data Source=127.0.0.1,1;Initial Catalog=other|Server=127.0.0.1:1;Database=other", Ui.Start(ShownConnections));
+        Ui.Start(SaveDefaultConnections);
+    }
+
+    static string SaveOtherConnections(Form form)
+    {
+        return SaveConnections(form, "Data Source=127.0.0.1,1;Initial Catalog=other", "Server=127.0.0.1:1;Database=other");
+    }
+
+    static string SaveDefaultConnections(Form form)
+    {
+        return SaveConnections(form, (string)Settings.Default.Properties["SqlServerConnection"].DefaultValue, (string)Settings.Default.Properties["DB2Connection"].DefaultValue);
+    }
+
+    static string SaveConnections(Form form, string sql, string db2)
+    {
+        Ui.Answering(() => Ui.Click(form, "mnDatabaseConfig_Click"), dialog =>
         {
-            Ui.Answering(() => Ui.Click(form, "mnDatabaseConfig_Click"), dialog =>
-            {
-                dialog.Controls["txtSqlServer"].Text = "Data Source=127.0.0.1,1;Initial Catalog=other";
-                dialog.Controls["txtDB2"].Text = "Server=127.0.0.1:1;Database=other";
-                ((Button)dialog.Controls["btSave"]).PerformClick();
-                return DialogResult.OK;
-            });
-        }
-        Settings.Default.Reload();
-        Assert.Equal("Data Source=127.0.0.1,1;Initial Catalog=other", Settings.Default.SqlServerConnection);
-        Assert.Equal("Server=127.0.0.1:1;Database=other", Settings.Default.DB2Connection);
-        Settings.Default.SqlServerConnection = sql;
-        Settings.Default.DB2Connection = db2;
-        Settings.Default.Save();
+            dialog.Controls["txtSqlServer"].Text = sql;
+            dialog.Controls["txtDB2"].Text = db2;
+            ((Button)dialog.Controls["btSave"]).PerformClick();
+            return DialogResult.OK;
+        });
+        return null;
+    }
+
+    static string ShownConnections(Form form)
+    {
+        string shown = null;
+        Ui.Answering(() => Ui.Click(form, "mnDatabaseConfig_Click"), dialog =>
+        {
+            shown = dialog.Controls["txtSqlServer"].Text + "|" + dialog.Controls["txtDB2"].Text;
+            return DialogResult.Cancel;
+        });
+        return shown;
     }
 
     [Fact]

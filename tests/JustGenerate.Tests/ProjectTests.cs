@@ -18,6 +18,7 @@ public class ProjectTests
             Ui.Click(form, "mnNewProject_Click");
             Assert.EndsWith(" - New Project", form.Text);
             Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "DB2";
+            Ui.Get<ComboBox>(form, "cmbDotNetVersion").SelectedItem = "3.5";
             Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
             Ui.Get<CheckBox>(form, "cbGetAll").Checked = false;
             Ui.Call(form, "LoadTableObjectMapping", (object)new[] { "ORDERS", "CUSTOMER" });
@@ -33,6 +34,8 @@ public class ProjectTests
             Assert.Single(seen);
             Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
             Assert.Equal("Shop", Ui.Get<TextBox>(form, "txtNamespace").Text);
+            Assert.Equal("DB2", Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").Text);
+            Assert.Equal("3.5", Ui.Get<ComboBox>(form, "cmbDotNetVersion").Text);
             Assert.False(Ui.Get<CheckBox>(form, "cbGetAll").Checked);
             var rows = Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping;
             Assert.Equal(new[] { "ORDERS:ORDERS", "CUSTOMER:Client" }, rows.Select(r => r.DBTableName + ":" + r.ObjectName));
@@ -41,6 +44,8 @@ public class ProjectTests
             Ui.Click(form, "mnCloseProject_Click");
             Assert.Equal("JustGenerate - C#/VB Code Generator for .NET ", form.Text);
             Assert.Empty(rows);
+            Ui.Click(form, "mnNewProject_Click");
+            Assert.Equal("SQLSERVER", Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").Text);
         }
         File.Delete(path);
     }

@@ -106,6 +106,7 @@ public class SqlServerJobsTests : GenerationJobs
     public void CustomMethodsFromTheCustomTabAreGenerated()
     {
         Dictionary<string, List<CustomField>> methods;
+        Directory.CreateDirectory(output);
         using (var form = OpenWith("SQLSERVER"))
         {
             Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefreshTable_Click")));
@@ -121,11 +122,19 @@ public class SqlServerJobsTests : GenerationJobs
             Ui.Click(form, "btAdd_Click");
             Assert.Equal(new object[] { "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
             methods = new Dictionary<string, List<CustomField>>(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
+            Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(Path.Combine(output, "custom.xml"))));
             var picked = Ui.Get<ListBox>(form, "lbxCustomMethod");
             picked.SelectedIndex = 0;
             Ui.Click(form, "btRemove_Click");
             Assert.Empty(picked.Items);
             Assert.Empty(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
+        }
+        using (var form = OpenWith("SQLSERVER"))
+        {
+            Assert.Single(Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(Path.Combine(output, "custom.xml"))));
+            Assert.Equal(new object[] { "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
+            var opened = Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods")["CustomerOrderGetBycustomerid"];
+            Assert.Equal(methods["CustomerOrderGetBycustomerid"].Select(f => f.Name + f.DBDataType + f.length + f.SpName), opened.Select(f => f.Name + f.DBDataType + f.length + f.SpName));
         }
         // The project's Custom option sits behind the trial: this is what generation does with it on.
         var crud = new CRUDOptions { GetAll = true, Custom = true };

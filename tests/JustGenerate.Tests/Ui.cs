@@ -83,6 +83,42 @@ static class Ui
         }
     }
 
+    /// <summary>
+    /// Starts JustGenerate.exe as a user does, in an application domain of its own with its own
+    /// config, hands its window to job (a static method) once it shows, then closes the window
+    /// as the user does. Returns what job returned.
+    /// </summary>
+    public static string Start(Func<Form, string> job)
+    {
+        var bin = AppDomain.CurrentDomain.BaseDirectory;
+        var domain = AppDomain.CreateDomain("JustGenerate.exe", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = System.IO.Path.Combine(bin, "JustGenerate.exe.config") });
+        try
+        {
+            domain.SetData("job", job);
+            domain.DoCallBack(RunProgram);
+            return (string)domain.GetData("result");
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
+    static void RunProgram()
+    {
+        var domain = AppDomain.CurrentDomain;
+        EventHandler shown = null;
+        shown = delegate
+        {
+            Application.Idle -= shown;
+            var form = Application.OpenForms[0];
+            domain.SetData("result", ((Func<Form, string>)domain.GetData("job"))(form));
+            form.Close();
+        };
+        Application.Idle += shown;
+        domain.ExecuteAssembly(System.IO.Path.Combine(domain.BaseDirectory, "JustGenerate.exe"));
+    }
+
     /// <summary>Answers a file dialog with the given path and its Save or Open button, and any other dialog with OK.</summary>
     public static Func<Form, DialogResult> FileName(string path)
     {

@@ -1166,6 +1166,7 @@ namespace JustGenerate.Forms
 
                 _dbVersion = settings.dbVersion;
                 _dotNetVersion = settings.dotNetVersion;
+                cmbDBVersion.SelectedItem = _dbVersion.ToString();
                 customMethods = settings.customMethods;
                 crudOption = settings.crudOptions;
 
@@ -1223,6 +1224,7 @@ namespace JustGenerate.Forms
             {
                 list.Add(new GenerationItem(tableObjectMappingRow.DBTableName, tableObjectMappingRow.ObjectName, tableObjectMappingRow.Selected));
             }
+            _dotNetVersion = cmbDotNetVersion.Text == "2.0" ? Enums.DotNetVersion.VERSION2 : Enums.DotNetVersion.VERSION3_5;
             ProjectManager pm = new ProjectManager(_dbVersion);
             string proj = pm.Save(cbGenerateBusinessLayer.Checked, cbGenerateDA.Checked, cbGenerateBO.Checked,
                                 list.ToArray(), crudOption, cbUseTransactions.Checked,
@@ -1297,6 +1299,7 @@ namespace JustGenerate.Forms
             _dbVersion = Enums.DBVersion.SQLSERVER;
             _dotNetVersion = Enums.DotNetVersion.VERSION2;
             cmbDotNetVersion.SelectedItem = "2.0";
+            cmbDBVersion.SelectedItem = _dbVersion.ToString();
             this.lbxGeneratedFiles.Items.Clear();
             GenerationItemDataSet.TableObjectMapping.Clear();
             this.cbxColumns.Items.Clear();

@@ -3,7 +3,7 @@ using System.Configuration;
 namespace JustGenerate.Properties
 {
     /// <summary>
-    /// User settings kept in the program's App.config; Save writes the user's changes.
+    /// User settings with their defaults; Save writes them to the user's own config file.
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
@@ -12,6 +12,16 @@ namespace JustGenerate.Properties
         public static Settings Default
         {
             get { return defaultInstance; }
+        }
+
+        /// <summary>
+        /// Mono writes a setting still at its default as an empty value, so each is set again first.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+                value.PropertyValue = value.PropertyValue;
+            base.Save();
         }
 
         [UserScopedSetting]
