@@ -6,9 +6,10 @@ set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
 ROOT=$(cd "$HERE/../.." && pwd)
 DB=justdb2
-if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = '$DB'")" ]; then
-    psql -q -d postgres -c "CREATE DATABASE $DB"
-fi
+psql -q -v ON_ERROR_STOP=1 -d postgres -v db="$DB" >/dev/null <<'SQL'
+SELECT format('CREATE DATABASE %I', :'db') WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = :'db')
+\gexec
+SQL
 for sql in "$HERE"/*.sql "$ROOT/tests/data/db2-sample.sql"; do
     psql -q -v ON_ERROR_STOP=1 -d "$DB" -c "SET client_min_messages = warning" -f "$sql" >/dev/null
 done

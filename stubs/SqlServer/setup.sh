@@ -9,9 +9,10 @@ PORT=${SQLSERVER_PORT:-1433}
 DB=JustDemo
 dotnet build "$HERE/SqlServerStandIn.csproj" -v q -nologo >/tmp/sqlserver-standin-build.log 2>&1 \
     || { cat /tmp/sqlserver-standin-build.log >&2; exit 1; }
-if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = '$DB'")" ]; then
-    psql -q -d postgres -c "CREATE DATABASE \"$DB\""
-fi
+psql -q -v ON_ERROR_STOP=1 -d postgres -v db="$DB" >/dev/null <<'SQL'
+SELECT format('CREATE DATABASE %I', :'db') WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = :'db')
+\gexec
+SQL
 for sql in "$HERE/catalog.sql" "$ROOT/tests/data/sqlserver-sample.sql"; do
     psql -q -v ON_ERROR_STOP=1 -d "$DB" -c "SET client_min_messages = warning" -f "$sql" >/dev/null
 done
