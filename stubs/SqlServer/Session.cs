@@ -10,6 +10,16 @@ sealed class Session(Stream stream)
     private readonly TdsStream _tds = new(stream);
     private NpgsqlConnection _pg;
 
+    /// <summary>
+    /// Version of the PostgreSQL server, which PRELOGIN reports before the client has logged in: read
+    /// once through the stand-in's own login (PGUSER, PGPASSWORD).
+    /// </summary>
+    private static readonly Lazy<Version> ServerVersion = new(() =>
+    {
+        using var pg = Connect(null, null, "postgres");
+        return pg.PostgreSqlVersion;
+    }, LazyThreadSafetyMode.PublicationOnly);
+
     public void Run()
     {
         var preLogin = _tds.Read();
@@ -46,10 +56,10 @@ sealed class Session(Stream stream)
         }
     }
 
-    /// <summary>Version 11.0 and no encryption (ENCRYPT_NOT_SUP), no instance check, no MARS.</summary>
+    /// <summary>The server's version and no encryption (ENCRYPT_NOT_SUP), no instance check, no MARS.</summary>
     private static byte[] PreLoginReply()
     {
-        byte[][] options = [[11, 0, 0, 0, 0, 0], [0x02], [0x00], [], [0x00]];
+        byte[][] options = [[.. VersionBytes(ServerVersion.Value), 0, 0], [0x02], [0x00], [], [0x00]];
         var reply = new List<byte>();
         int offset = options.Length * 5 + 1;
         for (int i = 0; i < options.Length; i++)
@@ -60,6 +70,25 @@ sealed class Session(Stream stream)
         reply.Add(0xFF);
         foreach (var option in options) reply.AddRange(option);
         return reply.ToArray();
+    }
+
+    /// <summary>A version as TDS carries it (major, minor, two-byte build), PostgreSQL 15.4 as 15.00.0004, as the DB2 stand-in reports it.</summary>
+    private static byte[] VersionBytes(Version version) => [(byte)version.Major, 0, (byte)(version.Minor >> 8), (byte)version.Minor];
+
+    private static NpgsqlConnection Connect(string user, string password, string database)
+    {
+        var pg = new NpgsqlConnection(new NpgsqlConnectionStringBuilder
+        {
+            Host = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1",
+            Port = int.Parse(Environment.GetEnvironmentVariable("PGPORT") ?? "5433"),
+            Username = user,
+            Password = password,
+            Database = database,
+            SearchPath = "dbo,public,sqlserver",
+            Pooling = false,
+        }.ConnectionString);
+        pg.Open();
+        return pg;
     }
 
     /// <summary>LOGIN7: the login's user and password open the PostgreSQL database named by the login.</summary>
@@ -90,17 +119,7 @@ sealed class Session(Stream stream)
         var reply = new TokenWriter();
         try
         {
-            _pg = new NpgsqlConnection(new NpgsqlConnectionStringBuilder
-            {
-                Host = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1",
-                Port = int.Parse(Environment.GetEnvironmentVariable("PGPORT") ?? "5433"),
-                Username = user,
-                Password = Encoding.Unicode.GetString(password),
-                Database = database,
-                SearchPath = "dbo,public,sqlserver",
-                Pooling = false,
-            }.ConnectionString);
-            _pg.Open();
+            _pg = Connect(user, Encoding.Unicode.GetString(password), database);
         }
         catch (PostgresException ex)
         {
@@ -122,7 +141,7 @@ sealed class Session(Stream stream)
             w.Byte(1);
             w.Bytes([tdsVersion[3], tdsVersion[2], tdsVersion[1], tdsVersion[0]]);
             w.BVarChar("SQL Server stand-in");
-            w.Bytes([11, 0, 0, 0]);
+            w.Bytes(VersionBytes(_pg.PostgreSqlVersion));
         });
         reply.DoneToken(TokenWriter.Done, 0, 0);
         _tds.Send(reply.ToArray());
