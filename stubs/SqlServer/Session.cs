@@ -43,9 +43,6 @@ sealed class Session(Stream stream)
                     case 0x03:
                         Rpc(payload, reply);
                         break;
-                    case 0x06: // attention: every reply is already complete, so only acknowledge it
-                        reply.DoneToken(TokenWriter.Done, TokenWriter.DoneAttention, 0);
-                        break;
                     default:
                         reply.Error(50000, 1, 16, $"The stand-in does not handle TDS message type 0x{type:X2}.");
                         reply.DoneToken(TokenWriter.Done, TokenWriter.DoneError, 0);

@@ -1,6 +1,5 @@
 // Stand-in for a SQL Server: TDS packet framing and the token writer/reader used by Session.
 using System.Buffers.Binary;
-using System.Numerics;
 using System.Text;
 
 namespace SqlServerStandIn;
@@ -63,7 +62,7 @@ sealed class TdsStream(Stream stream)
 /// <summary>Builds a reply out of TDS tokens.</summary>
 sealed class TokenWriter
 {
-    public const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttention = 0x20;
+    public const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10;
     public const byte Done = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF;
     /// <summary>Latin1_General_CI_AS-style collation: LCID 0x0409, case-insensitive, sort id 52.</summary>
     public static readonly byte[] Collation = [0x09, 0x04, 0xD0, 0x00, 0x34];
@@ -120,27 +119,6 @@ sealed class TokenWriter
         if (data.Length > 0) { Int(data.Length); Bytes(data); }
         Int(0);
     }
-
-    public void Decimal(decimal value, byte scale)
-    {
-        int[] bits = decimal.GetBits(value);
-        var mantissa = new BigInteger((uint)bits[0]) | new BigInteger((uint)bits[1]) << 32 | new BigInteger((uint)bits[2]) << 64;
-        mantissa *= BigInteger.Pow(10, scale - value.Scale);
-        var magnitude = new byte[16];
-        mantissa.TryWriteBytes(magnitude, out _, isUnsigned: true);
-        Byte(17); Byte((byte)(value < 0 ? 0 : 1)); Bytes(magnitude);
-    }
-
-    /// <summary>datetime: days since 1900-01-01 and 1/300 seconds since midnight.</summary>
-    public void DateTime(DateTime value)
-    {
-        int days = (value.Date - Epoch).Days;
-        long ticks = (long)Math.Round(value.TimeOfDay.Ticks * 300.0 / TimeSpan.TicksPerSecond);
-        if (ticks >= 300L * 86400) { days++; ticks = 0; }
-        Byte(8); Int(days); Int((int)ticks);
-    }
-
-    public static readonly DateTime Epoch = new(1900, 1, 1);
 }
 
 /// <summary>Reads little-endian values out of a client message.</summary>
@@ -150,20 +128,9 @@ sealed class TokenReader(byte[] data, int position = 0)
     public byte Byte() => data[Position++];
     public ushort UShort() { var v = BinaryPrimitives.ReadUInt16LittleEndian(data.AsSpan(Position)); Position += 2; return v; }
     public int Int() { var v = BinaryPrimitives.ReadInt32LittleEndian(data.AsSpan(Position)); Position += 4; return v; }
-    public long Long() { var v = BinaryPrimitives.ReadInt64LittleEndian(data.AsSpan(Position)); Position += 8; return v; }
     public byte[] Bytes(int n) { var b = data.AsSpan(Position, n).ToArray(); Position += n; return b; }
     public string Unicode(int chars) => Encoding.Unicode.GetString(Bytes(chars * 2));
     public string BVarChar() => Unicode(Byte());
     public string Rest() => Encoding.Unicode.GetString(data, Position, data.Length - Position);
     public bool AtEnd => Position >= data.Length;
-
-    /// <summary>Reads a partially length-prefixed value; null for the all-ones length.</summary>
-    public byte[] Plp()
-    {
-        long total = Long();
-        if (total == -1) return null;
-        var result = new MemoryStream();
-        for (int n = Int(); n != 0; n = Int()) result.Write(Bytes(n));
-        return result.ToArray();
-    }
 }
