@@ -1,37 +1,34 @@
--- Stand-in for the DB2 catalog: syscat/sysibm views over PostgreSQL's own catalog, tables of recorded procedures and bound packages, and the schema routine. Safe to run again.
-CREATE SCHEMA IF NOT EXISTS sysibm;
-CREATE SCHEMA IF NOT EXISTS syscat;
+-- Stand-in for the DB2 catalog: syscat/sysibm views over PostgreSQL's own catalog, tables of recorded procedures and bound packages, and the schema routine.
+-- Safe to run again: the catalog starts afresh, recorded procedures and bound packages included.
+DROP SCHEMA IF EXISTS sysibm, syscat CASCADE;
+CREATE SCHEMA sysibm;
+CREATE SCHEMA syscat;
 
 -- PostgreSQL keeps an ordinary identifier in lower case, DB2 in upper case; a delimited one stays as written.
-CREATE OR REPLACE FUNCTION sysibm.db2name(n name) RETURNS varchar(128) LANGUAGE sql IMMUTABLE
+CREATE FUNCTION sysibm.db2name(n name) RETURNS varchar(128) LANGUAGE sql IMMUTABLE
 AS $$ SELECT CAST(CASE WHEN n::text = lower(n::text) THEN upper(n::text) ELSE n::text END AS varchar(128)) $$;
 
 -- Procedures are recorded here by the provider (CREATE/DROP PROCEDURE), not run.
-CREATE TABLE IF NOT EXISTS sysibm.sysroutines (
+CREATE TABLE sysibm.sysroutines (
     routineschema varchar(128) NOT NULL,
     routinename   varchar(128) NOT NULL,
-    routinetype   char(1)      NOT NULL DEFAULT 'P',
-    owner         varchar(128) NOT NULL DEFAULT upper(current_user),
     text          text         NOT NULL,
-    create_time   timestamp    NOT NULL DEFAULT localtimestamp,
     PRIMARY KEY (routineschema, routinename)
 );
 
 -- Packages bound to the database (-bind records a list's packages); the provider runs no statement before the CLI list's are here.
-CREATE TABLE IF NOT EXISTS sysibm.syspackages (
+CREATE TABLE sysibm.syspackages (
     pkgschema  varchar(128) NOT NULL,
     pkgname    varchar(128) NOT NULL,
     bindfile   varchar(254) NOT NULL,
-    boundby    varchar(128) NOT NULL DEFAULT upper(current_user),
-    bind_time  timestamp    NOT NULL DEFAULT localtimestamp,
     PRIMARY KEY (pkgschema, pkgname)
 );
 
-CREATE OR REPLACE FUNCTION sysibm.create_procedure(p_schema varchar, p_name varchar, p_text text, p_replace int) RETURNS void
+CREATE FUNCTION sysibm.create_procedure(p_schema varchar, p_name varchar, p_text text, p_replace int) RETURNS void
 LANGUAGE plpgsql AS $$
 BEGIN
     IF p_replace = 1 THEN
-        DELETE FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name AND routinetype = 'P';
+        DELETE FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name;
     END IF;
     IF EXISTS (SELECT 1 FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name) THEN
         RAISE EXCEPTION USING ERRCODE = '42723', MESSAGE = format('procedure "%s.%s" already exists', p_schema, p_name);
@@ -39,20 +36,19 @@ BEGIN
     INSERT INTO sysibm.sysroutines (routineschema, routinename, text) VALUES (p_schema, p_name, p_text);
 END $$;
 
-CREATE OR REPLACE FUNCTION sysibm.drop_procedure(p_schema varchar, p_name varchar) RETURNS void
+CREATE FUNCTION sysibm.drop_procedure(p_schema varchar, p_name varchar) RETURNS void
 LANGUAGE plpgsql AS $$
 BEGIN
-    DELETE FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name AND routinetype = 'P';
+    DELETE FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name;
     IF NOT FOUND THEN
         RAISE EXCEPTION USING ERRCODE = '42704', MESSAGE = format('procedure "%s.%s" does not exist', p_schema, p_name);
     END IF;
 END $$;
 
 -- Tables and views; the catalog schemas of the stand-ins (this one's, and informix for the Informix one) are the system's (ownertype 'S').
-CREATE OR REPLACE VIEW syscat.tables AS
+CREATE VIEW syscat.tables AS
 SELECT sysibm.db2name(n.nspname) AS tabschema,
        sysibm.db2name(c.relname) AS tabname,
-       sysibm.db2name(pg_get_userbyid(c.relowner)) AS owner,
        CAST(CASE WHEN n.nspname IN ('syscat', 'sysibm', 'informix') THEN 'S' ELSE 'U' END AS char(1)) AS ownertype,
        CAST(CASE WHEN c.relkind = 'v' THEN 'V' ELSE 'T' END AS char(1)) AS type,
        CAST(c.relnatts AS integer) AS colcount,
@@ -62,12 +58,9 @@ WHERE c.relkind IN ('r', 'v', 'p')
   AND n.nspname NOT IN ('pg_catalog', 'information_schema') AND n.nspname NOT LIKE 'pg\_%'
 ORDER BY 1, 2;
 
-CREATE OR REPLACE VIEW syscat.columns AS
-SELECT sysibm.db2name(n.nspname) AS tabschema,
-       sysibm.db2name(c.relname) AS tabname,
+CREATE VIEW syscat.columns AS
+SELECT sysibm.db2name(c.relname) AS tabname,
        sysibm.db2name(a.attname) AS colname,
-       CAST(a.attnum - 1 AS smallint) AS colno,
-       CAST('SYSIBM' AS varchar(128)) AS typeschema,
        CAST(CASE t.typname WHEN 'int2' THEN 'SMALLINT' WHEN 'int4' THEN 'INTEGER' WHEN 'int8' THEN 'BIGINT'
             WHEN 'varchar' THEN 'VARCHAR' WHEN 'bpchar' THEN 'CHARACTER' WHEN 'text' THEN 'CLOB'
             WHEN 'numeric' THEN 'DECIMAL' WHEN 'float4' THEN 'REAL' WHEN 'float8' THEN 'DOUBLE'
@@ -78,12 +71,8 @@ SELECT sysibm.db2name(n.nspname) AS tabschema,
             WHEN t.typname IN ('text', 'bytea') THEN 1048576
             WHEN t.typname = 'date' THEN 4 WHEN t.typname = 'time' THEN 3 WHEN t.typname = 'timestamp' THEN 10
             ELSE t.typlen END AS integer) AS length,
-       CAST(CASE WHEN t.typname = 'numeric' AND a.atttypmod > 0 THEN (a.atttypmod - 4) & 65535
-            WHEN t.typname = 'timestamp' THEN 6 ELSE 0 END AS smallint) AS scale,
        CAST(CASE WHEN a.attnotnull THEN 'N' ELSE 'Y' END AS char(1)) AS nulls,
-       CAST(CASE WHEN a.attidentity <> '' THEN 'Y' ELSE 'N' END AS char(1)) AS identity,
-       CAST(CASE a.attidentity WHEN 'a' THEN 'A' WHEN 'd' THEN 'D' ELSE ' ' END AS char(1)) AS generated,
-       CAST(col_description(c.oid, a.attnum) AS varchar(254)) AS remarks
+       CAST(CASE WHEN a.attidentity <> '' THEN 'Y' ELSE 'N' END AS char(1)) AS identity
 FROM pg_attribute a
      JOIN pg_class c ON c.oid = a.attrelid
      JOIN pg_namespace n ON n.oid = c.relnamespace
@@ -91,49 +80,34 @@ FROM pg_attribute a
 WHERE a.attnum > 0 AND NOT a.attisdropped AND c.relkind IN ('r', 'v', 'p')
   AND n.nspname NOT IN ('pg_catalog', 'information_schema') AND n.nspname NOT LIKE 'pg\_%';
 
-CREATE OR REPLACE VIEW syscat.tabconst AS
+CREATE VIEW syscat.tabconst AS
 SELECT sysibm.db2name(k.conname) AS constname,
-       sysibm.db2name(n.nspname) AS tabschema,
        sysibm.db2name(c.relname) AS tabname,
-       CAST(CASE k.contype WHEN 'p' THEN 'P' WHEN 'f' THEN 'F' WHEN 'u' THEN 'U' ELSE 'K' END AS char(1)) AS type,
-       CAST('Y' AS char(1)) AS enforced
+       CAST(CASE k.contype WHEN 'p' THEN 'P' WHEN 'f' THEN 'F' WHEN 'u' THEN 'U' ELSE 'K' END AS char(1)) AS type
 FROM pg_constraint k
      JOIN pg_class c ON c.oid = k.conrelid
      JOIN pg_namespace n ON n.oid = c.relnamespace
 WHERE k.contype IN ('p', 'f', 'u', 'c')
   AND n.nspname NOT IN ('pg_catalog', 'information_schema') AND n.nspname NOT LIKE 'pg\_%';
 
-CREATE OR REPLACE VIEW syscat.keycoluse AS
+CREATE VIEW syscat.keycoluse AS
 SELECT sysibm.db2name(k.conname) AS constname,
-       sysibm.db2name(n.nspname) AS tabschema,
        sysibm.db2name(c.relname) AS tabname,
-       sysibm.db2name(a.attname) AS colname,
-       CAST(u.colseq AS smallint) AS colseq
+       sysibm.db2name(a.attname) AS colname
 FROM pg_constraint k
      JOIN pg_class c ON c.oid = k.conrelid
      JOIN pg_namespace n ON n.oid = c.relnamespace
-     CROSS JOIN LATERAL unnest(k.conkey) WITH ORDINALITY AS u(attnum, colseq)
-     JOIN pg_attribute a ON a.attrelid = c.oid AND a.attnum = u.attnum
+     JOIN pg_attribute a ON a.attrelid = c.oid AND a.attnum = ANY (k.conkey)
 WHERE k.contype IN ('p', 'f', 'u')
   AND n.nspname NOT IN ('pg_catalog', 'information_schema') AND n.nspname NOT LIKE 'pg\_%';
 
-CREATE OR REPLACE VIEW syscat.routines AS
-SELECT routineschema, routinename, routinetype, owner,
-       CAST(routinename AS varchar(128)) AS specificname,
-       CAST('SQL' AS varchar(8)) AS language, create_time, text
-FROM sysibm.sysroutines;
-
-CREATE OR REPLACE VIEW syscat.procedures AS
-SELECT routineschema AS procschema, routinename AS procname, specificname, language, create_time, text
-FROM syscat.routines WHERE routinetype = 'P';
-
 -- SYSIBM.SYSTABLES as an older client or a host server reads it.
-CREATE OR REPLACE VIEW sysibm.systables AS
+CREATE VIEW sysibm.systables AS
 SELECT tabname AS name, tabschema AS creator, type, colcount, remarks
 FROM syscat.tables;
 
 -- Schema routine the provider's GetSchema(Tables) calls, answering in the columns of that collection.
-CREATE OR REPLACE FUNCTION sysibm.sqltables()
+CREATE FUNCTION sysibm.sqltables()
 RETURNS TABLE ("TABLE_CATALOG" varchar(128), "TABLE_SCHEMA" varchar(128), "TABLE_NAME" varchar(128), "TABLE_TYPE" varchar(128), "REMARKS" varchar(254))
 LANGUAGE sql STABLE AS $$
 SELECT CAST(upper(current_database()) AS varchar(128)), tabschema, tabname,

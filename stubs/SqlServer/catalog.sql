@@ -1,19 +1,20 @@
 -- Stand-in for a SQL Server catalog: INFORMATION_SCHEMA views, SYSOBJECTS, OBJECT_ID and COLUMNPROPERTY over PostgreSQL's own catalog.
--- The listener points INFORMATION_SCHEMA.x at sqlserver.x and puts sqlserver on the search path. Safe to run again.
+-- The listener points INFORMATION_SCHEMA.x at sqlserver.x and puts sqlserver on the search path. Safe to run again: the
+-- catalog starts afresh, recorded procedures included.
+DROP SCHEMA IF EXISTS sqlserver CASCADE;
+CREATE SCHEMA sqlserver;
 CREATE SCHEMA IF NOT EXISTS dbo;
-CREATE SCHEMA IF NOT EXISTS sqlserver;
 
 -- Procedures are not run, only recorded: CREATE PROCEDURE adds a row, DROP PROCEDURE removes it.
-CREATE TABLE IF NOT EXISTS sqlserver.procedures (
+CREATE TABLE sqlserver.procedures (
     id serial PRIMARY KEY,
     schema_name varchar NOT NULL,
     name varchar NOT NULL,
     definition varchar NOT NULL,
-    create_date timestamp NOT NULL DEFAULT localtimestamp,
     UNIQUE (schema_name, name)
 );
 
-CREATE OR REPLACE FUNCTION sqlserver.type_name(typ oid) RETURNS varchar LANGUAGE sql STABLE AS $$
+CREATE FUNCTION sqlserver.type_name(typ oid) RETURNS varchar LANGUAGE sql STABLE AS $$
     SELECT (CASE t.typname
         WHEN 'int4' THEN 'int' WHEN 'int8' THEN 'bigint' WHEN 'int2' THEN 'smallint' WHEN 'bool' THEN 'bit'
         WHEN 'varchar' THEN 'varchar' WHEN 'bpchar' THEN 'char' WHEN 'text' THEN 'nvarchar'
@@ -24,20 +25,20 @@ CREATE OR REPLACE FUNCTION sqlserver.type_name(typ oid) RETURNS varchar LANGUAGE
 $$;
 
 -- User relations: everything outside PostgreSQL's own schemas and this catalog.
-CREATE OR REPLACE VIEW sqlserver.user_relations AS
+CREATE VIEW sqlserver.user_relations AS
     SELECT c.oid, n.nspname, c.relname, c.relkind
     FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
     WHERE c.relkind IN ('r', 'p', 'v') AND n.nspname NOT IN ('information_schema', 'sqlserver') AND n.nspname !~ '^pg_';
 
-CREATE OR REPLACE VIEW sqlserver.tables AS
+CREATE VIEW sqlserver.tables AS
     SELECT current_database()::varchar AS table_catalog, nspname::varchar AS table_schema, relname::varchar AS table_name,
         (CASE relkind WHEN 'v' THEN 'VIEW' ELSE 'BASE TABLE' END)::varchar AS table_type
     FROM sqlserver.user_relations;
 
 -- Lengths in characters; -1 for the unbounded types, as SQL Server reports for (MAX).
-CREATE OR REPLACE VIEW sqlserver.columns AS
+CREATE VIEW sqlserver.columns AS
     SELECT current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
-        a.attname::varchar AS column_name, a.attnum::int AS ordinal_position,
+        a.attname::varchar AS column_name,
         (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::varchar AS is_nullable,
         sqlserver.type_name(a.atttypid) AS data_type,
         (CASE WHEN a.atttypid IN ('varchar'::regtype, 'bpchar'::regtype) THEN coalesce(nullif(a.atttypmod, -1) - 4, -1)
@@ -45,7 +46,7 @@ CREATE OR REPLACE VIEW sqlserver.columns AS
     FROM sqlserver.user_relations r JOIN pg_attribute a ON a.attrelid = r.oid
     WHERE a.attnum > 0 AND NOT a.attisdropped;
 
-CREATE OR REPLACE VIEW sqlserver.table_constraints AS
+CREATE VIEW sqlserver.table_constraints AS
     SELECT current_database()::varchar AS constraint_catalog, r.nspname::varchar AS constraint_schema, k.conname::varchar AS constraint_name,
         current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
         (CASE k.contype WHEN 'p' THEN 'PRIMARY KEY' WHEN 'f' THEN 'FOREIGN KEY' WHEN 'u' THEN 'UNIQUE' ELSE 'CHECK' END)::varchar AS constraint_type
@@ -53,7 +54,7 @@ CREATE OR REPLACE VIEW sqlserver.table_constraints AS
     WHERE k.contype IN ('p', 'f', 'u', 'c');
 
 -- As in SQL Server, a foreign key lists the columns of its own table, not the ones it references.
-CREATE OR REPLACE VIEW sqlserver.constraint_column_usage AS
+CREATE VIEW sqlserver.constraint_column_usage AS
     SELECT current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
         a.attname::varchar AS column_name,
         current_database()::varchar AS constraint_catalog, r.nspname::varchar AS constraint_schema, k.conname::varchar AS constraint_name
@@ -61,23 +62,18 @@ CREATE OR REPLACE VIEW sqlserver.constraint_column_usage AS
         JOIN pg_attribute a ON a.attrelid = k.conrelid AND a.attnum = ANY (k.conkey)
     WHERE k.contype IN ('p', 'f', 'u', 'c');
 
-CREATE OR REPLACE VIEW sqlserver.routines AS
-    SELECT current_database()::varchar AS routine_catalog, schema_name AS routine_schema, name AS routine_name,
-        'PROCEDURE'::varchar AS routine_type, definition AS routine_definition, create_date AS created
-    FROM sqlserver.procedures;
-
-CREATE OR REPLACE VIEW sqlserver.sysobjects AS
+CREATE VIEW sqlserver.sysobjects AS
     SELECT relname::varchar AS name, oid::int AS id, (CASE relkind WHEN 'v' THEN 'V' ELSE 'U' END)::varchar AS xtype
     FROM sqlserver.user_relations
     UNION ALL
     SELECT name, id, 'P' FROM sqlserver.procedures;
 
-CREATE OR REPLACE FUNCTION sqlserver.object_id(object_name varchar) RETURNS int LANGUAGE sql STABLE AS $$
+CREATE FUNCTION sqlserver.object_id(object_name varchar) RETURNS int LANGUAGE sql STABLE AS $$
     SELECT coalesce(to_regclass(quote_ident(object_name)), to_regclass(object_name))::oid::int
 $$;
 
 -- Only the IsIdentity property: 1 for identity and serial columns, else 0; NULL for an unknown column.
-CREATE OR REPLACE FUNCTION sqlserver.columnproperty(object_id int, column_name varchar, property varchar) RETURNS int LANGUAGE sql STABLE AS $$
+CREATE FUNCTION sqlserver.columnproperty(object_id int, column_name varchar, property varchar) RETURNS int LANGUAGE sql STABLE AS $$
     SELECT CASE WHEN lower($3) = 'isidentity'
         THEN (a.attidentity <> '' OR coalesce(pg_get_expr(d.adbin, d.adrelid) LIKE 'nextval(%', false))::int END
     FROM pg_attribute a LEFT JOIN pg_attrdef d ON d.adrelid = a.attrelid AND d.adnum = a.attnum

@@ -35,7 +35,7 @@ public class DB2JobsTests : GenerationJobs
                 change.Parameters.Add(new DB2Parameter("schema", "JUSTDB2"));
                 change.ExecuteNonQuery();
             }
-            var cmd = new DB2Command("SELECT procname FROM syscat.procedures WHERE procschema = ? ORDER BY procname", conn);
+            var cmd = new DB2Command("SELECT routinename FROM sysibm.sysroutines WHERE routineschema = ? ORDER BY routinename", conn);
             cmd.Parameters.Add(new DB2Parameter("schema", "JUSTDB2"));
             using (var reader = cmd.ExecuteReader())
                 while (reader.Read())
