@@ -7,11 +7,10 @@ CREATE SCHEMA IF NOT EXISTS dbo;
 
 -- Procedures are not run, only recorded: CREATE PROCEDURE adds a row, DROP PROCEDURE removes it.
 CREATE TABLE sqlserver.procedures (
-    id serial PRIMARY KEY,
     schema_name varchar NOT NULL,
     name varchar NOT NULL,
     definition varchar NOT NULL,
-    UNIQUE (schema_name, name)
+    PRIMARY KEY (schema_name, name)
 );
 
 CREATE FUNCTION sqlserver.type_name(typ oid) RETURNS varchar LANGUAGE sql STABLE AS $$
@@ -37,7 +36,7 @@ CREATE VIEW sqlserver.tables AS
 
 -- Lengths in characters; -1 for the unbounded types, as SQL Server reports for (MAX).
 CREATE VIEW sqlserver.columns AS
-    SELECT current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
+    SELECT current_database()::varchar AS table_catalog, r.relname::varchar AS table_name,
         a.attname::varchar AS column_name,
         (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::varchar AS is_nullable,
         sqlserver.type_name(a.atttypid) AS data_type,
@@ -47,26 +46,24 @@ CREATE VIEW sqlserver.columns AS
     WHERE a.attnum > 0 AND NOT a.attisdropped;
 
 CREATE VIEW sqlserver.table_constraints AS
-    SELECT current_database()::varchar AS constraint_catalog, r.nspname::varchar AS constraint_schema, k.conname::varchar AS constraint_name,
-        current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
+    SELECT k.conname::varchar AS constraint_name, current_database()::varchar AS table_catalog, r.relname::varchar AS table_name,
         (CASE k.contype WHEN 'p' THEN 'PRIMARY KEY' WHEN 'f' THEN 'FOREIGN KEY' WHEN 'u' THEN 'UNIQUE' ELSE 'CHECK' END)::varchar AS constraint_type
     FROM pg_constraint k JOIN sqlserver.user_relations r ON r.oid = k.conrelid
     WHERE k.contype IN ('p', 'f', 'u', 'c');
 
 -- As in SQL Server, a foreign key lists the columns of its own table, not the ones it references.
 CREATE VIEW sqlserver.constraint_column_usage AS
-    SELECT current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
-        a.attname::varchar AS column_name,
-        current_database()::varchar AS constraint_catalog, r.nspname::varchar AS constraint_schema, k.conname::varchar AS constraint_name
+    SELECT current_database()::varchar AS table_catalog, r.relname::varchar AS table_name, a.attname::varchar AS column_name,
+        k.conname::varchar AS constraint_name
     FROM pg_constraint k JOIN sqlserver.user_relations r ON r.oid = k.conrelid
         JOIN pg_attribute a ON a.attrelid = k.conrelid AND a.attnum = ANY (k.conkey)
     WHERE k.contype IN ('p', 'f', 'u', 'c');
 
 CREATE VIEW sqlserver.sysobjects AS
-    SELECT relname::varchar AS name, oid::int AS id, (CASE relkind WHEN 'v' THEN 'V' ELSE 'U' END)::varchar AS xtype
+    SELECT relname::varchar AS name, (CASE relkind WHEN 'v' THEN 'V' ELSE 'U' END)::varchar AS xtype
     FROM sqlserver.user_relations
     UNION ALL
-    SELECT name, id, 'P' FROM sqlserver.procedures;
+    SELECT name, 'P' FROM sqlserver.procedures;
 
 CREATE FUNCTION sqlserver.object_id(object_name varchar) RETURNS int LANGUAGE sql STABLE AS $$
     SELECT coalesce(to_regclass(quote_ident(object_name)), to_regclass(object_name))::oid::int
