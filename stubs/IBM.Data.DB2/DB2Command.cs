@@ -7,20 +7,15 @@ using System.Text.RegularExpressions;
 
 namespace IBM.Data.DB2
 {
-    public partial class DB2Command : DbCommand
+    public class DB2Command : DbCommand
     {
         private DB2Connection connection;
         private readonly DB2ParameterCollection parameters = new DB2ParameterCollection();
 
-        // CREATE [OR REPLACE] PROCEDURE / DROP [SPECIFIC] PROCEDURE [schema.]name, after any leading comment lines.
+        // CREATE PROCEDURE / DROP PROCEDURE [schema.]name.
         private static readonly Regex ProcedureDdl = new Regex(
-            @"^(?:\s*--[^\n]*\n)*\s*(?<verb>CREATE(?<replace>\s+OR\s+REPLACE)?|DROP(?:\s+SPECIFIC)?)\s+PROCEDURE\s+" +
-            @"(?:(?<schema>""[^""]+""|[\w$#@]+)\s*\.\s*)?(?<name>""[^""]+""|[\w$#@]+)",
+            @"^\s*(?<verb>CREATE|DROP)\s+PROCEDURE\s+(?:(?<schema>[\w$#@]+)\s*\.\s*)?(?<name>[\w$#@]+)",
             RegexOptions.IgnoreCase);
-
-        public DB2Command() : this("", null) { }
-
-        public DB2Command(string cmdText) : this(cmdText, null) { }
 
         public DB2Command(string cmdText, DB2Connection connection)
         {
@@ -96,25 +91,16 @@ namespace IBM.Data.DB2
         /// </summary>
         private int RecordProcedure(Match ddl)
         {
-            bool drop = ddl.Groups["verb"].Value.StartsWith("DROP", StringComparison.OrdinalIgnoreCase);
-            OdbcCommand cmd = Build(drop ? "select sysibm.drop_procedure(?, ?)" : "select sysibm.create_procedure(?, ?, ?, ?)");
+            bool drop = ddl.Groups["verb"].Value.Equals("DROP", StringComparison.OrdinalIgnoreCase);
+            OdbcCommand cmd = Build(drop ? "select sysibm.drop_procedure(?, ?)" : "select sysibm.create_procedure(?, ?, ?)");
+            // DB2 folds the names to upper case; an unqualified one is in the user's schema.
+            string schema = ddl.Groups["schema"].Success ? ddl.Groups["schema"].Value : connection.Keys.User;
+            cmd.Parameters.AddWithValue("schema", schema.ToUpperInvariant());
+            cmd.Parameters.AddWithValue("name", ddl.Groups["name"].Value.ToUpperInvariant());
             if (!drop)
-            {
                 cmd.Parameters.AddWithValue("text", CommandText.Trim());
-                cmd.Parameters.AddWithValue("replace", ddl.Groups["replace"].Success ? 1 : 0);
-            }
-            string schema = ddl.Groups["schema"].Success ? Fold(ddl.Groups["schema"].Value) : connection.Keys.DefaultSchema;
-            string name = Fold(ddl.Groups["name"].Value);
-            cmd.Parameters.Insert(0, new OdbcParameter("schema", schema));
-            cmd.Parameters.Insert(1, new OdbcParameter("name", name));
             DB2Exception.Mapped(cmd.ExecuteNonQuery);
             return -1;
-        }
-
-        // DB2 folds an ordinary identifier to upper case and keeps a delimited one as written.
-        private static string Fold(string identifier)
-        {
-            return identifier.StartsWith("\"") ? identifier.Trim('"') : identifier.ToUpperInvariant();
         }
 
         private OdbcCommand Build(string sql)

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace IBM.Data.DB2
 {
-    public partial class DB2Connection : DbConnection
+    public class DB2Connection : DbConnection
     {
         private string connectionString = "";
         private string serverType;
@@ -17,8 +17,6 @@ namespace IBM.Data.DB2
         /// <summary>Whether statements need the CLI packages (DB2Bind.CheckPackages): not on an Informix server, nor in a bind.</summary>
         internal bool NeedsPackages = true;
         internal bool PackagesFound;
-
-        public DB2Connection() { }
 
         public DB2Connection(string connectionString)
         {

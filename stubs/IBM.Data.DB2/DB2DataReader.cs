@@ -7,7 +7,7 @@ using System.Data.Odbc;
 
 namespace IBM.Data.DB2
 {
-    public partial class DB2DataReader : DbDataReader
+    public class DB2DataReader : DbDataReader
     {
         private readonly OdbcDataReader reader;
 
@@ -15,6 +15,9 @@ namespace IBM.Data.DB2
         {
             this.reader = reader;
         }
+
+        /// <summary>The Informix stand-in's reader is built on this one.</summary>
+        internal DB2DataReader(DB2DataReader other) : this(other.reader) { }
 
         public override bool Read()
         {

@@ -7,17 +7,12 @@ using System.Text.RegularExpressions;
 namespace IBM.Data.DB2
 {
     [Serializable]
-    public partial class DB2Exception : DbException
+    public class DB2Exception : DbException
     {
-        private readonly string sqlState;
-
         internal DB2Exception(string sqlState, int sqlCode, string text)
             : base("ERROR [" + sqlState + "] [IBM] " + text + "  SQLSTATE=" + sqlState, sqlCode)
         {
-            this.sqlState = sqlState;
         }
-
-        public string SqlState { get { return sqlState; } }
 
         /// <summary>A failed connect: no reply from a server is SQL30081N, a rejected login SQL30082N.</summary>
         internal static DB2Exception FromConnect(OdbcException e, DB2Keys keys)

@@ -8,7 +8,7 @@ namespace IBM.Data.DB2
 {
     internal sealed class DB2Keys
     {
-        internal string Database, Server, Host, User, Password, CurrentSchema;
+        internal string Database, Server, Host, User, Password;
         internal int Port = 50000;
         /// <summary>Names of required keywords the string lacks, or null when it is complete.</summary>
         internal string Missing;
@@ -25,11 +25,10 @@ namespace IBM.Data.DB2
                 Missing = "a well-formed connection string";
                 return;
             }
-            Database = Get(b, "Database", "DB");
+            Database = Get(b, "Database");
             Server = Get(b, "Server");
-            User = Get(b, "UID", "User ID", "UserID");
+            User = Get(b, "UID", "User ID");
             Password = Get(b, "PWD", "Password");
-            CurrentSchema = Get(b, "CurrentSchema");
             List<string> missing = new List<string>();
             if (string.IsNullOrEmpty(Server)) missing.Add("Server");
             if (string.IsNullOrEmpty(Database)) missing.Add("Database");
@@ -54,12 +53,6 @@ namespace IBM.Data.DB2
                 if (b.TryGetValue(name, out value))
                     return Convert.ToString(value);
             return null;
-        }
-
-        /// <summary>Schema of unqualified names: CurrentSchema, else the user, upper-cased as DB2 folds it.</summary>
-        internal string DefaultSchema
-        {
-            get { return (string.IsNullOrEmpty(CurrentSchema) ? User : CurrentSchema).ToUpperInvariant(); }
         }
 
         /// <summary>

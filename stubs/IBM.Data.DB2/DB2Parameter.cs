@@ -7,7 +7,7 @@ using System.Data.Common;
 
 namespace IBM.Data.DB2
 {
-    public partial class DB2Parameter : DbParameter
+    public class DB2Parameter : DbParameter
     {
         public DB2Parameter() { }
 
@@ -32,7 +32,7 @@ namespace IBM.Data.DB2
         }
     }
 
-    public partial class DB2ParameterCollection : DbParameterCollection
+    public class DB2ParameterCollection : DbParameterCollection
     {
         private readonly List<DB2Parameter> items = new List<DB2Parameter>();
 

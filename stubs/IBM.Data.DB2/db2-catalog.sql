@@ -24,12 +24,9 @@ CREATE TABLE sysibm.syspackages (
     PRIMARY KEY (pkgschema, pkgname)
 );
 
-CREATE FUNCTION sysibm.create_procedure(p_schema varchar, p_name varchar, p_text text, p_replace int) RETURNS void
+CREATE FUNCTION sysibm.create_procedure(p_schema varchar, p_name varchar, p_text text) RETURNS void
 LANGUAGE plpgsql AS $$
 BEGIN
-    IF p_replace = 1 THEN
-        DELETE FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name;
-    END IF;
     IF EXISTS (SELECT 1 FROM sysibm.sysroutines WHERE routineschema = p_schema AND routinename = p_name) THEN
         RAISE EXCEPTION USING ERRCODE = '42723', MESSAGE = format('procedure "%s.%s" already exists', p_schema, p_name);
     END IF;
