@@ -8,16 +8,36 @@ namespace JustGenerate.Forms
     /// </summary>
     public class frmServiceHost : Form
     {
+        private Button btClose;
+
         public frmServiceHost()
         {
-            Text = "WCF Host";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ClientSize = new Size(300, 100);
-            Button btClose = new Button { Text = "Close", Location = new Point(213, 65), DialogResult = DialogResult.Cancel };
-            Controls.Add(btClose);
-            CancelButton = btClose;
+            this.InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            this.btClose = new Button();
+            this.SuspendLayout();
+            // 
+            // btClose
+            // 
+            this.btClose.DialogResult = DialogResult.Cancel;
+            this.btClose.Location = new Point(213, 65);
+            this.btClose.Name = "btClose";
+            this.btClose.Text = "Close";
+            // 
+            // frmServiceHost
+            // 
+            this.CancelButton = this.btClose;
+            this.ClientSize = new Size(300, 100);
+            this.Controls.Add(this.btClose);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "frmServiceHost";
+            this.Text = "WCF Host";
+            this.ResumeLayout(false);
         }
     }
 }
