@@ -93,7 +93,8 @@ public class DB2JobsTests : GenerationJobs
             "FIRSTNAME, EMPNO, TIMESTAMP_ISO(CHANGED) as CHANGED", script);
         Assert.Contains("DB2Connection", Read("DataAccessLayer", "EMPLOYEEData.cs"));
         Assert.Contains("Imports IBM.Data.DB2", Read("DataAccessLayer", "EMPLOYEEData.vb"));
-        Assert.Contains("Class EMPLOYEE", Read("DataAccessLayer", "EMPLOYEE.vb"));
+        Assert.Contains("Public Property Workdept() As Integer?", Read("DataAccessLayer", "EMPLOYEE.vb"));
+        Assert.Contains("public decimal? Salary", Read("DataAccessLayer", "EMPLOYEE.cs"));
         Assert.Contains("EMPLOYEEManager", Read("BusinessLayer", "EMPLOYEEManager.cs"));
         Assert.Contains("connectionString=\"" + Db2 + "\" providerName=\"IBM.Data.DB2\"", Read("DataAccessLayer", "App.config"));
     }

@@ -73,6 +73,11 @@ public class SqlServerJobsTests : GenerationJobs
         Assert.Contains("WHERE [CustomerId] = @CustomerId", script);
         Assert.Contains("SqlConnection", Read("DataAccessLayer", "ClientData.cs"));
         Assert.Contains("Class Client", Read("DataAccessLayer", "Client.vb"));
+        var vbData = Read("DataAccessLayer", "ClientData.vb");
+        Assert.Matches(@"Public Class ClientData\r?\n\t\tImplements IDisposable", vbData);
+        Assert.Contains("IIf(client.Email is Nothing, CObj(DBNull.Value), CObj(client.Email))", vbData);
+        Assert.DoesNotContain("Implements IClientData", vbData);
+        Assert.DoesNotContain("ConnectionStrings(", vbData);
         Assert.Contains("ClientManager", Read("BusinessLayer", "ClientManager.cs"));
         Assert.Contains("connectionString=\"" + SqlServer + "\"", Read("DataAccessLayer", "App.config"));
     }
@@ -120,31 +125,37 @@ public class SqlServerJobsTests : GenerationJobs
             columns.SelectedIndex = 0;
             Assert.Equal("CustomerOrderGetBycustomerid", Ui.Get<TextBox>(form, "txtGetByName").Text);
             Ui.Click(form, "btAdd_Click");
-            Assert.Equal(new object[] { "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
+            Assert.Empty(Ui.Answering(() => tables.SelectedItem = "Customer"));
+            Ui.Get<RadioButton>(form, "rbUpdateBy").Checked = true;
+            columns.SetItemChecked(columns.Items.IndexOf("notes"), true);
+            columns.SelectedIndex = columns.Items.IndexOf("notes");
+            Ui.Click(form, "btAdd_Click");
+            Assert.Equal(new object[] { "CustomerModifyBynotes", "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
             methods = new Dictionary<string, List<CustomField>>(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
             Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(Path.Combine(output, "custom.xml"))));
             var picked = Ui.Get<ListBox>(form, "lbxCustomMethod");
-            picked.SelectedIndex = 0;
+            picked.SelectedIndex = 1;
             Ui.Click(form, "btRemove_Click");
-            Assert.Empty(picked.Items);
-            Assert.Empty(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
+            Assert.Equal(new object[] { "CustomerModifyBynotes" }, picked.Items.Cast<object>());
+            Assert.Single(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
         }
         using (var form = OpenWith("SQLSERVER"))
         {
             Assert.Single(Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(Path.Combine(output, "custom.xml"))));
-            Assert.Equal(new object[] { "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
+            Assert.Equal(new object[] { "CustomerModifyBynotes", "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
             var opened = Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods")["CustomerOrderGetBycustomerid"];
             Assert.Equal(methods["CustomerOrderGetBycustomerid"].Select(f => f.Name + f.DBDataType + f.length + f.SpName), opened.Select(f => f.Name + f.DBDataType + f.length + f.SpName));
         }
         // The project's Custom option sits behind the trial: this is what generation does with it on.
         var crud = new CRUDOptions { GetAll = true, Custom = true };
         var meta = new SqlMetaDataManager(Enums.DBVersion.SQLSERVER);
-        Assert.Equal(2, new StoredProcGenerator(Enums.DBVersion.SQLSERVER, new[] { "CustomerOrder" }, methods, crud, "dbo").Create());
+        Assert.Equal(4, new StoredProcGenerator(Enums.DBVersion.SQLSERVER, new[] { "Customer", "CustomerOrder" }, methods, crud, "dbo").Create());
         new DataAccessGenerator(Enums.DBVersion.SQLSERVER, "CustomerOrder", "CustomerOrder", "Shop", meta.GetFieldsFromTableStructure("CustomerOrder", Enums.DBVersion.SQLSERVER),
             new string[] { }, Enums.DotNetVersion.VERSION3_5, crud, false, false, methods, Enums.Language.CSharp, false, "dbo", false).Create();
         var script = Read("StoredProc", "GeneratedSP.sql");
         Assert.Contains("CREATE PROCEDURE dbo.CustomerOrderGetBycustomerid(@customerid int)", script);
         Assert.Contains("WHERE [customerid] = @customerid", script);
+        Assert.Contains("CREATE PROCEDURE dbo.CustomerModifyBynotes(@notes nvarchar(MAX)", script);
         Assert.Contains("CustomerOrderGetBycustomerid", Read("DataAccessLayer", "CustomerOrderData.cs"));
     }
 

@@ -144,7 +144,9 @@ namespace JustGenerate.Classes
                 }
                 else
                 {
-                    generatedCode.AppendFormat("\tPublic Class {0}Data Implements IDisposable", Helper.CapitaliseFirstChar(_objectName));
+                    generatedCode.AppendFormat("\tPublic Class {0}Data", Helper.CapitaliseFirstChar(_objectName));
+                    generatedCode.AppendLine();
+                    generatedCode.AppendLine("\t\tImplements IDisposable");
                 }
             }
             else
@@ -410,7 +412,7 @@ namespace JustGenerate.Classes
                 {
                     methodSignatures.Add(methodSig);
                 }
-                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Get" + Helper.CapitaliseFirstChar(_objectName) : "";
+                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Get" + Helper.CapitaliseFirstChar(_objectName) : "";
                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -441,7 +443,7 @@ namespace JustGenerate.Classes
                 {
                     methodSignatures.Add(methodSig);
                 }
-                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Get" + Helper.CapitaliseFirstChar(_objectName) : "";
+                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Get" + Helper.CapitaliseFirstChar(_objectName) : "";
                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -496,7 +498,7 @@ namespace JustGenerate.Classes
                                 {
                                     methodSignatures.Add(methodSig);
                                 }
-                                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data." + Helper.CapitaliseFirstChar(parentKVP.Key) : "";
+                                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data." + Helper.CapitaliseFirstChar(parentKVP.Key) : "";
                                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                                 if (_languageType == Enums.Language.CSharp)
                                 {
@@ -526,7 +528,7 @@ namespace JustGenerate.Classes
                                 {
                                     methodSignatures.Add(methodSig);
                                 }
-                                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data." + Helper.CapitaliseFirstChar(parentKVP.Key) : "";
+                                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data." + Helper.CapitaliseFirstChar(parentKVP.Key) : "";
                                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                                 if (_languageType == Enums.Language.CSharp)
                                 {
@@ -556,7 +558,7 @@ namespace JustGenerate.Classes
                                 {
                                     methodSignatures.Add(methodSig);
                                 }
-                                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data." + Helper.CapitaliseFirstChar(parentKVP.Key) : "";
+                                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data." + Helper.CapitaliseFirstChar(parentKVP.Key) : "";
                                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                                 if (_languageType == Enums.Language.CSharp)
                                 {
@@ -592,7 +594,7 @@ namespace JustGenerate.Classes
                 {
                     methodSignatures.Add(methodSig);
                 }
-                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Add" + Helper.CapitaliseFirstChar(_objectName) : "";
+                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Add" + Helper.CapitaliseFirstChar(_objectName) : "";
                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -622,7 +624,7 @@ namespace JustGenerate.Classes
                 {
                     methodSignatures.Add(methodSig);
                 }
-                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Modify" + Helper.CapitaliseFirstChar(_objectName) : "";
+                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Modify" + Helper.CapitaliseFirstChar(_objectName) : "";
                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -652,7 +654,7 @@ namespace JustGenerate.Classes
                 {
                     methodSignatures.Add(methodSig);
                 }
-                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Delete" + Helper.CapitaliseFirstChar(_objectName) : "";
+                signatureInterfaceImplementation = _languageType == Enums.Language.VisualBasic && _wcfLayer ? " Implements I" + Helper.CapitaliseFirstChar(_objectName) + "Data.Delete" + Helper.CapitaliseFirstChar(_objectName) : "";
                 generatedCode.AppendLine(declarationLinkName + methodSig + signatureInterfaceImplementation);
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -2531,7 +2533,7 @@ namespace JustGenerate.Classes
                 generatedCode.AppendLine();
                 if (!_useEntLib)
                 {
-                    generatedCode.AppendFormat("\t\t\tUsing con As {0} = New {0}(ConfigurationManager.ConnectionStrings(\"DbConnection\").ToString())", connectionClass);
+                    generatedCode.AppendFormat("\t\t\tUsing con As {0} = New {0}(Helper.ConnectionString)", connectionClass);
                 }
                 else
                 {
@@ -2622,7 +2624,7 @@ namespace JustGenerate.Classes
                 }
                 else
                 {
-                    return string.Format("IIf({0} is Nothing, (object){1}, (object){0})", Helper.SetFirstCharLowercase(objectField), Helper.GetSqlNullValue(sqlType, _dBVersion));
+                    return string.Format("IIf({0} is Nothing, CObj({1}), CObj({0}))", Helper.SetFirstCharLowercase(objectField), Helper.GetSqlNullValue(sqlType, _dBVersion));
                 }
             }
             else

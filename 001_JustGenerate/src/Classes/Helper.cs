@@ -320,7 +320,7 @@ namespace JustGenerate.Classes
                         result = "short?";
                         break;
                     case "integer":
-                        result = "int?";
+                        result = _language == Enums.Language.CSharp ? "int?" : "Integer?";
                         break;
                     case "bigint":
                         result = "long?";
@@ -330,11 +330,11 @@ namespace JustGenerate.Classes
                         break;
                     case "double":
                     case "float":
-                        result = "double";
+                        result = "double?";
                         break;
                     case "decimal":
                     case "numeric":
-                        result = "decimal";
+                        result = "decimal?";
                         break;
                     case "date":
                     case "timestamp":

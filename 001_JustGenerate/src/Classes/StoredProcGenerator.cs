@@ -422,17 +422,18 @@ namespace JustGenerate.Classes
                 DBNAME = item.DbName;
                 TABLENAME = item.TableName;
                 spName = item.SpName;
+                string length = _dbVersion == Enums.DBVersion.SQLSERVER && item.length == "-1" ? "MAX" : item.length;
                 if (item.IsCustom)
                 {
                     if (item.MethodFamily == Enums.MethodType.DELETE || item.MethodFamily == Enums.MethodType.SELECT)
                     {
                         // A length is added unless the type is "integer", in any letter case; a
-                        // null DBDataType throws here when a length is set.
-                        argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(item.length) && item.DBDataType.ToLower() != "integer" ? "(" + item.length + ")" : ""));
+                        // null DBDataType throws here when a length is set. SQL Server's -1 is MAX.
+                        argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
                     }
                 }
                 if (item.MethodFamily == Enums.MethodType.UPDATE)
-                    argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(item.length) && item.DBDataType.ToLower() != "integer" ? "(" + item.length + ")" : ""));
+                    argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
 
                 // Primary-key fields go into the WHERE and SET lists only when they are nullable.
                 // Non-custom fields add to the SET list but never to the WHERE clause.
