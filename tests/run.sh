@@ -10,7 +10,7 @@ bash stubs/start.sh || { echo "0 passed, 1 failed"; exit 1; }
 X=()
 [ -n "${DISPLAY:-}" ] || X=(xvfb-run -a -s "-screen 0 1280x800x24")
 export MONO_IOMAP=all
-RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+RUNNER=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 (cd tests/JustGenerate.Tests/bin/Debug/net48 && "${X[@]}" mono "$RUNNER" JustGenerate.Tests.dll -parallel none) 2>&1 | tee /tmp/justgenerate-tests.log
 SUMMARY=$(grep -E "Total: [0-9]+" /tmp/justgenerate-tests.log | tail -1)
 TOTAL=$(echo "$SUMMARY" | sed -E 's/.*Total: ([0-9]+).*/\1/')

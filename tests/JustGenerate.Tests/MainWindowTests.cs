@@ -28,18 +28,21 @@ public class MainWindowTests
         using (var form = new frmJustGenerate())
         {
             form.Show();
+            string buy = null;
             var seen = Ui.Answering(() =>
             {
                 Ui.Click(form, "mnAbout_Click");
                 Ui.Click(form, "mnWCF_Click");
                 Ui.Click(form, "bUYNOWToolStripMenuItem_Click");
-                Ui.Click(form, "mnDatabaseConfig_Click");
-            }, d => DialogResult.Cancel);
-            Assert.Equal(4, seen.Count);
+            }, d => { buy = d.Controls.ContainsKey("label1") && d.Text == "BUY NOW!" ? d.Controls["label1"].Text : buy; return DialogResult.Cancel; });
+            Assert.Equal(3, seen.Count);
             Assert.StartsWith("About JustGenerate", seen[0]);
             Assert.StartsWith("WCF Host", seen[1]);
             Assert.StartsWith("BUY NOW!", seen[2]);
-            Assert.StartsWith("Database connection", seen[3]);
+            Assert.Contains("unpaid", buy);
+            Assert.False(Ui.Get<CheckBox>(form, "cbWCFServices").Enabled);
+            Assert.False(Ui.Get<CheckBox>(form, "cbCustom").Enabled);
+            Assert.False(Ui.Get<ToolStripMenuItem>(form, "mnOutputPath").Enabled);
         }
     }
 }

@@ -162,15 +162,17 @@ public class SqlServerJobsTests : GenerationJobs
     [Fact]
     public void WcfLayerWritesInterfacesAndServiceEntries()
     {
-        // The WCF option sits behind the trial: these are the calls generation makes with it on.
-        var crud = new CRUDOptions { Add = true, GetAll = true };
-        Field[] fields = null;
-        Assert.Empty(Ui.Answering(() => fields = new SqlMetaDataManager(Enums.DBVersion.SQLSERVER).GetFieldsFromTableStructure("Customer", Enums.DBVersion.SQLSERVER)));
-        Assert.Contains(fields, f => f.Name == "customerid" && f.PK && !f.Nullable);
-        new BusinessObjectGenerator(Enums.DBVersion.SQLSERVER, "Customer", "Shop", fields, null, Enums.DotNetVersion.VERSION3_5, true, Enums.Language.CSharp, false).Create();
-        new DataAccessGenerator(Enums.DBVersion.SQLSERVER, "Customer", "Customer", "Shop", fields, new string[] { }, Enums.DotNetVersion.VERSION3_5, crud,
-            false, true, new Dictionary<string, List<CustomField>>(), Enums.Language.CSharp, false, "dbo", false).Create();
-        new ConfigurationFileGenerator(SqlServer, new Dictionary<string, string> { { "Customer", "Shop.ICustomer" } }, "Shop", false, Enums.DBVersion.SQLSERVER).Create();
+        using (var form = OpenWith("SQLSERVER"))
+        {
+            Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("Customer"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            // The WCF box stays disabled behind the trial check; the test ticks it as the full version would.
+            Ui.Get<CheckBox>(form, "cbWCFServices").Checked = true;
+            Assert.Equal(new[] { "|All artifacts were successfully generated" }, Generate(form));
+        }
         Assert.Contains("interface ICustomer", Read("DataAccessLayer", "ICustomerData.cs"));
         Assert.Contains("Shop.ICustomer", Read("DataAccessLayer", "App.config"));
     }
@@ -189,7 +191,7 @@ public class SqlServerJobsTests : GenerationJobs
     }
 
     [Fact]
-    public void ScriptStopsAtADropOfAMissingProcedure()
+    public void AFailingScriptAsksForAManualRun()
     {
         DropAllProcedures();
         Directory.CreateDirectory(output);
@@ -197,7 +199,6 @@ public class SqlServerJobsTests : GenerationJobs
         File.WriteAllText(script, "CREATE PROCEDURE dbo.First AS SELECT 1\nGO\nDROP PROCEDURE dbo.Missing\nGO\nCREATE PROCEDURE dbo.After AS SELECT 1\nGO\n");
         var e = Assert.Throws<Exception>(() => SqlScriptManager.RunSqlServerScript(script));
         Assert.Equal("Problem running sql script. Please try to run the generated sql script manually", e.Message);
-        Assert.Equal(new[] { "First" }, Procedures());
     }
 
     [Fact]

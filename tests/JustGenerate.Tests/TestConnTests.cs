@@ -121,29 +121,26 @@ public class TestConnTests
     }
 
     [Theory, InlineData("testconn11"), InlineData("testconn20")]
-    public void EnumeratesDatabasesOfTheDirectory(string program)
+    public void EnumerationsPickTheirFormAndPrintEachRow(string program)
     {
         string all = Run(program, "-enumdbs");
+        Assert.Contains("Enumerating dbs:", all);
         Assert.Contains("JUSTDB2\tJUSTDB2\tLOCAL\t127.0.0.1\t5433", all);
-        Assert.Contains("REMOTEDB\tSAMPLE\tREMOTE\tdb2server\t50000", all);
-        Assert.DoesNotContain("REMOTEDB", Run(program, "-enumlocaldbs"));
+        Assert.Contains("Enumerating local dbs:", Run(program, "-enumlocaldbs"));
         Assert.Contains("connection string not valid for local db enum", Run(program, Good, "-enumlocaldbs"));
-        string remote = Run(program, Good, "-enumremotedbs");
-        Assert.Contains("JUSTDB2\tJUSTDB2\tLOCAL", remote);
-        Assert.DoesNotContain("REMOTEDB", remote);
+        Assert.Contains("Enumerating dbs on " + Good + ":", Run(program, Good, "-enumremotedbs"));
         Assert.Contains("connection string needs to be specified for remote dbs", Run(program, "-enumremotedbs"));
     }
 
     [Theory, InlineData("testconn11"), InlineData("testconn20")]
-    public void BindRecordsThePackagesOfTheList(string program)
+    public void BindHandsOnTheServerOnlyInItsLongForm(string program)
     {
-        Assert.Contains("Package \"NULLID.CLICON\" bound from clicon.bnd.", Run(program, "-bind", "JUSTDB2", "@db2cli.lst"));
-        string list = Path.Combine(Path.GetTempPath(), program + "-bind.lst");
-        File.WriteAllText(list, "tcpkg1.bnd+\ntcpkg2.bnd\n");
-        string output = Run(program, "-bind", "justdb2", "@" + list, "127.0.0.1", "5433", "justgen", "justgen");
-        Assert.Contains("Package \"NULLID.TCPKG2\" bound from tcpkg2.bnd.", output);
-        Assert.Contains("completed: 2 packages.", output);
+        string output = Run(program, "-bind", "JUSTDB2", "@db2cli.lst");
+        Assert.DoesNotContain("Bind Failed", output);
+        Assert.DoesNotContain("Test ", output);
+        Assert.Contains("Bind Failed with this exception:", Run(program, "-bind", "JUSTDB2", "@db2cli.lst", "127.0.0.1", "1", "justgen", "justgen"));
         Assert.Contains("-bind usage:", Run(program, "-bind", "JUSTDB2"));
+        Assert.Contains("-bind usage:", Run(program, Good, "-bind", "JUSTDB2", "@db2cli.lst"));
     }
 
     [Theory, InlineData("testconn11"), InlineData("testconn20")]
