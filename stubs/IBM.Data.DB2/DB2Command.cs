@@ -30,12 +30,6 @@ namespace IBM.Data.DB2
         public override UpdateRowSource UpdatedRowSource { get; set; }
         protected override DbTransaction DbTransaction { get; set; }
 
-        public new DB2Connection Connection
-        {
-            get { return connection; }
-            set { connection = value; }
-        }
-
         protected override DbConnection DbConnection
         {
             get { return connection; }

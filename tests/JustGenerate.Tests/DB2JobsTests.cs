@@ -63,7 +63,7 @@ public class DB2JobsTests : GenerationJobs
             var tables = Ui.Get<ListBox>(form, "lbxTables");
             Assert.Equal(new object[] { "DEPARTMENT", "EMPLOYEE" }, tables.Items.Cast<object>());
             Assert.Empty(Ui.Answering(() => tables.SelectedItem = "EMPLOYEE"));
-            Assert.Equal(new object[] { "changed", "empno", "firstname", "hiredate", "lastname", "salary", "starttime", "workdept" },
+            Assert.Equal(new object[] { "bonus", "changed", "empno", "firstname", "hiredate", "lastname", "salary", "starttime", "workdept" },
                 Ui.Get<CheckedListBox>(form, "cbxColumns").Items.Cast<object>());
         }
     }
@@ -88,13 +88,14 @@ public class DB2JobsTests : GenerationJobs
         var script = Read("StoredProc", "GeneratedSP.sql");
         Assert.StartsWith("--#Set Terminator @", script);
         Assert.Contains("CREATE PROCEDURE JUSTDB2.EMPLOYEEInsert(IN p_WORKDEPT INTEGER,IN p_STARTTIME TIME,", script);
-        Assert.Contains("INOUT p_EMPNO INTEGER,IN p_CHANGED TIMESTAMP)", script);
+        Assert.Contains("INOUT p_EMPNO INTEGER,IN p_CHANGED TIMESTAMP,IN p_BONUS DOUBLE)", script);
         Assert.Contains("SELECT WORKDEPT, TIMESTAMP_ISO(STARTTIME) as STARTTIME, SALARY, LASTNAME, TIMESTAMP_ISO(HIREDATE) as HIREDATE, " +
             "FIRSTNAME, EMPNO, TIMESTAMP_ISO(CHANGED) as CHANGED", script);
         Assert.Contains("DB2Connection", Read("DataAccessLayer", "EMPLOYEEData.cs"));
         Assert.Contains("Imports IBM.Data.DB2", Read("DataAccessLayer", "EMPLOYEEData.vb"));
         Assert.Contains("Public Property Workdept() As Integer?", Read("DataAccessLayer", "EMPLOYEE.vb"));
         Assert.Contains("public decimal? Salary", Read("DataAccessLayer", "EMPLOYEE.cs"));
+        Assert.Contains("public double? Bonus", Read("DataAccessLayer", "EMPLOYEE.cs"));
         Assert.Contains("EMPLOYEEManager", Read("BusinessLayer", "EMPLOYEEManager.cs"));
         Assert.Contains("connectionString=\"" + Db2 + "\" providerName=\"IBM.Data.DB2\"", Read("DataAccessLayer", "App.config"));
     }

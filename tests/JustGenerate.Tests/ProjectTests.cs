@@ -21,8 +21,12 @@ public class ProjectTests
             Ui.Get<ComboBox>(form, "cmbDotNetVersion").SelectedItem = "3.5";
             Ui.Get<TextBox>(form, "txtNamespace").Text = "Shop";
             Ui.Get<CheckBox>(form, "cbGetAll").Checked = false;
-            Ui.Call(form, "LoadTableObjectMapping", (object)new[] { "ORDERS", "CUSTOMER" });
-            Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping.ElementAt(1).ObjectName = "Client";
+            Ui.Click(form, "btRefresh_Click");
+            Ui.Click(form, "btRefresh_Click");
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("EMPLOYEE"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping.Single(r => r.Visible).ObjectName = "Staff";
             var seen = Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(path));
             Assert.Single(seen);
             Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
@@ -30,6 +34,19 @@ public class ProjectTests
         using (var form = new frmJustGenerate())
         {
             form.Show();
+            Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").SelectedItem = "SQLSERVER";
+            Ui.Click(form, "btRefresh_Click");
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("Customer"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            var rows = Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping;
+            string title = form.Text;
+            // A cancelled Open shows nothing but its own dialog and leaves the form as it was.
+            Assert.Single(Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), dialog => DialogResult.Cancel));
+            Assert.Equal(title, form.Text);
+            Assert.Equal(2, rows.Count());
+            Assert.Equal(new object[] { "CustomerOrder" }, list.Items.Cast<object>());
+
             var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(path));
             Assert.Single(seen);
             Assert.EndsWith(" - " + Path.GetFileName(path), form.Text);
@@ -37,9 +54,9 @@ public class ProjectTests
             Assert.Equal("DB2", Ui.Get<ToolStripComboBox>(form, "cmbDBVersion").Text);
             Assert.Equal("3.5", Ui.Get<ComboBox>(form, "cmbDotNetVersion").Text);
             Assert.False(Ui.Get<CheckBox>(form, "cbGetAll").Checked);
-            var rows = Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping;
-            Assert.Equal(new[] { "ORDERS:ORDERS", "CUSTOMER:Client" }, rows.Select(r => r.DBTableName + ":" + r.ObjectName));
-            Assert.Equal(2, Ui.Get<DataGridView>(form, "dgObjectsToGen").Rows.Count);
+            Assert.Equal(new[] { "EMPLOYEE:Staff" }, rows.Select(r => r.DBTableName + ":" + r.ObjectName));
+            Assert.Single(Ui.Get<DataGridView>(form, "dgObjectsToGen").Rows);
+            Assert.Empty(list.Items);
 
             Ui.Click(form, "mnCloseProject_Click");
             Assert.Equal("JustGenerate - C#/VB Code Generator for .NET ", form.Text);

@@ -72,7 +72,7 @@ public class SqlServerJobsTests : GenerationJobs
         Assert.Contains("SET @CustomerId = SCOPE_IDENTITY();", script);
         Assert.Contains("WHERE [CustomerId] = @CustomerId", script);
         Assert.Contains("SqlConnection", Read("DataAccessLayer", "ClientData.cs"));
-        Assert.Contains("Class Client", Read("DataAccessLayer", "Client.vb"));
+        Assert.Contains("Public Property Photo() As Byte()", Read("DataAccessLayer", "Client.vb"));
         var vbData = Read("DataAccessLayer", "ClientData.vb");
         Assert.Matches(@"Public Class ClientData\r?\n\t\tImplements IDisposable", vbData);
         Assert.Contains("IIf(client.Email is Nothing, CObj(DBNull.Value), CObj(client.Email))", vbData);
@@ -131,6 +131,17 @@ public class SqlServerJobsTests : GenerationJobs
             columns.SelectedIndex = columns.Items.IndexOf("notes");
             Ui.Click(form, "btAdd_Click");
             Assert.Equal(new object[] { "CustomerModifyBynotes", "CustomerOrderGetBycustomerid" }, Ui.Get<ListBox>(form, "lbxCustomMethod").Items.Cast<object>());
+            Assert.Empty(Ui.Answering(() => Ui.Click(form, "btRefresh_Click")));
+            var list = Ui.Get<CheckedListBox>(form, "lbxTable");
+            list.SetItemChecked(list.Items.IndexOf("CustomerOrder"), true);
+            Ui.Click(form, "btSelectInto_Click");
+            // The Custom box stays disabled behind the trial check; the test ticks it as the full version would.
+            Ui.Get<CheckBox>(form, "cbCustom").Checked = true;
+            foreach (var csharp in new[] { true, false })
+            {
+                Ui.Get<RadioButton>(form, csharp ? "rbCSharp" : "rbVB").Checked = true;
+                Assert.Equal(new[] { "|All artifacts were successfully generated" }, Generate(form));
+            }
             methods = new Dictionary<string, List<CustomField>>(Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods"));
             Assert.Single(Ui.Answering(() => Ui.Click(form, "mnSaveProject_Click"), Ui.FileName(Path.Combine(output, "custom.xml"))));
             var picked = Ui.Get<ListBox>(form, "lbxCustomMethod");
@@ -146,17 +157,12 @@ public class SqlServerJobsTests : GenerationJobs
             var opened = Ui.Get<Dictionary<string, List<CustomField>>>(form, "customMethods")["CustomerOrderGetBycustomerid"];
             Assert.Equal(methods["CustomerOrderGetBycustomerid"].Select(f => f.Name + f.DBDataType + f.length + f.SpName), opened.Select(f => f.Name + f.DBDataType + f.length + f.SpName));
         }
-        // The project's Custom option sits behind the trial: this is what generation does with it on.
-        var crud = new CRUDOptions { GetAll = true, Custom = true };
-        var meta = new SqlMetaDataManager(Enums.DBVersion.SQLSERVER);
-        Assert.Equal(4, new StoredProcGenerator(Enums.DBVersion.SQLSERVER, new[] { "Customer", "CustomerOrder" }, methods, crud, "dbo").Create());
-        new DataAccessGenerator(Enums.DBVersion.SQLSERVER, "CustomerOrder", "CustomerOrder", "Shop", meta.GetFieldsFromTableStructure("CustomerOrder", Enums.DBVersion.SQLSERVER),
-            new string[] { }, Enums.DotNetVersion.VERSION3_5, crud, false, false, methods, Enums.Language.CSharp, false, "dbo", false).Create();
         var script = Read("StoredProc", "GeneratedSP.sql");
         Assert.Contains("CREATE PROCEDURE dbo.CustomerOrderGetBycustomerid(@customerid int)", script);
         Assert.Contains("WHERE [customerid] = @customerid", script);
-        Assert.Contains("CREATE PROCEDURE dbo.CustomerModifyBynotes(@notes nvarchar(MAX)", script);
+        Assert.Contains("CREATE PROCEDURE dbo.CustomerModifyBynotes(@photo varbinary(MAX),@notes nvarchar(MAX),", script);
         Assert.Contains("CustomerOrderGetBycustomerid", Read("DataAccessLayer", "CustomerOrderData.cs"));
+        Assert.Matches(@"Function CustomerOrderGetBycustomerid\(ByVal customerid as Integer\?\) As List\(Of CustomerOrder\)\r?\n", Read("DataAccessLayer", "CustomerOrderData.vb"));
     }
 
     [Fact]

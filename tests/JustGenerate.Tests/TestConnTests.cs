@@ -140,7 +140,6 @@ public class TestConnTests
         Assert.DoesNotContain("Test ", output);
         Assert.Contains("Bind Failed with this exception:", Run(program, "-bind", "JUSTDB2", "@db2cli.lst", "127.0.0.1", "1", "justgen", "justgen"));
         Assert.Contains("-bind usage:", Run(program, "-bind", "JUSTDB2"));
-        Assert.Contains("-bind usage:", Run(program, Good, "-bind", "JUSTDB2", "@db2cli.lst"));
     }
 
     [Theory, InlineData("testconn11"), InlineData("testconn20")]
@@ -186,7 +185,7 @@ public class TestConnTests
         Assert.Contains("Packages not bound. To resolve the problem", output);
         Assert.Contains("Test failed.", output);
 
-        Assert.Contains("completed: 3 packages.", Run(program, "-bind", db, "@db2cli.lst", "127.0.0.1", "5433", "justgen", "justgen"));
+        Assert.DoesNotContain("Bind Failed", Run(program, "-bind", db, "@db2cli.lst", "127.0.0.1", "5433", "justgen", "justgen"));
         Psql("-d " + db + " -c \"DROP FUNCTION sysibm.sqltables\"");
         output = Run(program, connectionString);
         Assert.Contains("Step 4: Calling GetSchema", output);

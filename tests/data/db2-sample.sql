@@ -1,4 +1,4 @@
--- DB2-style sample database for the IBM.Data.DB2 stand-in: schema JUSTDB2, two tables with identity keys, DATE, TIME and TIMESTAMP columns.
+-- DB2-style sample database for the IBM.Data.DB2 stand-in: schema JUSTDB2, two tables with identity keys, DATE, TIME, TIMESTAMP and DOUBLE columns.
 DROP SCHEMA IF EXISTS justdb2 CASCADE;
 CREATE SCHEMA justdb2;
 
@@ -17,7 +17,8 @@ CREATE TABLE justdb2.employee (
     hiredate   DATE,
     starttime  TIME,
     salary     DECIMAL(9, 2),
-    changed    TIMESTAMP
+    changed    TIMESTAMP,
+    bonus      DOUBLE PRECISION
 );
 
 INSERT INTO justdb2.department (deptname, location, created) VALUES

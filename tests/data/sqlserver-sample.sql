@@ -1,5 +1,5 @@
 -- SQL Server-style sample database for the SQL Server stand-in (PostgreSQL DDL, schema dbo): two tables with identity keys,
--- a foreign key, nullable and non-null columns shown as int, bigint, smallint, bit, varchar, nvarchar(max), datetime and decimal.
+-- a foreign key, nullable and non-null columns shown as int, bigint, smallint, bit, varchar, nvarchar(max), datetime, decimal and varbinary.
 DROP TABLE IF EXISTS dbo."CustomerOrder", dbo."Customer";
 
 CREATE TABLE dbo."Customer" (
@@ -8,7 +8,8 @@ CREATE TABLE dbo."Customer" (
     "Email"      varchar(100),
     "Notes"      text,
     "IsActive"   boolean NOT NULL DEFAULT true,
-    "CreatedOn"  timestamp NOT NULL
+    "CreatedOn"  timestamp NOT NULL,
+    "Photo"      bytea
 );
 
 CREATE TABLE dbo."CustomerOrder" (

@@ -304,7 +304,7 @@ namespace JustGenerate.Classes
                     case "binary{1}":
                     case "binary":
                     case "rowversion":
-                        result = "Byte[]";
+                        result = _language == Enums.Language.CSharp ? "Byte[]" : "Byte()";
                         break;
                     default:
                         result = "??UNKNOWN??";
@@ -361,7 +361,7 @@ namespace JustGenerate.Classes
                     case "varbinary":
                     case "longvarbinary":
                     case "blob":
-                        result = "byte[]";
+                        result = _language == Enums.Language.CSharp ? "byte[]" : "Byte()";
                         break;
                     case "xml":
                         result = "string";

@@ -428,7 +428,7 @@ namespace JustGenerate.Classes
                     if (item.MethodFamily == Enums.MethodType.DELETE || item.MethodFamily == Enums.MethodType.SELECT)
                     {
                         // A length is added unless the type is "integer", in any letter case; a
-                        // null DBDataType throws here when a length is set. SQL Server's -1 is MAX.
+                        // null DBDataType throws here when a length is set.
                         argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
                     }
                 }

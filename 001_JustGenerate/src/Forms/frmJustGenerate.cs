@@ -1127,9 +1127,9 @@ namespace JustGenerate.Forms
         }
 
         /// <summary>
-        /// Project rows are added, visible and selected, to the rows already in the table, and
-        /// method names are appended to the list. customMethods and crudOption are replaced by the
-        /// project's values.
+        /// Once a project file has been read, the form is reset as New project does and the
+        /// project's rows are added, visible and selected. customMethods and crudOption are replaced
+        /// by the project's values. A cancelled dialog leaves the form as it was.
         /// </summary>
         private void mnOpenProject_Click(object sender, EventArgs e)
         {
@@ -1141,6 +1141,12 @@ namespace JustGenerate.Forms
             try
             {
                 ProjectSettings settings = pm.Open();
+                if (settings == null)
+                {
+                    this.Cursor = Cursors.Default;
+                    return;
+                }
+                DefaultProjectSettings();
                 cbUseTransactions.Checked = settings.adoTransaction;
                 cbWCFServices.Checked = settings.wcfLayer;
                 cbGenerateBusinessLayer.Checked = settings.businessLayer;
@@ -1205,7 +1211,7 @@ namespace JustGenerate.Forms
         }
 
         /// <summary>
-        /// Saves every mapping row, hidden ones included, with its Selected flag. Unlike
+        /// Saves the mapping rows the grid shows, with their Selected flag. Unlike
         /// generation, an empty object name is saved as is.
         /// </summary>
         private void mnSaveProject_Click(object sender, EventArgs e)
@@ -1222,7 +1228,8 @@ namespace JustGenerate.Forms
             List<GenerationItem> list = new List<GenerationItem>();
             foreach (GenerationItemData.TableObjectMappingRow tableObjectMappingRow in GenerationItemDataSet.TableObjectMapping)
             {
-                list.Add(new GenerationItem(tableObjectMappingRow.DBTableName, tableObjectMappingRow.ObjectName, tableObjectMappingRow.Selected));
+                if (tableObjectMappingRow.Visible)
+                    list.Add(new GenerationItem(tableObjectMappingRow.DBTableName, tableObjectMappingRow.ObjectName, tableObjectMappingRow.Selected));
             }
             _dotNetVersion = cmbDotNetVersion.Text == "2.0" ? Enums.DotNetVersion.VERSION2 : Enums.DotNetVersion.VERSION3_5;
             ProjectManager pm = new ProjectManager(_dbVersion);
