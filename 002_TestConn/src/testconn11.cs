@@ -34,8 +34,8 @@ namespace TestConn
         }
 
         /// <summary>
-        /// One shared instance per known server type. GetServerInfo returns these instances
-        /// themselves, not copies, so any change it makes is seen by every later caller.
+        /// One shared instance per known server type. GetServerInfo returns copies of these
+        /// instances, so a change it makes is seen only by that caller.
         /// </summary>
         static ServerInfo os390 = new ServerInfo("DB2", "OS/390", "ddcsmvs.lst",
                                                  "SYSIBM.systables");
@@ -54,15 +54,15 @@ namespace TestConn
         static ServerInfo u2_ud   = new ServerInfo("UNIDATA", "UNIDATA", "", 
                                                  "SQLTables");
         /// <summary>
-        /// Fallback for any server type not matched below. Its empty type strings are overwritten
-        /// with the provider's value on each fallback lookup.
+        /// Fallback for any server type not matched below. Each fallback lookup copies it and sets
+        /// the copy's empty type strings to the provider's value.
         /// </summary>
         static ServerInfo luw   = new ServerInfo("", "", "db2cli.lst", 
                                                  "SYSIBM.SYSTABLES");
 
         /// <summary>
-        /// Maps the provider's ServerType string to one of the shared instances and stores the
-        /// server version on it. A null type throws a NullReferenceException in the Substring
+        /// Maps the provider's ServerType string to a copy of one of the shared instances and stores
+        /// the server version on it. A null type throws a NullReferenceException in the Substring
         /// check.
         /// </summary>
         internal static ServerInfo GetServerInfo(String serverTypeReportedByProviderVal,
@@ -100,15 +100,14 @@ namespace TestConn
             }
             else
             {
-                // The shared luw instance itself is changed here, so the reported type stays on it
-                // until the next fallback lookup.
-                theServerInfo = luw;
+                // A copy of the shared luw instance takes the reported type.
+                theServerInfo = (ServerInfo)luw.MemberwiseClone();
                 theServerInfo.serverTypeReportedByProvider = 
                         serverTypeReportedByProviderVal;
                 theServerInfo.serverType = serverTypeReportedByProviderVal;
             }
-            // This writes to a shared instance, so the last connection's version is what every
-            // holder of that instance sees.
+            // Each caller gets its own copy, so a later lookup does not change an earlier one.
+            theServerInfo = (ServerInfo)theServerInfo.MemberwiseClone();
             theServerInfo.serverVersion = serverVersionVal;
 
             return theServerInfo;
@@ -169,10 +168,10 @@ namespace TestConn
             }
             catch (Exception e)
             {
-                // An exception while parsing still falls through to RunSteps below, because only a
-                // nonzero return value jumps to done.
+                // An exception while parsing fails the run without running the steps.
                 Console.WriteLine(e.Message);
                 retVal =  -1;
+                goto done;
             }
 
             // With -nocatch, exceptions from the steps escape Main, so the runtime shows the full
@@ -446,8 +445,8 @@ namespace TestConn
                 if (currArg.Equals("-maxstep"))
                 {
                     String maxStepString = args[++i];
-                    // int.Parse throws on text that is not a number. Main catches that and still
-                    // runs the steps with no limit.
+                    // int.Parse throws on text that is not a number. Main catches that and fails
+                    // the run.
                     maxStep = int.Parse(maxStepString);
                     Console.WriteLine("max step " + maxStep);
                     continue;

@@ -3,8 +3,8 @@ using System;
 namespace TestConn
 {
 	/// <summary>
-	/// Maps the server type string reported by the provider to one of a fixed set of shared
-	/// instances, each carrying the server kind, bind list file and catalog table to query.
+	/// Maps the server type string reported by the provider to a copy of one of a fixed set of
+	/// shared instances, each carrying the server kind, bind list file and catalog table to query.
 	/// </summary>
 	internal class ServerInfo
 	{
@@ -70,16 +70,16 @@ namespace TestConn
 			}
 			else
 			{
-				// Any unmatched type falls back to the shared luw entry, and its type fields are
-				// overwritten with the reported value. A later lookup of another unmatched type
-				// replaces them for all holders.
-				serverInfo							= luw;
+				// Any unmatched type falls back to a copy of the luw entry, with the reported value
+				// as its type.
+				serverInfo							= (ServerInfo)luw.MemberwiseClone();
 				serverInfo.serverTypeReportedByProvider	= serverTypeReportedByProviderVal;
 				serverInfo.serverType					= serverTypeReportedByProviderVal;
 			}
 
-			// This writes into a shared static instance, so every caller that got the same kind of
-			// server sees the version of the most recent lookup.
+			// Each caller gets its own copy, so a later lookup does not change the version of an
+			// earlier one.
+			serverInfo					= (ServerInfo)serverInfo.MemberwiseClone();
 			serverInfo.serverVersion	= serverVersionVal;
 
 			return serverInfo;

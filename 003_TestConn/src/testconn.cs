@@ -54,6 +54,7 @@ namespace TestConn
          {
             Console.WriteLine(e.Message);
             rc = -1; 
+            goto EXIT;
          }
          
          if (bNocatch) rc = RunSteps();
@@ -439,7 +440,7 @@ namespace TestConn
          try
          {
              DbProviderFactory f = DbProviderFactories.GetFactory("IBM.Data.Informix");
-             if (f is IBM.Data.DB2.DB2Factory)
+             if (f is IBM.Data.Informix.IfxFactory)
                  Console.WriteLine("\tFactory for invairant name IBM.Data.Informix verified");
              else Console.WriteLine("\tERROR - Factory lookup failed"); 
          }

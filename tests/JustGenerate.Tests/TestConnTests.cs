@@ -81,6 +81,9 @@ public class TestConnTests
         Assert.Contains("Step 2: Connecting", output);
         Assert.DoesNotContain("Step 3", output);
         Assert.Contains("Test passed.", output);
+        output = Run(program, Good, "-maxstep", "x");
+        Assert.DoesNotContain("Step 1", output);
+        Assert.Contains("Test failed.", output);
     }
 
     [Theory, InlineData("testconn11"), InlineData("testconn20")]
@@ -89,6 +92,9 @@ public class TestConnTests
         string output = Run(program, "-specific", "8.1.2", Good);
         Assert.Contains("'IBM.Data.DB2.8.1.2, Version=8.1.2.", output);
         Assert.DoesNotContain("Step 2", output);
+        Assert.Contains("Test failed.", output);
+        output = Run(program, Good, "-specific");
+        Assert.DoesNotContain("Step 1", output);
         Assert.Contains("Test failed.", output);
     }
 
