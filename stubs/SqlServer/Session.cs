@@ -170,6 +170,7 @@ sealed class Session(Stream stream)
     private static readonly Regex Drop = new(@"\ADROP\s+PROC(EDURE)?\s+(?<name>[^\s;]+)[\s;]*\z", RegexOptions.IgnoreCase | RegexOptions.Singleline);
     private static readonly Regex Create = new(@"\ACREATE\s+PROC(EDURE)?\s+(?<name>(\[[^\]]+\]|[\w#$@]+)(\.(\[[^\]]+\]|[\w#$@]+))?)", RegexOptions.IgnoreCase);
     private static readonly Regex InformationSchema = new(@"('([^']|'')*')|(""[^""]*"")|\bINFORMATION_SCHEMA\s*\.", RegexOptions.IgnoreCase);
+    private static readonly Regex ColumnsManaged = new(@"\AEXEC\s+sys\.sp_columns_managed\s+(?<arguments>.*)\z", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
     /// <summary>
     /// Runs one batch and writes its results. Procedure DDL is recorded in the catalog instead of
@@ -227,7 +228,8 @@ sealed class Session(Stream stream)
     }
 
     private static string Translate(string sql) =>
-        InformationSchema.Replace(sql, m => m.Value.StartsWith('\'') || m.Value.StartsWith('"') ? m.Value : "sqlserver.");
+        ColumnsManaged.Replace(InformationSchema.Replace(sql, m => m.Value.StartsWith('\'') || m.Value.StartsWith('"') ? m.Value : "sqlserver."),
+            "SELECT * FROM sqlserver.sp_columns_managed(${arguments})");
 
     /// <summary>Splits "[dbo].[name]", "dbo.name" or "name" into schema (dbo by default) and name.</summary>
     private static (string Schema, string Name) SplitName(string name)

@@ -36,7 +36,7 @@ CREATE VIEW sqlserver.tables AS
 
 -- Lengths in characters; -1 for the unbounded types, as SQL Server reports for (MAX).
 CREATE VIEW sqlserver.columns AS
-    SELECT current_database()::varchar AS table_catalog, r.relname::varchar AS table_name,
+    SELECT current_database()::varchar AS table_catalog, r.nspname::varchar AS table_schema, r.relname::varchar AS table_name,
         a.attname::varchar AS column_name,
         (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::varchar AS is_nullable,
         sqlserver.type_name(a.atttypid) AS data_type,
@@ -65,8 +65,32 @@ CREATE VIEW sqlserver.sysobjects AS
     UNION ALL
     SELECT name, 'P' FROM sqlserver.procedures;
 
+-- A name as QUOTENAME writes it, [schema].[name], or a bare name on the search path.
 CREATE FUNCTION sqlserver.object_id(object_name varchar) RETURNS int LANGUAGE sql STABLE AS $$
-    SELECT coalesce(to_regclass(quote_ident(object_name)), to_regclass(object_name))::oid::int
+    SELECT (CASE WHEN object_name ~ '^\[.*\]\.\[.*\]$'
+        THEN to_regclass(format('%I.%I', replace(substring(object_name from '^\[(.*?)\]\.\['), ']]', ']'),
+            replace(substring(object_name from '\]\.\[(.*)\]$'), ']]', ']')))
+        ELSE coalesce(to_regclass(quote_ident(object_name)), to_regclass(object_name)) END)::oid::int
+$$;
+
+CREATE FUNCTION sqlserver.quotename(name varchar) RETURNS varchar LANGUAGE sql IMMUTABLE AS $$
+    SELECT ('[' || replace(name, ']', ']]') || ']')::varchar
+$$;
+
+-- T-SQL joins strings with +.
+CREATE FUNCTION sqlserver.concat_strings(a varchar, b varchar) RETURNS varchar LANGUAGE sql IMMUTABLE AS $$
+    SELECT (a || b)::varchar
+$$;
+CREATE OPERATOR sqlserver.+ (LEFTARG = varchar, RIGHTARG = varchar, FUNCTION = sqlserver.concat_strings);
+
+-- GetSchema("Columns"): SqlClient sends EXEC sys.sp_columns_managed @Catalog, @Owner, @Table, @Column, 0, and the
+-- listener selects from this function; a null restriction matches every row.
+CREATE FUNCTION sqlserver.sp_columns_managed(varchar, varchar, varchar, varchar, int)
+    RETURNS TABLE ("TABLE_CATALOG" varchar, "TABLE_SCHEMA" varchar, "TABLE_NAME" varchar, "COLUMN_NAME" varchar)
+    LANGUAGE sql STABLE AS $$
+    SELECT c.table_catalog, c.table_schema, c.table_name, c.column_name FROM sqlserver.columns c
+    WHERE ($1 IS NULL OR c.table_catalog = $1) AND ($2 IS NULL OR c.table_schema = $2)
+        AND ($3 IS NULL OR c.table_name = $3) AND ($4 IS NULL OR c.column_name = $4)
 $$;
 
 -- Only the IsIdentity property: 1 for identity and serial columns, else 0; NULL for an unknown column.

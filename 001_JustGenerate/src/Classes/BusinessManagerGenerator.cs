@@ -367,7 +367,7 @@ namespace JustGenerate.Classes
                     // the parameter and the argument always match. Inside this branch the key name
                     // is never null.
                     if (_languageType == Enums.Language.CSharp)
-                        generatedCode.AppendFormat("\t\tpublic {0} Get{0}({2} {1})", Helper.CapitaliseFirstChar(_objectName), Helper.SetFirstCharLowercase(GetPKFromFields() != null ? GetPKFromFields().ToLower() : GetPKFromFields()), Helper.SetFirstCharLowercase(GetPKDataType()));
+                        generatedCode.AppendFormat("\t\tpublic {0} Get{0}({2} {1})", Helper.CapitaliseFirstChar(_objectName), Helper.SetFirstCharLowercase(GetPKFromFields() != null ? GetPKFromFields().ToLower() : GetPKFromFields()), GetPKDataType());
                     else
                         generatedCode.AppendFormat("\t\tPublic Function Get{0}(ByVal {1} As {2}) As {0}", Helper.CapitaliseFirstChar(_objectName), Helper.SetFirstCharLowercase(GetPKFromFields() != null ? GetPKFromFields().ToLower() : GetPKFromFields()), Helper.SetFirstCharLowercase(GetPKDataType()));
                     
@@ -514,7 +514,7 @@ namespace JustGenerate.Classes
                     // the name as {2}, while the VB form takes the name as {1} and the type as
                     // {2}.
                     if (_languageType == Enums.Language.CSharp)
-                        generatedCode.AppendFormat("\t\tpublic bool Delete{0}({1} {2})", Helper.CapitaliseFirstChar(_objectName), Helper.SetFirstCharLowercase(GetPKDataType()), Helper.SetFirstCharLowercase(GetPKFromFields() != null ? GetPKFromFields().ToLower() : GetPKFromFields()));
+                        generatedCode.AppendFormat("\t\tpublic bool Delete{0}({1} {2})", Helper.CapitaliseFirstChar(_objectName), GetPKDataType(), Helper.SetFirstCharLowercase(GetPKFromFields() != null ? GetPKFromFields().ToLower() : GetPKFromFields()));
                     else
                         generatedCode.AppendFormat("\t\tPublic Function Delete{0}(ByVal {1} As {2}) As Boolean", Helper.CapitaliseFirstChar(_objectName), Helper.SetFirstCharLowercase(GetPKFromFields() != null ? GetPKFromFields().ToLower() : GetPKFromFields()), Helper.SetFirstCharLowercase(GetPKDataType()));
 

@@ -57,14 +57,13 @@ namespace JustGenerate.Classes
             // connectionStrings empty.
             if (_dbVersion == JustGenerate.Constants.Enums.DBVersion.SQLSERVER)
             {
-                // The connection string is inserted as is, without XML escaping. A quote or
-                // ampersand in it would break the file.
-                generatedCode.AppendFormat("\t\t<add name=\"DbConnectionString\" connectionString=\"{0}\" providerName=\"System.Data.SqlClient\"/>", connection);
+                // The connection string is XML-escaped, so a quote or ampersand in it stays text.
+                generatedCode.AppendFormat("\t\t<add name=\"DbConnectionString\" connectionString=\"{0}\" providerName=\"System.Data.SqlClient\"/>", System.Security.SecurityElement.Escape(connection));
 
             }
             if (_dbVersion == JustGenerate.Constants.Enums.DBVersion.DB2)
             {
-                generatedCode.AppendFormat("\t\t<add name=\"DbConnectionString\" connectionString=\"{0}\" providerName=\"IBM.Data.DB2\"/>", connection);
+                generatedCode.AppendFormat("\t\t<add name=\"DbConnectionString\" connectionString=\"{0}\" providerName=\"IBM.Data.DB2\"/>", System.Security.SecurityElement.Escape(connection));
 
             }
             // AppendFormat adds no newline, so this ends the add element's line before the closing

@@ -126,21 +126,21 @@ namespace JustGenerate.Classes
                         using (SqlConnection myConnection = new SqlConnection(Settings.Default.SqlServerConnection))
                         {
                             myConnection.Open();
-                            // A column in several constraints yields several rows; the desc
-                            // ordering and distinct do not merge them, so CreateSPStructure keeps
-                            // only the first row per column name.
+                            // A column in several constraints yields several rows; the distinct
+                            // does not merge them, so CreateSPStructure keeps only the first row
+                            // per column name, and the ordering puts a PRIMARY KEY row first.
                             SqlCommand myCommand = new SqlCommand(
                                 "SELECT distinct cols.COLUMN_NAME as COLNAME, " +
                                     "cols.DATA_TYPE, cols.CHARACTER_MAXIMUM_LENGTH, " +
                                     "tabConst.CONSTRAINT_TYPE as COLUMN_KEY, " +
-                                    "COLUMNPROPERTY( OBJECT_ID(cols.TABLE_NAME),cols.COLUMN_NAME,'IsIdentity') as IsIdentity " +
+                                    "COLUMNPROPERTY( OBJECT_ID(QUOTENAME(cols.TABLE_SCHEMA) + '.' + QUOTENAME(cols.TABLE_NAME)),cols.COLUMN_NAME,'IsIdentity') as IsIdentity " +
                                 "FROM INFORMATION_SCHEMA.COLUMNS cols " +
                                     "left join INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE colUsage on cols.COLUMN_NAME = colUsage.COLUMN_NAME " +
                                     "and colUsage.TABLE_NAME = @tableName and colUsage.TABLE_CATALOG = @catalog " +
                                     "left join INFORMATION_SCHEMA.TABLE_CONSTRAINTS tabConst on tabConst.CONSTRAINT_NAME = colUsage.CONSTRAINT_NAME " +
                                     "and tabConst.TABLE_NAME = @tableName and tabConst.TABLE_CATALOG = @catalog " +
                                  "WHERE cols.TABLE_NAME = @tableName and cols.TABLE_CATALOG = @catalog " +
-                                 "order by COLNAME desc",
+                                 "order by COLNAME desc, COLUMN_KEY desc",
                                 myConnection);
                             myCommand.Parameters.AddWithValue("@tableName", tableName);
                             // The catalog filter keeps same-named tables in other databases out of
@@ -173,7 +173,7 @@ namespace JustGenerate.Classes
                                     "left join syscat.TABCONST tabConst on tabConst.CONSTNAME = colUsage.CONSTNAME " +
                                     "and tabConst.TABNAME = ? " +
                                  "WHERE cols.TABNAME = ? " +
-                                 "order by COLNAME desc",
+                                 "order by COLNAME desc, COLUMN_KEY desc",
                                 myConnection);
                             myCommand.Parameters.Add(new DB2Parameter("usageTableName", tableName));
                             myCommand.Parameters.Add(new DB2Parameter("constTableName", tableName));
@@ -226,7 +226,7 @@ namespace JustGenerate.Classes
                                                         "and tabConst.TABLE_NAME = @tableName " +
                                                         "and tabConst.TABLE_CATALOG = @catalog " +
                                                  "WHERE cols.TABLE_NAME = @tableName and cols.TABLE_CATALOG = @catalog " +
-                                                 "order by COLNAME desc",
+                                                 "order by COLNAME desc, COLUMN_KEY desc",
                                                  myConnection);
                             myCommand.Parameters.AddWithValue("@tableName", tableName);
                             myCommand.Parameters.AddWithValue("@catalog", myConnection.Database);
@@ -256,7 +256,7 @@ namespace JustGenerate.Classes
                                                  "left join syscat.TABCONST tabConst on tabConst.CONSTNAME = colUsage.CONSTNAME " +
                                                  "and tabConst.TABNAME = ? " +
                                           "WHERE cols.TABNAME = ? " +
-                                          "order by COLNAME desc",
+                                          "order by COLNAME desc, COLUMN_KEY desc",
                                           myConnection);
                             myCommand.Parameters.Add(new DB2Parameter("usageTableName", tableName));
                             myCommand.Parameters.Add(new DB2Parameter("constTableName", tableName));

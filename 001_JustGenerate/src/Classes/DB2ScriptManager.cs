@@ -51,6 +51,10 @@ namespace JustGenerate.Classes
                                     throw db2Ex;
                                 }
                             }
+                            finally
+                            {
+                                comm.Dispose();
+                            }
                         }
                     }
                 }

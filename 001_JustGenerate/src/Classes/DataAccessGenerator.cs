@@ -2493,10 +2493,11 @@ namespace JustGenerate.Classes
                 }
                 generatedCode.AppendLine("\t\t\t\t\tif (reader != null)");
                 generatedCode.AppendLine("\t\t\t\t\t{");
-                generatedCode.AppendFormat("\t\t\t\t\t\t{0} = new {1}();", collectionName, objectName);
-                generatedCode.AppendLine();
                 generatedCode.AppendLine("\t\t\t\t\t\twhile(reader.Read())");
                 generatedCode.AppendLine("\t\t\t\t\t\t{");
+                // Made only for a row read, so an id with no row gives null.
+                generatedCode.AppendFormat("\t\t\t\t\t\t\t{0} = new {1}();", collectionName, objectName);
+                generatedCode.AppendLine();
                 GenerateDataReaderCode(generatedCode, collectionName);
                 generatedCode.AppendLine("\t\t\t\t\t\t}");
                 generatedCode.AppendLine("\t\t\t\t\t}");
@@ -2578,9 +2579,9 @@ namespace JustGenerate.Classes
                     generatedCode.AppendLine();
                 }
                 generatedCode.AppendLine("\t\t\t\t\tIf (reader IsNot Nothing) Then");
-                generatedCode.AppendFormat("\t\t\t\t\t\t{0} = New {1}()", collectionName, objectName);
-                generatedCode.AppendLine();
                 generatedCode.AppendLine("\t\t\t\t\t\tWhile(reader.Read())");
+                generatedCode.AppendFormat("\t\t\t\t\t\t\t{0} = New {1}()", collectionName, objectName);
+                generatedCode.AppendLine();
                 GenerateDataReaderCode(generatedCode, collectionName);
                 generatedCode.AppendLine("\t\t\t\t\t\tEnd While");
                 generatedCode.AppendLine("\t\t\t\t\tEnd If");
@@ -2767,7 +2768,7 @@ namespace JustGenerate.Classes
                     return "New Nullable(Of TimeSpan)(Nothing)";
                 }
             }
-            else if (readerGetterType == "GetFloat")
+            else if (readerGetterType == "GetFloat" || readerGetterType == "GetDB2Real")
             {
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -2789,7 +2790,7 @@ namespace JustGenerate.Classes
                     return "New Nullable(Of Decimal)(Nothing)";
                 }
             }
-            else if (readerGetterType == "GetDouble")
+            else if (readerGetterType == "GetDouble" || readerGetterType == "GetDB2Double")
             {
                 if (_languageType == Enums.Language.CSharp)
                 {
@@ -2809,6 +2810,28 @@ namespace JustGenerate.Classes
                 else
                 {
                     return "New Nullable(Of Boolean)(Nothing)";
+                }
+            }
+            else if (readerGetterType == "GetByte")
+            {
+                if (_languageType == Enums.Language.CSharp)
+                {
+                    return "new Nullable<byte>()";
+                }
+                else
+                {
+                    return "New Nullable(Of Byte)(Nothing)";
+                }
+            }
+            else if (readerGetterType == "GetGuid")
+            {
+                if (_languageType == Enums.Language.CSharp)
+                {
+                    return "new Nullable<Guid>()";
+                }
+                else
+                {
+                    return "New Nullable(Of Guid)(Nothing)";
                 }
             }
             else // should be string
@@ -2832,7 +2855,7 @@ namespace JustGenerate.Classes
                 switch (fieldDataType.ToLower())
                 {
                     case "real":
-                        returnGetMethod = "GetSqlSingle";
+                        returnGetMethod = "GetFloat";
                         break;
                     case "tinyint unsigned":
                         returnGetMethod = "GetByte";
@@ -2896,7 +2919,7 @@ namespace JustGenerate.Classes
                         break;
                     case "varbinary":
                     case "varbinary(1)":
-                    case "binary{1}":
+                    case "binary(1)":
                     case "binary":
                     case "rowversion":
                         returnGetMethod = "GetSqlBytes";
@@ -3007,7 +3030,7 @@ namespace JustGenerate.Classes
                 {
                     case "varbinary":
                     case "varbinary(1)":
-                    case "binary{1}":
+                    case "binary(1)":
                     case "binary":
                     case "rowversion":
                         returnGetMethod = ".Value";

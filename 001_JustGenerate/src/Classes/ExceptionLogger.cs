@@ -72,8 +72,10 @@ namespace JustGenerate.Classes
                 try
                 {
                     if (logFileStream != null)
-                        logFileStream.Write(Encoding.UTF8.GetBytes(ee.ToString()),
-                        0, ee.ToString().Length);
+                    {
+                        var errorBytes = Encoding.UTF8.GetBytes(ee.ToString());
+                        logFileStream.Write(errorBytes, 0, errorBytes.Length);
+                    }
                 }
                 catch
                 {

@@ -222,7 +222,7 @@ namespace JustGenerate.Classes
                         result = "decimal?";
                         break;
                     case "uniqueidentifier":
-                        result = "Guid";
+                        result = "Guid?";
                         break;
                     // Many of these names are not SQL Server types. They only match if the caller
                     // passes that exact text.
@@ -280,10 +280,10 @@ namespace JustGenerate.Classes
                         result = "double?";
                         break;
                     case "real":
-                        result = "single?";
+                        result = _language == Enums.Language.CSharp ? "float?" : "Single?";
                         break;
                     case "blob":
-                        result = "variant";
+                        result = _language == Enums.Language.CSharp ? "Byte[]" : "Byte()";
                         break;
                     case "time":
                     case "datetime":
@@ -301,7 +301,7 @@ namespace JustGenerate.Classes
                         break;
                     case "varbinary":
                     case "varbinary(1)":
-                    case "binary{1}":
+                    case "binary(1)":
                     case "binary":
                     case "rowversion":
                         result = _language == Enums.Language.CSharp ? "Byte[]" : "Byte()";
@@ -466,7 +466,11 @@ namespace JustGenerate.Classes
                         result = "Float";
                         break;
                     case "blob":
-                        result = "Blob";
+                        result = "VarBinary";
+                        break;
+                    case "timestamp":
+                    case "rowversion":
+                        result = "Timestamp";
                         break;
                     // time and date both map to DateTime, not to the narrower SqlDbType members.
                     case "time":

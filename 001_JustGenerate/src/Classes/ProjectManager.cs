@@ -173,6 +173,7 @@ namespace JustGenerate.Classes
                     catch (Exception)
                     {
                         MessageBox.Show("Problem saving project");
+                        currentProjectName = null;
                     }
                     finally
                     {
@@ -187,7 +188,7 @@ namespace JustGenerate.Classes
                 }
             }
 
-            // This is null when the dialog is cancelled or no file name is given.
+            // This is null when the dialog is cancelled, no file name is given or saving failed.
             return currentProjectName;
         }
 
@@ -213,14 +214,16 @@ namespace JustGenerate.Classes
                     xmlProject = XmlReader.Create(ofd.FileName);
                     XmlValidatingReader xmlReaderVal = new XmlValidatingReader(xmlProject);
                     XmlSchemaCollection xmlSchema = new XmlSchemaCollection();
-                    xmlSchema.Add("http://www.w3.org/2001/XMLSchema", 
-                        @"C:\Program Files\Just Generate\ProjectSettings.xsd");
+                    // The schema is installed beside the program and describes elements in no
+                    // namespace, as Save writes them.
+                    xmlSchema.Add(null, 
+                        Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProjectSettings.xsd"));
                     xmlReaderVal.Schemas.Add(xmlSchema);
                     xmlReaderVal.ValidationEventHandler += 
                         new ValidationEventHandler(xmlReaderVal_ValidationEventHandler);
 
                     XmlDocument xmlDoc = new XmlDocument();
-                    xmlDoc.Load(xmlProject);
+                    xmlDoc.Load(xmlReaderVal);
 
                     projectSettings = new ProjectSettings();
                     // Enum.Parse throws for a name that is not a DBVersion member. The catch below
@@ -344,11 +347,13 @@ namespace JustGenerate.Classes
                     projectSettings.CurrentProject = 
                         xmlDoc.DocumentElement["description"].Attributes["name"].Value;
                    
-                    // Verify receives a copy of the item array, so the items it filters out do not
-                    // change projectSettings.objectsToGen. The custom method dictionary is the
-                    // same instance stored in projectSettings.
+                    // Verify removes missing tables from projectSettings.objectsToGen and their
+                    // methods from the custom method dictionary, the same instance stored in
+                    // projectSettings.
+                    GenerationItem[] verifiedItems = projectSettings.objectsToGen;
                     string warnings = 
-                        Verify(xmlDoc, customMedthods, genItems.ToArray());
+                        Verify(xmlDoc, customMedthods, ref verifiedItems);
+                    projectSettings.objectsToGen = verifiedItems;
                     if (!String.IsNullOrEmpty(warnings))
                     {
                         MessageBox.Show("Changes made to the Database produced the following:\n" 
@@ -357,10 +362,10 @@ namespace JustGenerate.Classes
                 }
                 catch (Exception)
                 {
-                    // The error is shown and a new exception is thrown, so callers must catch it.
-                    // A null result therefore only means the dialog was cancelled.
+                    // The error is shown and rethrown, so callers must catch it. A null result
+                    // therefore only means the dialog was cancelled.
                     MessageBox.Show("Problem opening project");
-                    throw new Exception();
+                    throw;
                 }
                 finally
                 {
@@ -391,7 +396,7 @@ namespace JustGenerate.Classes
         /// Only SQL Server projects are checked against the database.
         /// </summary>
         public string Verify(XmlDocument justProjectDoc,
-            Dictionary<string, List<CustomField>> customMethods, GenerationItem[] itemsToGenerate)
+            Dictionary<string, List<CustomField>> customMethods, ref GenerationItem[] itemsToGenerate)
         {
             StringBuilder sb = new StringBuilder();
              string dbVersion =  justProjectDoc.DocumentElement["dbVersion"].Attributes["name"].Value;
@@ -421,9 +426,11 @@ namespace JustGenerate.Classes
                                     // in the TABLE_NAME column. A filtered count of zero means the
                                     // table is not present in the database.
                                     DataTable tables = connection.GetSchema("Tables");
+                                    // The table's own columns, one row each, named in COLUMN_NAME.
+                                    DataTable columns = connection.GetSchema("Columns", new string[] { null, null, tableName });
 
                                     DataView tableView = new DataView(tables);
-                                    tableView.RowFilter = string.Format("TABLE_NAME='{0}'", tableName);
+                                    tableView.RowFilter = string.Format("TABLE_NAME='{0}'", tableName.Replace("'", "''"));
 
                                     if (tableView.Count == 0)
                                     {
@@ -432,10 +439,10 @@ namespace JustGenerate.Classes
                                             + tableName + " from items to generate");
                                         List<GenerationItem> items = new List<GenerationItem>();
                                         // Keeps every item except the missing table. The new array
-                                        // replaces only this method's local parameter.
+                                        // replaces the caller's.
                                         for (int i = 0; i < itemsToGenerate.Length; i++)
                                         {
-                                            if (itemsToGenerate[i].Item != (object)tableName)
+                                            if (!tableName.Equals(itemsToGenerate[i].Item))
                                             {
                                                 items.Add(itemsToGenerate[i]);
                                             }
@@ -444,16 +451,19 @@ namespace JustGenerate.Classes
                                     }
                                     XmlNode customNode = justProjectDoc.DocumentElement["CustomMethods"];
                                     foreach (XmlNode methodNode in customNode.ChildNodes)
+                                    foreach (XmlNode fieldNode in methodNode.ChildNodes)
                                     {
-                                        string fieldName = methodNode.Attributes["fieldName"].Value;
-                                        string fieldTableName = methodNode.Attributes["tableName"].Value;
+                                        string fieldName = fieldNode.Attributes["fieldName"].Value;
+                                        string fieldTableName = fieldNode.Attributes["tableName"].Value;
                                         string sbTest = string.Format("Missing or renamed column {0} in table {1}",
                                             fieldName, fieldTableName);
-                                        if (tables != null)
+                                        if (columns != null)
                                         {
-                                            if (tables.TableName == fieldTableName)
+                                            if (tableName == fieldTableName)
                                             {
-                                                if (!(tables.Columns.Contains(fieldName)))
+                                                DataView columnView = new DataView(columns);
+                                                columnView.RowFilter = string.Format("COLUMN_NAME='{0}'", fieldName.Replace("'", "''"));
+                                                if (columnView.Count == 0)
                                                 {
                                                     // The sb text is searched so that each missing
                                                     // column is reported only once, even when several
@@ -462,16 +472,20 @@ namespace JustGenerate.Classes
                                                     {
                                                         sb.AppendFormat(sbTest
                                                             + ". REMEDY : Removed custom method {0}",
-                                                            customNode.Attributes["name"].Value);
+                                                            methodNode.Attributes["name"].Value);
                                                         sb.AppendLine();
-                                                        customMethods.Remove(tableName);
+                                                        customMethods.Remove(methodNode.Attributes["name"].Value);
                                                     }
                                                 }
                                             }
                                         }
                                     }
                                 }
-                                catch { }
+                                catch (Exception ex)
+                                {
+                                    MessageBox.Show(ex.Message);
+                                    ExceptionLogger.LogException(ex);
+                                }
                             }
                         }
                     }

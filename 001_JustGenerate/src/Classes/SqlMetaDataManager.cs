@@ -118,9 +118,10 @@ namespace JustGenerate.Classes
                             // Joins each column to its constraints on this table. A column in
                             // several constraints yields several rows, which CreateSPStructure
                             // removes by name. IsIdentity is 1 for identity columns. Rows are in
-                            // descending column name order.
+                            // descending column name order, and a column's PRIMARY KEY row comes
+                            // before its FOREIGN KEY and CHECK rows.
                             SqlCommand sqlCommand = new SqlCommand(
-                                                                @"SELECT distinct cols.COLUMN_NAME as COLNAME, cols.DATA_TYPE, cols.CHARACTER_MAXIMUM_LENGTH, tabConst.CONSTRAINT_TYPE as COLUMN_KEY, COLUMNPROPERTY( OBJECT_ID(cols.TABLE_NAME),cols.COLUMN_NAME,'IsIdentity') as IsIdentity FROM INFORMATION_SCHEMA.COLUMNS cols left join INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE colUsage on cols.COLUMN_NAME = colUsage.COLUMN_NAME and colUsage.TABLE_NAME = @tableName and colUsage.TABLE_CATALOG = @catalog left join INFORMATION_SCHEMA.TABLE_CONSTRAINTS tabConst on tabConst.CONSTRAINT_NAME = colUsage.CONSTRAINT_NAME and tabConst.TABLE_NAME = @tableName and tabConst.TABLE_CATALOG = @catalog WHERE cols.TABLE_NAME = @tableName and cols.TABLE_CATALOG = @catalog order by COLNAME desc", conn);
+                                                                @"SELECT distinct cols.COLUMN_NAME as COLNAME, cols.DATA_TYPE, cols.CHARACTER_MAXIMUM_LENGTH, tabConst.CONSTRAINT_TYPE as COLUMN_KEY, COLUMNPROPERTY( OBJECT_ID(QUOTENAME(cols.TABLE_SCHEMA) + '.' + QUOTENAME(cols.TABLE_NAME)),cols.COLUMN_NAME,'IsIdentity') as IsIdentity FROM INFORMATION_SCHEMA.COLUMNS cols left join INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE colUsage on cols.COLUMN_NAME = colUsage.COLUMN_NAME and colUsage.TABLE_NAME = @tableName and colUsage.TABLE_CATALOG = @catalog left join INFORMATION_SCHEMA.TABLE_CONSTRAINTS tabConst on tabConst.CONSTRAINT_NAME = colUsage.CONSTRAINT_NAME and tabConst.TABLE_NAME = @tableName and tabConst.TABLE_CATALOG = @catalog WHERE cols.TABLE_NAME = @tableName and cols.TABLE_CATALOG = @catalog order by COLNAME desc, COLUMN_KEY desc", conn);
                             // A null table name is sent as DBNull, so no columns match.
                             sqlCommand.Parameters.AddWithValue("@tableName", (object)tableName ?? DBNull.Value);
                             sqlCommand.Parameters.AddWithValue("@catalog", conn.Database);
@@ -164,7 +165,7 @@ namespace JustGenerate.Classes
                         {
                             conn.Open();
                             SqlCommand sqlCommand = new SqlCommand(
-                                @"SELECT distinct cols.COLUMN_NAME as COLNAME, cols.DATA_TYPE as DATA_TYPE, cols.CHARACTER_MAXIMUM_LENGTH as CHARACTER_MAXIMUM_LENGTH,cols.IS_NULLABLE IS_NULLABLE, tabConst.CONSTRAINT_TYPE as COLUMN_KEY FROM INFORMATION_SCHEMA.COLUMNS cols left join INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE colUsage on cols.COLUMN_NAME = colUsage.COLUMN_NAME and colUsage.TABLE_NAME = @tableName and colUsage.TABLE_CATALOG = @catalog left join INFORMATION_SCHEMA.TABLE_CONSTRAINTS tabConst on tabConst.CONSTRAINT_NAME = colUsage.CONSTRAINT_NAME and tabConst.TABLE_NAME = @tableName and tabConst.TABLE_CATALOG = @catalog WHERE cols.TABLE_NAME = @tableName and cols.TABLE_CATALOG = @catalog order by COLNAME desc", conn);
+                                @"SELECT distinct cols.COLUMN_NAME as COLNAME, cols.DATA_TYPE as DATA_TYPE, cols.CHARACTER_MAXIMUM_LENGTH as CHARACTER_MAXIMUM_LENGTH,cols.IS_NULLABLE IS_NULLABLE, tabConst.CONSTRAINT_TYPE as COLUMN_KEY FROM INFORMATION_SCHEMA.COLUMNS cols left join INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE colUsage on cols.COLUMN_NAME = colUsage.COLUMN_NAME and colUsage.TABLE_NAME = @tableName and colUsage.TABLE_CATALOG = @catalog left join INFORMATION_SCHEMA.TABLE_CONSTRAINTS tabConst on tabConst.CONSTRAINT_NAME = colUsage.CONSTRAINT_NAME and tabConst.TABLE_NAME = @tableName and tabConst.TABLE_CATALOG = @catalog WHERE cols.TABLE_NAME = @tableName and cols.TABLE_CATALOG = @catalog order by COLNAME desc, COLUMN_KEY desc", conn);
                             sqlCommand.Parameters.AddWithValue("@tableName", (object)tableName ?? DBNull.Value);
                             sqlCommand.Parameters.AddWithValue("@catalog", conn.Database);
 
@@ -183,7 +184,9 @@ namespace JustGenerate.Classes
                 MessageBox.Show(ex.Message);
                 ExceptionLogger.LogException(ex);
             }
-            return result.ToArray();
+            // After an error, which was shown and logged, or for any version but SQLSERVER the
+            // result is null.
+            return result != null ? result.ToArray() : null;
         }
 
         /// <summary>
@@ -220,8 +223,7 @@ namespace JustGenerate.Classes
                                  ((!reader.IsDBNull(2) && reader.GetInt32(2) <= this.SQL_SERVER_MAX_DATATYPE_LENGTH) ? (reader.GetInt32(2)).ToString() : null),
                                  (reader.GetString(3) == "YES"));
                         // PK and FK come only from the first row kept for the column. A column in
-                        // both a primary and a foreign key gets whichever constraint row came
-                        // first.
+                        // both a primary and a foreign key gets its PRIMARY KEY row first.
                         if (!reader.IsDBNull(4))
                         {
                             string columnKey = reader.GetString(4);
@@ -296,8 +298,8 @@ namespace JustGenerate.Classes
                         cName = reader.GetString(0);
                     }
 
-                    // A column's first row decides its handling. If a later row carried the
-                    // PRIMARY KEY constraint, the column is not treated as a key.
+                    // A column's first row decides its handling; a PRIMARY KEY row is read before
+                    // the column's FOREIGN KEY and CHECK rows.
                     if (!cNames.Contains(cName))
                     {
                         //has there been a casting or datetime normalisation for DB2 projects?

@@ -59,7 +59,8 @@ namespace JustGenerate.Classes
 
         /// <summary>
         /// Returns the number of procedures generated. Metadata for every table is read before any
-        /// script is written, so a failure in one table's metadata stops the whole run.
+        /// script is written, so a failure in one table's metadata stops the whole run. A failure
+        /// while the scripts are built or written is shown, logged and thrown to the caller.
         /// </summary>
         public int Create()
         {
@@ -82,8 +83,7 @@ namespace JustGenerate.Classes
         /// <summary>
         /// Runs each file named in generatedScriptInfo.txt, one name per line, against the server.
         /// It depends on GenerateSP having written that list first; a missing list ends up in the
-        /// catch block. Any version other than SQL Server or DB2 reads no lines, so the loop never
-        /// ends.
+        /// catch block. Any version other than SQL Server or DB2 reads the lines and runs none.
         /// </summary>
         public void UpdateServer()
         {
@@ -94,11 +94,12 @@ namespace JustGenerate.Classes
                     
                     while (!reader.EndOfStream)
                     {
+                        string script = Properties.Settings.Default.GenerationWritePath + @"\StoredProc\" + reader.ReadLine();
                         if (_dbVersion == JustGenerate.Constants.Enums.DBVersion.SQLSERVER)
-                            SqlScriptManager.RunSqlServerScript(Properties.Settings.Default.GenerationWritePath + @"\StoredProc\" + reader.ReadLine());
+                            SqlScriptManager.RunSqlServerScript(script);
                         else if (_dbVersion == JustGenerate.Constants.Enums.DBVersion.DB2)
                         {
-                            DB2ScriptManager.RunDB2ServerScript(Properties.Settings.Default.GenerationWritePath + @"\StoredProc\" + reader.ReadLine());
+                            DB2ScriptManager.RunDB2ServerScript(script);
                         }
                     }
                     FireStatusMessage("Sql Server database updated");
@@ -344,12 +345,14 @@ namespace JustGenerate.Classes
             catch (Exception ex)
             {
                 MessageBox.Show("Problem generating Stored Procedures");
+                // Dispose flushes and closes a writer still open and does nothing to a closed one.
                 if (sw != null)
                 {
-                    sw.Flush();
-                    sw.Close();
+                    sw.Dispose();
                 }
                 ExceptionLogger.LogException(ex);
+                // Create's caller reports the failure instead of a count of written procedures.
+                throw;
             }
         }
 

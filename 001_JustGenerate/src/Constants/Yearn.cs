@@ -117,15 +117,13 @@ namespace JustGenerate.Constants
                             break;
                         case "varbinary":
                         case "varbinary(1)":
-                        // Written with braces, so it matches only the literal text "binary{1}" and
-                        // not "binary(1)".
-                        case "binary{1}":
+                        case "binary(1)":
                         case "binary":
                         case "rowversion":
                             returnType = "Byte[]";
                             break;
                         case "blob":
-                            returnType = "variant";
+                            returnType = "Byte[]";
                             break;
                         // Unsigned int and bigint map to double here, while
                         // GetSqlDbTypeFromSqlType gives Int and BigInt for them, so the two
@@ -190,9 +188,6 @@ namespace JustGenerate.Constants
                             break;
                         case "varbinary":
                         case "binary":
-                        // This maps "binary(1)" with parentheses, whereas ResolveDbVersionDataType
-                        // matches "binary{1}", so a column reported as "binary(1)" resolves here
-                        // but not there.
                         case "binary(1)":
                         case "varbinary(1)":
                             returnSqlType = "VarBinary";
@@ -256,13 +251,12 @@ namespace JustGenerate.Constants
                             returnSqlType = "Float";
                             break;
                         case "blob":
-                            // "Blob" is not among the SqlDbType members, so code generated with it
-                            // will not compile against SqlDbType.
-                            returnSqlType = "Blob";
+                            returnSqlType = "VarBinary";
                             break;
-                        // timestamp and rowversion are missing from this list, so those columns
-                        // get the unknown marker here even though ResolveDbVersionDataType maps
-                        // them.
+                        case "timestamp":
+                        case "rowversion":
+                            returnSqlType = "Timestamp";
+                            break;
                         case "datetime":
                         case "date":
                         case "time":

@@ -205,6 +205,9 @@ namespace JustGenerate.Forms
 
         private void btGenerate_Click(object sender, EventArgs e)
         {
+            // A generation still running keeps its settings; the click is ignored.
+            if (this.backgroundWorker1.IsBusy)
+                return;
             // Commits a pending cell edit so that a just-typed object name or a ticked Generate
             // box is in the table before rows are counted.
             dgObjectsToGen.EndEdit();
@@ -275,8 +278,6 @@ namespace JustGenerate.Forms
                         if (tableObjectMappingRow.Selected && tableObjectMappingRow.Visible)
                             itemsToGen.Add(new GenerationItem(tableObjectMappingRow.DBTableName, (!string.IsNullOrEmpty(tableObjectMappingRow.ObjectName) ? tableObjectMappingRow.ObjectName : tableObjectMappingRow.DBTableName), tableObjectMappingRow.Selected));
                     }
-                    // RunWorkerAsync throws InvalidOperationException if the worker is still
-                    // running a previous generation.
                     this.backgroundWorker1.RunWorkerAsync();
                 }
                 else
@@ -574,7 +575,7 @@ namespace JustGenerate.Forms
         {
             // Cleared first so the completion handler never shows a summary from an earlier run.
             // If DoWork throws outside its own catches, the exception goes to e.Error in
-            // RunWorkerCompleted and the summary stays empty, so no message box appears.
+            // RunWorkerCompleted, which shows it, and the summary stays empty.
             generationSummary = "";
             generationSummary = DoWork();
         }
@@ -617,8 +618,10 @@ namespace JustGenerate.Forms
                 }
             }
 
-            // SQL Server always uses dbo; the schema box applies only to DB2.
-            var schema = txtSchema.Text;
+            // SQL Server always uses dbo; the schema box applies only to DB2. The box is read on
+            // the UI thread.
+            var schema = "";
+            ctx.Send(delegate { schema = txtSchema.Text; }, null);
             if (_dbVersion == Enums.DBVersion.SQLSERVER)
             {
                 schema = "dbo";
@@ -903,6 +906,14 @@ namespace JustGenerate.Forms
                 this.btView.Visible = true;
                 btUpdateDB.Visible = true;
             }, null);
+            // An exception that escaped DoWork's own catches is shown and logged, and the
+            // progress bar DoWork would have hidden goes away.
+            if (e.Error != null)
+            {
+                this.progressBar1.Visible = false;
+                MessageBox.Show(e.Error.Message);
+                ExceptionLogger.LogException(e.Error);
+            }
             if (!string.IsNullOrEmpty(generationSummary))
             {
                 MessageBox.Show(generationSummary);
@@ -980,6 +991,9 @@ namespace JustGenerate.Forms
                     metaData = new SqlMetaDataManager(_dbVersion);
                 }
                 Field[] fields = metaData.GetFieldsFromTableStructure(itemToCheck, _dbVersion);
+                // Null after a metadata error, which the manager has already shown.
+                if (fields == null)
+                    return;
                 foreach (Field field in fields)
                 {
                     this.cbxColumns.Items.Add(field.Name);
@@ -1017,12 +1031,12 @@ namespace JustGenerate.Forms
 
                         foreach (CustomField field in fieldList)
                         {
-                            if (this.cbxColumns.SelectedItem != null &&
-                                field.Name == this.cbxColumns.SelectedItem.ToString())
-                                field.IsCustom = true;
+                            // IsCustom follows the column's check box, so an unchecked column
+                            // is no longer custom.
+                            field.IsCustom = this.cbxColumns.CheckedItems.Contains(field.Name);
 
                             // Every field of the table gets the chosen method family. Only
-                            // IsCustom is limited to the selected column.
+                            // IsCustom is limited to the checked columns.
                             if (rbDeleteBy.Checked)
                             {
                                 field.MethodFamily = Enums.MethodType.DELETE;
@@ -1158,7 +1172,8 @@ namespace JustGenerate.Forms
                 cbGetAll.Checked = settings.crudOptions.GetAll;
                 cbGetById.Checked = settings.crudOptions.GetById;
                 cbUpdate.Checked = settings.crudOptions.Modify;
-                cbUpdate.Checked = settings.AutoUpdateServer;
+                // The server update stays behind the trial check, as Load leaves it.
+                cbAutoUpdate.Checked = settings.AutoUpdateServer && Yearn.Lim;
                 cbLogException.Checked = settings.Logging;
                 txtNamespace.Text = settings.nameSpace;
                 if (!string.IsNullOrEmpty(settings.TableSchema))
@@ -1235,7 +1250,7 @@ namespace JustGenerate.Forms
             ProjectManager pm = new ProjectManager(_dbVersion);
             string proj = pm.Save(cbGenerateBusinessLayer.Checked, cbGenerateDA.Checked, cbGenerateBO.Checked,
                                 list.ToArray(), crudOption, cbUseTransactions.Checked,
-                                cbWCFServices.Checked, txtNamespace.Text, _dotNetVersion, this._dbVersion, customMethods, cbLogException.Checked, cbUpdate.Checked, txtSchema.Text, currentProject);
+                                cbWCFServices.Checked, txtNamespace.Text, _dotNetVersion, this._dbVersion, customMethods, cbLogException.Checked, cbAutoUpdate.Checked, txtSchema.Text, currentProject);
             currentProject = proj;
             SetProjectTitle();
         }
@@ -1353,8 +1368,8 @@ namespace JustGenerate.Forms
 
                 Cursor = Cursors.WaitCursor;
                 StoredProcGenerator spGenerate = new StoredProcGenerator();
-                spGenerate.UpdateServer();
                 spGenerate.StatusMessageUpdate += new StoredProcGenerator.UpdateStatusEventHandler(spGenerate_StatusMessageUpdate);
+                spGenerate.UpdateServer();
 
                 WriteUIMessage("Database Update Complete.");
                 Cursor = Cursors.Default;
