@@ -92,6 +92,7 @@ public class DB2JobsTests : GenerationJobs
         Assert.Contains("SELECT WORKDEPT, TIMESTAMP_ISO(STARTTIME) as STARTTIME, SALARY, LASTNAME, TIMESTAMP_ISO(HIREDATE) as HIREDATE, " +
             "FIRSTNAME, EMPNO, TIMESTAMP_ISO(CHANGED) as CHANGED", script);
         Assert.Contains("DB2Connection", Read("DataAccessLayer", "EMPLOYEEData.cs"));
+        Assert.Contains("eMPLOYEE.Bonus = !reader.IsDBNull(ordinal)? reader.GetDB2Double(ordinal).Value:new Nullable<double>();", Read("DataAccessLayer", "EMPLOYEEData.cs"));
         Assert.Contains("Imports IBM.Data.DB2", Read("DataAccessLayer", "EMPLOYEEData.vb"));
         Assert.Contains("Public Property Workdept() As Integer?", Read("DataAccessLayer", "EMPLOYEE.vb"));
         Assert.Contains("public decimal? Salary", Read("DataAccessLayer", "EMPLOYEE.cs"));

@@ -39,12 +39,13 @@ public abstract class GenerationJobs : IDisposable
         return form;
     }
 
-    /// <summary>Clicks Generate NOW!, waits for the worker, and returns what the dialogs said.</summary>
-    protected static List<string> Generate(frmJustGenerate form)
+    /// <summary>Clicks Generate NOW! (again while it runs, if clicks says so), waits for the worker, and returns what the dialogs said.</summary>
+    protected static List<string> Generate(frmJustGenerate form, int clicks = 1)
     {
         return Ui.Answering(() =>
         {
-            Ui.Click(form, "btGenerate_Click");
+            for (int i = 0; i < clicks; i++)
+                Ui.Click(form, "btGenerate_Click");
             var worker = Ui.Get<BackgroundWorker>(form, "backgroundWorker1");
             while (worker.IsBusy)
                 Ui.Pump(100);

@@ -442,7 +442,7 @@ namespace JustGenerate.Classes
                                         // replaces the caller's.
                                         for (int i = 0; i < itemsToGenerate.Length; i++)
                                         {
-                                            if (!tableName.Equals(itemsToGenerate[i].Item))
+                                            if (itemsToGenerate[i].Item != (object)tableName)
                                             {
                                                 items.Add(itemsToGenerate[i]);
                                             }
