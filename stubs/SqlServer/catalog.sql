@@ -67,10 +67,10 @@ CREATE VIEW sqlserver.sysobjects AS
 
 -- A name as QUOTENAME writes it, [schema].[name], or a bare name on the search path.
 CREATE FUNCTION sqlserver.object_id(object_name varchar) RETURNS int LANGUAGE sql STABLE AS $$
-    SELECT (CASE WHEN object_name ~ '^\[.*\]\.\[.*\]$'
-        THEN to_regclass(format('%I.%I', replace(substring(object_name from '^\[(.*?)\]\.\['), ']]', ']'),
-            replace(substring(object_name from '\]\.\[(.*)\]$'), ']]', ']')))
+    SELECT (CASE WHEN part IS NOT NULL
+        THEN to_regclass(format('%I.%I', replace(part[1], ']]', ']'), replace(part[2], ']]', ']')))
         ELSE coalesce(to_regclass(quote_ident(object_name)), to_regclass(object_name)) END)::oid::int
+    FROM regexp_match(object_name, '^\[(.*?)\]\.\[(.*)\]$') part
 $$;
 
 CREATE FUNCTION sqlserver.quotename(name varchar) RETURNS varchar LANGUAGE sql IMMUTABLE AS $$

@@ -282,9 +282,6 @@ namespace JustGenerate.Classes
                     case "real":
                         result = _language == Enums.Language.CSharp ? "float?" : "Single?";
                         break;
-                    case "blob":
-                        result = _language == Enums.Language.CSharp ? "Byte[]" : "Byte()";
-                        break;
                     case "time":
                     case "datetime":
                     case "date":
@@ -304,6 +301,7 @@ namespace JustGenerate.Classes
                     case "binary(1)":
                     case "binary":
                     case "rowversion":
+                    case "blob":
                         result = _language == Enums.Language.CSharp ? "Byte[]" : "Byte()";
                         break;
                     default:
@@ -406,6 +404,7 @@ namespace JustGenerate.Classes
                     case "binary":
                     case "binary(1)":
                     case "varbinary(1)":
+                    case "blob":
                         result = "VarBinary";
                         break;
                     case "tinyint unsigned":
@@ -464,9 +463,6 @@ namespace JustGenerate.Classes
                         break;
                     case "float":
                         result = "Float";
-                        break;
-                    case "blob":
-                        result = "VarBinary";
                         break;
                     case "timestamp":
                     case "rowversion":

@@ -120,8 +120,6 @@ namespace JustGenerate.Constants
                         case "binary(1)":
                         case "binary":
                         case "rowversion":
-                            returnType = "Byte[]";
-                            break;
                         case "blob":
                             returnType = "Byte[]";
                             break;
@@ -190,6 +188,7 @@ namespace JustGenerate.Constants
                         case "binary":
                         case "binary(1)":
                         case "varbinary(1)":
+                        case "blob":
                             returnSqlType = "VarBinary";
                             break;
                         case "tinyint unsigned":
@@ -249,9 +248,6 @@ namespace JustGenerate.Constants
                         // but falls to the unknown marker here.
                         case "float":
                             returnSqlType = "Float";
-                            break;
-                        case "blob":
-                            returnSqlType = "VarBinary";
                             break;
                         case "timestamp":
                         case "rowversion":
