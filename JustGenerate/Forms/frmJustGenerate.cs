@@ -50,7 +50,7 @@ namespace JustGenerate.Forms
         private CheckBox cbGenerateBusinessLayer;
         private CheckBox cbWCFServices;
         private CheckedListBox lbxTable;
-        private CheckBox checkBox2;
+        private CheckBox cbSelectAllTables;
         bool hasBusinessLayer;
         bool hasBusinessObject;
         bool hasDataAccess;
@@ -112,7 +112,7 @@ namespace JustGenerate.Forms
         private RadioButton rbUpdateBy;
         private RadioButton rbGetBy;
         private CheckBox cbLogException;
-        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem mnUtilities;
         private ToolStripMenuItem mnWCF;
         private ToolStripContainer toolStripContainer1;
         private ToolStrip toolStrip1;
@@ -417,7 +417,7 @@ namespace JustGenerate.Forms
         /// The log is created first so that later failures in this handler can be logged. ctx must
         /// be set here before any generation starts.
         /// </summary>
-        private void frmBODAGeneration_Load(object sender, EventArgs e)
+        private void frmJustGenerate_Load(object sender, EventArgs e)
         {
             try
             {
@@ -489,9 +489,9 @@ namespace JustGenerate.Forms
             this.Text = mainTitle + " - " + this.currentProject;
         }
 
-        private void checkBox2_CheckedChanged(object sender, EventArgs e)
+        private void cbSelectAllTables_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox2.Checked == true)
+            if (cbSelectAllTables.Checked == true)
                 CheckUnCheckAllItems(true, "table");
             else
                 CheckUnCheckAllItems(false, "table");
@@ -1273,10 +1273,10 @@ namespace JustGenerate.Forms
 
         private void mnDatabaseConfig_Click(object sender, EventArgs e)
         {
-            using (frmDatasource2 DS = new frmDatasource2())
+            using (frmDatasource2 dialog = new frmDatasource2())
             {
-                DS.StartPosition = FormStartPosition.CenterParent;
-                DS.ShowDialog();
+                dialog.StartPosition = FormStartPosition.CenterParent;
+                dialog.ShowDialog();
             }
         }
 
@@ -1524,7 +1524,7 @@ namespace JustGenerate.Forms
             this.lbStatus = new ToolStripStatusLabel();
             this.btView = new Button();
             this.lbxTable = new CheckedListBox();
-            this.checkBox2 = new CheckBox();
+            this.cbSelectAllTables = new CheckBox();
             this.btSelectInto = new Button();
             this.btSelectFrom = new Button();
             this.tabControl1 = new TabControl();
@@ -1566,7 +1566,7 @@ namespace JustGenerate.Forms
             this.editToolStripMenuItem = new ToolStripMenuItem();
             this.mnDatabaseConfig = new ToolStripMenuItem();
             this.mnOutputPath = new ToolStripMenuItem();
-            this.toolStripMenuItem1 = new ToolStripMenuItem();
+            this.mnUtilities = new ToolStripMenuItem();
             this.mnWCF = new ToolStripMenuItem();
             this.mnHelp = new ToolStripMenuItem();
             this.mnAbout = new ToolStripMenuItem();
@@ -2006,16 +2006,16 @@ namespace JustGenerate.Forms
             this.lbxTable.Sorted = true;
             this.lbxTable.TabIndex = 0;
             // 
-            // checkBox2
+            // cbSelectAllTables
             // 
-            this.checkBox2.AutoSize = true;
-            this.checkBox2.Location = new Point(19, 368);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new Size(70, 17);
-            this.checkBox2.TabIndex = 14;
-            this.checkBox2.Text = "Select All";
-            this.checkBox2.UseVisualStyleBackColor = true;
-            this.checkBox2.CheckedChanged += new EventHandler(this.checkBox2_CheckedChanged);
+            this.cbSelectAllTables.AutoSize = true;
+            this.cbSelectAllTables.Location = new Point(19, 368);
+            this.cbSelectAllTables.Name = "cbSelectAllTables";
+            this.cbSelectAllTables.Size = new Size(70, 17);
+            this.cbSelectAllTables.TabIndex = 14;
+            this.cbSelectAllTables.Text = "Select All";
+            this.cbSelectAllTables.UseVisualStyleBackColor = true;
+            this.cbSelectAllTables.CheckedChanged += new EventHandler(this.cbSelectAllTables_CheckedChanged);
             // 
             // btSelectInto
             // 
@@ -2060,7 +2060,7 @@ namespace JustGenerate.Forms
             this.tbStandard.Controls.Add(this.btSelectInto);
             this.tbStandard.Controls.Add(this.label3);
             this.tbStandard.Controls.Add(this.cbSelectAllGeneration);
-            this.tbStandard.Controls.Add(this.checkBox2);
+            this.tbStandard.Controls.Add(this.cbSelectAllTables);
             this.tbStandard.Controls.Add(this.btUpdateDB);
             this.tbStandard.Controls.Add(this.btView);
             this.tbStandard.Controls.Add(this.lbxTable);
@@ -2358,7 +2358,7 @@ namespace JustGenerate.Forms
             this.menuStrip1.Items.AddRange(new ToolStripItem[] {
             this.mnFile,
             this.editToolStripMenuItem,
-            this.toolStripMenuItem1,
+            this.mnUtilities,
             this.mnHelp,
             this.bUYNOWToolStripMenuItem});
             this.menuStrip1.Location = new Point(0, 0);
@@ -2439,14 +2439,14 @@ namespace JustGenerate.Forms
             this.mnOutputPath.Text = "Output Path";
             this.mnOutputPath.Click += new EventHandler(this.mnOutputPath_Click);
             // 
-            // toolStripMenuItem1
+            // mnUtilities
             // 
-            this.toolStripMenuItem1.DropDownItems.AddRange(new ToolStripItem[] {
+            this.mnUtilities.DropDownItems.AddRange(new ToolStripItem[] {
             this.mnWCF});
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new Size(58, 20);
-            this.toolStripMenuItem1.Text = "Utilities";
-            this.toolStripMenuItem1.Visible = false;
+            this.mnUtilities.Name = "mnUtilities";
+            this.mnUtilities.Size = new Size(58, 20);
+            this.mnUtilities.Text = "Utilities";
+            this.mnUtilities.Visible = false;
             // 
             // mnWCF
             // 
@@ -2636,7 +2636,7 @@ namespace JustGenerate.Forms
             this.Name = "frmJustGenerate";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "JustGenerate - C#/VB Code Generator for .NET ";
-            this.Load += new EventHandler(this.frmBODAGeneration_Load);
+            this.Load += new EventHandler(this.frmJustGenerate_Load);
             this.FormClosing += new FormClosingEventHandler(this.frmJustGenerate_FormClosing);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
