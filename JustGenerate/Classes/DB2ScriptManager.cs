@@ -27,9 +27,9 @@ namespace JustGenerate.Classes
                     dbScript = dbScript.Replace("\r\n", " ");
                     // Statements are split on '@', the terminator the generated script declares;
                     // an '@' inside a literal would also split.
-                    string[] delimintedCommands = dbScript.Split('@');
+                    string[] delimitedCommands = dbScript.Split('@');
                     conn.Open();
-                    foreach (var command in delimintedCommands)
+                    foreach (var command in delimitedCommands)
                     {
                         // Skips the terminator directive chunk and empty pieces such as the one
                         // after the final '@'.

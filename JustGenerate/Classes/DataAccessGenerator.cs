@@ -1581,27 +1581,27 @@ namespace JustGenerate.Classes
                 {
                     generatedCode.AppendLine("\t\t\t\t\tDim _helper As Helper = new Helper()");
                 }
-                foreach (Data.Field field1 in _fields)
+                foreach (Data.Field field in _fields)
                 {
                     if (_languageType == Enums.Language.CSharp)
                     {
                         generatedCode.AppendFormat("\t\t\t\t\tparam.Add(_helper.GetCommandParameter(\"{0}\",{1},{2},{3},{4}))" + (_languageType == Enums.Language.CSharp ? ";" : ""),
-                            paramPrefixSymbol + field1.Name,
-                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field1.DBDataType),
-                            GetDataTypeLength(field1.length, field1.DBDataType),
-                            GetParameterValueExpression(field1.DBDataType,
-                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name),
-                                field1.Nullable), "ParameterDirection.Input");
+                            paramPrefixSymbol + field.Name,
+                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field.DBDataType),
+                            GetDataTypeLength(field.length, field.DBDataType),
+                            GetParameterValueExpression(field.DBDataType,
+                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name),
+                                field.Nullable), "ParameterDirection.Input");
                     }
                     else
                     {
                         generatedCode.AppendFormat("\t\t\t\t\tparam.Add(_helper.GetCommandParameter(\"{0}\",{1},{2},{3},{4}))" + (_languageType == Enums.Language.CSharp ? ";" : ""),
-                            paramPrefixSymbol + field1.Name,
-                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field1.DBDataType),
-                            GetDataTypeLength(field1.length, field1.DBDataType),
-                            GetParameterValueExpression(field1.DBDataType,
-                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name),
-                                field1.Nullable), "ParameterDirection.Input");
+                            paramPrefixSymbol + field.Name,
+                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field.DBDataType),
+                            GetDataTypeLength(field.length, field.DBDataType),
+                            GetParameterValueExpression(field.DBDataType,
+                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name),
+                                field.Nullable), "ParameterDirection.Input");
                     }
                     generatedCode.AppendLine();
                 }
@@ -1612,9 +1612,9 @@ namespace JustGenerate.Classes
                 if (_useEntLib)
                 {
                     List<string> names = new List<string>();
-                    foreach (Data.Field field1 in _fields)
+                    foreach (Data.Field field in _fields)
                     {
-                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name));
+                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name));
                     }
                     generatedCode.AppendFormat("\t\t\t\t\t\tdb.ExecuteNonQuery(\"{0}\", {1});", _tableSchema + Helper.CapitaliseFirstChar(_tableName) + "Update", string.Join(", ", names.ToArray()));
                     generatedCode.AppendLine("\t\t\t\t\t\t");
@@ -1671,9 +1671,9 @@ namespace JustGenerate.Classes
                 if (_useEntLib)
                 {
                     List<string> names = new List<string>();
-                    foreach (Data.Field field1 in _fields)
+                    foreach (Data.Field field in _fields)
                     {
-                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name));
+                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name));
                     }
                     generatedCode.AppendFormat("\t\t\t\t\t\tdb.ExecuteNonQuery(\"{0}\", {1})", _tableSchema + Helper.CapitaliseFirstChar(_tableName) + "Update", string.Join(", ", names.ToArray()));
                     generatedCode.AppendLine("\t\t\t\t\t\t");
@@ -1836,29 +1836,29 @@ namespace JustGenerate.Classes
                     generatedCode.AppendLine("\t\t\t\t\tcmd.CommandType = System.Data.CommandType.StoredProcedure");
                     generatedCode.AppendLine("\t\t\t\t\tDim _helper As Helper = New Helper()");
                 }
-                foreach (Data.Field field1 in _fields)
+                foreach (Data.Field field in _fields)
                 {
-                    if (!string.IsNullOrEmpty(pkParamValueName) && field1.Name.ToLower() == pkParamValueName.ToLower())
+                    if (!string.IsNullOrEmpty(pkParamValueName) && field.Name.ToLower() == pkParamValueName.ToLower())
                     {
                         generatedCode.AppendFormat("\t\t\t\t\tparam.Add(_helper.GetCommandParameter(\"{0}\",{1},{2},{3},{4}))" + (_languageType == Enums.Language.CSharp ? ";" : ""),
                             paramPrefixSymbol + pkParamValueName,
-                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field1.DBDataType),
-                            GetDataTypeLength(field1.length, field1.DBDataType),
-                            GetParameterValueExpression(field1.DBDataType,
-                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name),
-                                field1.Nullable), "ParameterDirection.InputOutput");
+                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field.DBDataType),
+                            GetDataTypeLength(field.length, field.DBDataType),
+                            GetParameterValueExpression(field.DBDataType,
+                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name),
+                                field.Nullable), "ParameterDirection.InputOutput");
                         if (_languageType == Enums.Language.CSharp)
                         {
                             modificationText = string.Format("\t\t\t\t\t\t{0} = ({1})cmd.Parameters[\"{3}{2}\"].Value;",
-                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name),
-                                Helper.ResolveDbVersionDataType(field1.DBDataType, _dBVersion, _languageType).Replace("?", ""),
+                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name),
+                                Helper.ResolveDbVersionDataType(field.DBDataType, _dBVersion, _languageType).Replace("?", ""),
                                 pkParamValueName, paramPrefixSymbol);
                         }
                         else
                         {
                             modificationText = string.Format("\t\t\t\t\t\t{0} = {1}.Parse(cmd.Parameters(\"{3}{2}\").Value.ToString())",
-                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name),
-                                Helper.ResolveDbVersionDataType(field1.DBDataType, _dBVersion, _languageType).Replace("?", ""),
+                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name),
+                                Helper.ResolveDbVersionDataType(field.DBDataType, _dBVersion, _languageType).Replace("?", ""),
                                 pkParamValueName, paramPrefixSymbol);
                         }
 
@@ -1867,12 +1867,12 @@ namespace JustGenerate.Classes
                     {
 
                         generatedCode.AppendFormat("\t\t\t\t\tparam.Add(_helper.GetCommandParameter(\"{0}\",{1},{2},{3},{4}))" + (_languageType == Enums.Language.CSharp ? ";" : ""),
-                            paramPrefixSymbol + field1.Name,
-                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field1.DBDataType),
-                            GetDataTypeLength(field1.length, field1.DBDataType),
-                            GetParameterValueExpression(field1.DBDataType,
-                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name),
-                                field1.Nullable), "ParameterDirection.Input");
+                            paramPrefixSymbol + field.Name,
+                            enumDataType + "." + Helper.GetSqlDbTypeFromSqlType(_dBVersion, field.DBDataType),
+                            GetDataTypeLength(field.length, field.DBDataType),
+                            GetParameterValueExpression(field.DBDataType,
+                                Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name),
+                                field.Nullable), "ParameterDirection.Input");
                     }
                     generatedCode.AppendLine();
                 }
@@ -1883,9 +1883,9 @@ namespace JustGenerate.Classes
                 if (_useEntLib)
                 {
                     List<string> names = new List<string>();
-                    foreach (Data.Field field1 in _fields)
+                    foreach (Data.Field field in _fields)
                     {
-                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name));
+                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name));
                     }
                     generatedCode.AppendFormat("\t\t\t\t\t\tdb.ExecuteNonQuery(\"{0}\", {1});", _tableSchema + Helper.CapitaliseFirstChar(_tableName) + "Insert", string.Join(", ", names.ToArray()));
                     generatedCode.AppendLine("\t\t\t\t\t\t");
@@ -1942,9 +1942,9 @@ namespace JustGenerate.Classes
                 if (_useEntLib)
                 {
                     List<string> names = new List<string>();
-                    foreach (Data.Field field1 in _fields)
+                    foreach (Data.Field field in _fields)
                     {
-                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field1.Name));
+                        names.Add(Helper.SetFirstCharLowercase(_objectName) + "." + Helper.CapitaliseFirstChar(field.Name));
                     }
                     generatedCode.AppendFormat("\t\t\t\t\t\tdb.ExecuteNonQuery(\"{0}\", {1})", _tableSchema + Helper.CapitaliseFirstChar(_tableName) + "Insert", string.Join(", ", names.ToArray()));
                     generatedCode.AppendLine("\t\t\t\t\t\t");

@@ -53,16 +53,16 @@ namespace JustGenerate.Classes
             generatedCode = new StringBuilder();
             // The VB text is produced by the same lines as C#, with the statement-ending semicolon
             // added only for C#.
-            string converter = _languageType == Enums.Language.CSharp ? "using" : "Imports";
-            generatedCode.AppendLine(converter + " System" + (_languageType == Enums.Language.CSharp ? ";" : ""));
-            generatedCode.AppendLine(converter+ " System.Collections.Generic" + (_languageType == Enums.Language.CSharp ? ";" : ""));
-            generatedCode.AppendLine(converter + " System.Text" + (_languageType == Enums.Language.CSharp ? ";" : ""));
+            string importOrUsing = _languageType == Enums.Language.CSharp ? "using" : "Imports";
+            generatedCode.AppendLine(importOrUsing + " System" + (_languageType == Enums.Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(importOrUsing+ " System.Collections.Generic" + (_languageType == Enums.Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(importOrUsing + " System.Text" + (_languageType == Enums.Language.CSharp ? ";" : ""));
             if (_dBVersion == Enums.DBVersion.SQLSERVER)
-                generatedCode.AppendLine(converter + " System.Data.SqlClient" + (_languageType == Enums.Language.CSharp ? ";" : ""));
-            generatedCode.AppendLine(converter + " System.Data" + (_languageType == Enums.Language.CSharp ? ";" : ""));
+                generatedCode.AppendLine(importOrUsing + " System.Data.SqlClient" + (_languageType == Enums.Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(importOrUsing + " System.Data" + (_languageType == Enums.Language.CSharp ? ";" : ""));
             generatedCode.AppendLine();
             if (_dBVersion == Enums.DBVersion.DB2)
-                generatedCode.AppendLine(converter + " IBM.Data.DB2" + (_languageType == Enums.Language.CSharp ? ";" : ""));
+                generatedCode.AppendLine(importOrUsing + " IBM.Data.DB2" + (_languageType == Enums.Language.CSharp ? ";" : ""));
             if(_languageType == Enums.Language.CSharp)
             {
                 generatedCode.AppendFormat("namespace {0}.DataAccess", _nameSpaceName);

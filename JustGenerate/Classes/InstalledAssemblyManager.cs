@@ -10,33 +10,33 @@ namespace JustGenerate.Classes
        /// </summary>
        public static System.Reflection.Assembly LoadSmoAssemblies()
        {
-           System.Reflection.Assembly loadedAssemblies = null;
+           System.Reflection.Assembly loadedAssembly = null;
 
            //Try to load the assembly 
            // - Requires the ConnectInfo to be loaded first
-           loadedAssemblies = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.ConnectionInfo");
+           loadedAssembly = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.ConnectionInfo");
 
-           if (loadedAssemblies != null)
+           if (loadedAssembly != null)
            {
                // Only reached when ConnectionInfo loaded; a null from Sfc stops the chain so Smo
                // is never attempted without both prerequisites.
-               loadedAssemblies = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.Management.Sdk.Sfc");
+               loadedAssembly = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.Management.Sdk.Sfc");
            }
            else
            {
-               return loadedAssemblies = null;
+               return null;
            }
 
-           if (loadedAssemblies != null)
+           if (loadedAssembly != null)
            {
-               loadedAssemblies = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.Smo");
+               loadedAssembly = System.Reflection.Assembly.LoadWithPartialName("Microsoft.SqlServer.Smo");
            }
            else
            {
-               return loadedAssemblies = null;
+               return null;
            }
 
-           return loadedAssemblies;
+           return loadedAssembly;
        }
 
     }

@@ -39,11 +39,11 @@ namespace JustGenerate.Classes
             generatedCode = new StringBuilder();
             // Both languages share one import list; only the keyword and the C# trailing semicolon
             // differ, e.g. "using System;" versus "Imports System".
-            string s = _languageType == Language.CSharp ? "using" : "Imports";
-            generatedCode.AppendLine(s + " System" + (_languageType == Language.CSharp ? ";" : ""));
-            generatedCode.AppendLine(s + " System.Text" + (_languageType == Language.CSharp ? ";" : ""));
-            generatedCode.AppendLine(s + " System.Data" + (_languageType == Language.CSharp ? ";" : ""));
-            generatedCode.AppendLine(s + " System.Diagnostics" + (_languageType == Language.CSharp ? ";" : ""));
+            string importOrUsing = _languageType == Language.CSharp ? "using" : "Imports";
+            generatedCode.AppendLine(importOrUsing + " System" + (_languageType == Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(importOrUsing + " System.Text" + (_languageType == Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(importOrUsing + " System.Data" + (_languageType == Language.CSharp ? ";" : ""));
+            generatedCode.AppendLine(importOrUsing + " System.Diagnostics" + (_languageType == Language.CSharp ? ";" : ""));
             generatedCode.AppendLine();
             if (_languageType == Language.CSharp)
             {

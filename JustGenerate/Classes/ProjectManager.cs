@@ -109,14 +109,14 @@ namespace JustGenerate.Classes
                         XmlNode customMethodsNode;
                         XmlNode topCustomNode = xmlEndProduct.DocumentElement["CustomMethods"];
                         XmlNode fieldsNode;
-                        foreach (KeyValuePair<string, List<CustomField>> custDelegate in customMethods)
+                        foreach (KeyValuePair<string, List<CustomField>> customMethod in customMethods)
                         {
                             // The method template is cloned with its own Fields template inside
                             // it. Each field clones that inner template, and the copy is appended
                             // after it.
                             customMethodsNode = topCustomNode.FirstChild.Clone();
-                            customMethodsNode.Attributes["name"].Value = custDelegate.Key;
-                            foreach (CustomField field in custDelegate.Value)
+                            customMethodsNode.Attributes["name"].Value = customMethod.Key;
+                            foreach (CustomField field in customMethod.Value)
                             {
                                 fieldsNode = customMethodsNode["Fields"].Clone();
                                 fieldsNode.Attributes["isCustom"].Value = field.IsCustom.ToString();
@@ -272,13 +272,13 @@ namespace JustGenerate.Classes
                     projectSettings.objectsToGen = genItems.ToArray();
 
                     XmlNode customMethodsNode = xmlDoc.DocumentElement["CustomMethods"];
-                    Dictionary <string, List<CustomField>> customMedthods
+                    Dictionary <string, List<CustomField>> customMethods
                         = new Dictionary<string, List<CustomField>>();
                     foreach (XmlNode method in customMethodsNode.ChildNodes)
                     {
                         // Dictionary.Add throws on a duplicate method name. Save writes from a
                         // dictionary, so the names in a saved file are unique.
-                        customMedthods.Add(method.Attributes["name"].Value, new List<CustomField>());
+                        customMethods.Add(method.Attributes["name"].Value, new List<CustomField>());
                         foreach (XmlNode field in method.ChildNodes)
                         {
                            string tableName = field.Attributes["tableName"].Value;
@@ -323,12 +323,12 @@ namespace JustGenerate.Classes
                                 // file override what the loaded metadata holds. DbName comes from
                                 // the current metadata manager.
                                 cFieldSearch.SpName = method.Attributes["name"].Value;
-                                customMedthods[method.Attributes["name"].Value].Add(cFieldSearch);
+                                customMethods[method.Attributes["name"].Value].Add(cFieldSearch);
                             }
                         }                                              
                     }
 
-                    projectSettings.customMethods = customMedthods;
+                    projectSettings.customMethods = customMethods;
 
                     CRUDOptions crudOptions = new CRUDOptions();
                     crudOptions.Add = Boolean.Parse(settingsNode.Attributes["crudAdd"].Value);
@@ -352,7 +352,7 @@ namespace JustGenerate.Classes
                     // projectSettings.
                     GenerationItem[] verifiedItems = projectSettings.objectsToGen;
                     string warnings = 
-                        Verify(xmlDoc, customMedthods, ref verifiedItems);
+                        Verify(xmlDoc, customMethods, ref verifiedItems);
                     projectSettings.objectsToGen = verifiedItems;
                     if (!String.IsNullOrEmpty(warnings))
                     {
@@ -455,7 +455,7 @@ namespace JustGenerate.Classes
                                     {
                                         string fieldName = fieldNode.Attributes["fieldName"].Value;
                                         string fieldTableName = fieldNode.Attributes["tableName"].Value;
-                                        string sbTest = string.Format("Missing or renamed column {0} in table {1}",
+                                        string missingColumn = string.Format("Missing or renamed column {0} in table {1}",
                                             fieldName, fieldTableName);
                                         if (columns != null)
                                         {
@@ -468,9 +468,9 @@ namespace JustGenerate.Classes
                                                     // The sb text is searched so that each missing
                                                     // column is reported only once, even when several
                                                     // methods use it.
-                                                    if (!sb.ToString().Contains(sbTest))
+                                                    if (!sb.ToString().Contains(missingColumn))
                                                     {
-                                                        sb.AppendFormat(sbTest
+                                                        sb.AppendFormat(missingColumn
                                                             + ". REMEDY : Removed custom method {0}",
                                                             methodNode.Attributes["name"].Value);
                                                         sb.AppendLine();

@@ -24,9 +24,9 @@ namespace JustGenerate.Classes
                 conn.ConnectionString = Properties.Settings.Default.SqlServerConnection;
                 // This connection is never opened. It only reads the database name out of the
                 // connection string.
-                SqlConnection dvConn = new SqlConnection(Properties.Settings.Default.SqlServerConnection);
-                string DbName = dvConn.Database;
-                dvConn.Close();
+                SqlConnection connection = new SqlConnection(Properties.Settings.Default.SqlServerConnection);
+                string DbName = connection.Database;
+                connection.Close();
                 Server srv = new Server(conn);
                 var db = srv.Databases[DbName];
                 db.ExecuteNonQuery(sr.ReadToEnd());

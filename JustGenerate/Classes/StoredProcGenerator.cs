@@ -413,7 +413,7 @@ namespace JustGenerate.Classes
             string spName = "";
             // SQL Server parameters come out as @Name and DB2 ones as p_Name. For example, a
             // varchar field Name of length 50 gives "@Name varchar(50)".
-            string paramSuffix = _dbVersion == Enums.DBVersion.SQLSERVER ? "@" : "p_";
+            string paramPrefix = _dbVersion == Enums.DBVersion.SQLSERVER ? "@" : "p_";
             List<string> argList = new List<string>();
             List<string> whereClause = new List<string>();
             List<string> updateList = new List<string>();
@@ -432,11 +432,11 @@ namespace JustGenerate.Classes
                     {
                         // A length is added unless the type is "integer", in any letter case; a
                         // null DBDataType throws here when a length is set.
-                        argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
+                        argList.Add(paramPrefix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
                     }
                 }
                 if (item.MethodFamily == Enums.MethodType.UPDATE)
-                    argList.Add(paramSuffix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
+                    argList.Add(paramPrefix + item.Name + " " + item.DBDataType + (!string.IsNullOrEmpty(length) && item.DBDataType.ToLower() != "integer" ? "(" + length + ")" : ""));
 
                 // Primary-key fields go into the WHERE and SET lists only when they are nullable.
                 // Non-custom fields add to the SET list but never to the WHERE clause.
@@ -445,15 +445,15 @@ namespace JustGenerate.Classes
                     if (item.IsCustom)
                     {
                         if (_dbVersion == Enums.DBVersion.SQLSERVER) // MS SQL SERVER 
-                            whereClause.Add("[" + item.Name + "] = " + paramSuffix + item.Name + "");
+                            whereClause.Add("[" + item.Name + "] = " + paramPrefix + item.Name + "");
                         else if (_dbVersion == Enums.DBVersion.DB2)
-                            whereClause.Add("" + item.Name + " = " + paramSuffix + item.Name + "");
+                            whereClause.Add("" + item.Name + " = " + paramPrefix + item.Name + "");
                     }
 
                     if (_dbVersion == Enums.DBVersion.SQLSERVER) // MS SQL SERVER 
-                        updateList.Add("[" + item.Name + "] = " + paramSuffix + item.Name + "");
+                        updateList.Add("[" + item.Name + "] = " + paramPrefix + item.Name + "");
                     else if (_dbVersion == Enums.DBVersion.DB2)
-                        updateList.Add("" + item.Name + " = " + paramSuffix + item.Name + "");
+                        updateList.Add("" + item.Name + " = " + paramPrefix + item.Name + "");
                 }
             }
 

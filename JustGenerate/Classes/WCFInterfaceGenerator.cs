@@ -15,14 +15,14 @@ namespace JustGenerate.Classes
     {
         StringBuilder generatedCode;
         String _objectName;
-        String[] _methodSgnatures;
+        String[] _methodSignatures;
         String _nameSpaceName;
         Enums.Language _languageType;
 
         public WCFInterfaceGenerator(String objectName,String[] methodSignatures, String nameSpaceName, Enums.Language languageType)
         {
             _objectName = objectName;
-            _methodSgnatures = methodSignatures;
+            _methodSignatures = methodSignatures;
             _nameSpaceName = nameSpaceName;
             _languageType = languageType;
         }
@@ -64,7 +64,7 @@ namespace JustGenerate.Classes
 
         private void AppendPublicMethods(StringBuilder generatedCode)
         {
-            foreach (String methodSignature in _methodSgnatures)
+            foreach (String methodSignature in _methodSignatures)
             {
                 if (_languageType == Enums.Language.CSharp)
                     generatedCode.AppendLine("\t\t[OperationContract]");
