@@ -250,13 +250,9 @@ namespace JustGenerate.Classes
                 string pathToWrite = Path.Combine(Settings.Default.GenerationWritePath, "BusinessLayer") + "\\" + Helper.CapitaliseFirstChar(_objectName) + (_languageType == JustGenerate.Constants.Enums.Language.CSharp ? "Manager.cs" : "Manager.vb");
 
                 
-                DialogResult writeResult = DialogResult.Yes;
-                if (writeResult == DialogResult.Yes)
-                {
-                    // This StreamWriter constructor overwrites any existing file at that path.
-                    sw = new StreamWriter(pathToWrite);
-                    sw.Write(generatedCode.ToString());
-                }
+                // This StreamWriter constructor overwrites any existing file at that path.
+                sw = new StreamWriter(pathToWrite);
+                sw.Write(generatedCode.ToString());
                 // The event carries only the file name, not the full path. It is raised only if
                 // the write did not throw.
                 FireUpdateUIEvent(Helper.CapitaliseFirstChar(_objectName) + (_languageType == JustGenerate.Constants.Enums.Language.CSharp ? "Manager.cs" : "Manager.vb"));

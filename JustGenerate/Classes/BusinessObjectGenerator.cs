@@ -249,13 +249,8 @@ namespace JustGenerate.Classes
                 var fileName = Path.Combine(Settings.Default.GenerationWritePath, "DataAccessLayer") + "\\" + Helper.CapitaliseFirstChar(_objectName) +
                                (_languageType == Language.CSharp ? ".cs" : ".vb");
 
-                var deResult = DialogResult.Yes;
-
-                if (deResult == DialogResult.Yes)
-                {
-                    streamWriter = new StreamWriter(fileName);
-                    streamWriter.Write(generatedCode.ToString());
-                }
+                streamWriter = new StreamWriter(fileName);
+                streamWriter.Write(generatedCode.ToString());
                 FireUpdateUIEvent(Helper.CapitaliseFirstChar(_objectName) + (_languageType == Language.CSharp ? ".cs" : ".vb")
                     );
             }

@@ -122,14 +122,9 @@ namespace JustGenerate.Classes
                 // Always writes to DataAccessLayer\App.config under the settings path. The folder
                 // is not created here, so a missing folder ends in the catch.
                 string filePath = Path.Combine(Settings.Default.GenerationWritePath, "DataAccessLayer") + @"\" + "App.config";
-                var result = DialogResult.Yes;
-                // result is fixed to Yes, so the file is always written.
-                if (result == DialogResult.Yes)
-                {
-                    // StreamWriter replaces any existing file.
-                    wrtrFile = new StreamWriter(filePath);
-                    wrtrFile.Write(generatedCode.ToString());
-                }
+                // StreamWriter replaces any existing file.
+                wrtrFile = new StreamWriter(filePath);
+                wrtrFile.Write(generatedCode.ToString());
             }
             catch (Exception ex)
             {

@@ -518,7 +518,6 @@ namespace JustGenerate.Classes
                     else if(dBVersion == Enums.DBVersion.DB2)
                     {
                         result.InsertColumnNameList = string.Join(",", insertList.ToArray());
-                        result.InsertColumnNameList = result.InsertColumnNameList; //for DB2
                         for (int i = 0; i < insertList.Count; i++)
                         {
                             pair.Add(string.Format("{0} = {1}{0}", Helper.CapitaliseFirstChar(insertList[i]), parameterLabel)); //for DB2

@@ -3060,14 +3060,8 @@ namespace JustGenerate.Classes
                 }
 
                 string path = Path.Combine(Properties.Settings.Default.GenerationWritePath, "DataAccessLayer") + "\\" + Helper.CapitaliseFirstChar(_objectName) + "Data" + (_languageType == Enums.Language.CSharp ? ".cs" : ".vb");
-                DialogResult result = DialogResult.Yes;
-
-
-                if (result == DialogResult.Yes)
-                {
-                    writer = new StreamWriter(path);
-                    writer.Write(generatedCode.ToString());
-                }
+                writer = new StreamWriter(path);
+                writer.Write(generatedCode.ToString());
                 FireUpdateUIEvent(Helper.CapitaliseFirstChar(_objectName) + "Data" + (_languageType == Enums.Language.CSharp ? ".cs" : ".vb")); 
                 
             }

@@ -164,13 +164,8 @@ namespace JustGenerate.Classes
             try
             {
                 string path = Path.Combine(Settings.Default.GenerationWritePath, @"DataAccessLayer")+ @"\" + (_languageType == Enums.Language.CSharp ? "Helper.cs" : "Helper.vb");
-                DialogResult dr = DialogResult.Yes;
-
-                if (dr == DialogResult.Yes)
-                {
-                    sw = new System.IO.StreamWriter(path);
-                    sw.Write(generatedCode.ToString());
-                }
+                sw = new System.IO.StreamWriter(path);
+                sw.Write(generatedCode.ToString());
             }
             catch (Exception ex)
             {

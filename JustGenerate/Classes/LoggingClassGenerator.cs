@@ -97,15 +97,8 @@ namespace JustGenerate.Classes
                 // Output goes to a DataAccessLayer subfolder of the configured write path, and an
                 // existing Logger file there is overwritten.
                 string fileName = Path.Combine(Properties.Settings.Default.GenerationWritePath, "DataAccessLayer") + "\\" + (_languageType == Language.CSharp ? "Logger.cs" : "Logger.vb");
-                System.Windows.Forms.DialogResult result = System.Windows.Forms.DialogResult.Yes;
-
-                // The result is fixed to Yes, so the file is always written when this point is
-                // reached.
-                if (result == System.Windows.Forms.DialogResult.Yes)
-                {
-                    myStreamWriter = new StreamWriter(fileName);
-                    myStreamWriter.Write(generatedCode.ToString());
-                }
+                myStreamWriter = new StreamWriter(fileName);
+                myStreamWriter.Write(generatedCode.ToString());
             }
             catch (Exception ex)
             {

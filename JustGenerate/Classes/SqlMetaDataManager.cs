@@ -458,7 +458,6 @@ namespace JustGenerate.Classes
                     else if (dBVersion == Enums.DBVersion.DB2)
                     {
                         result.InsertColumnNameList = String.Join(",", insertColumnNameList.ToArray());
-                        result.InsertColumnNameList = result.InsertColumnNameList;
                         //Create Update clause
 
                         for (int i = 0; i < insertColumnNameList.Count; i++)

@@ -105,7 +105,7 @@ namespace JustGenerate.Classes
         }
 
         /// <summary>
-        /// dr is always Yes, so an existing file is always overwritten. The DataAccessLayer folder
+        /// An existing file is always overwritten. The DataAccessLayer folder
         /// is not created here, and when it is missing the write fails into the catch block.
         /// </summary>
         private void WriteGeneratedCode(StringBuilder generatedCode)
@@ -115,13 +115,8 @@ namespace JustGenerate.Classes
             try
             {
                 string path = Path.Combine(Settings.Default.GenerationWritePath, @"DataAccessLayer") + @"\" + "I" + Helper.CapitaliseFirstChar(_objectName) + "Data" + (_languageType == Enums.Language.CSharp ? ".cs" : ".vb");
-                DialogResult dr = DialogResult.Yes;
-
-                if (dr == DialogResult.Yes)
-                {
-                    sw = new System.IO.StreamWriter(path);
-                    sw.Write(generatedCode.ToString());
-                }
+                sw = new System.IO.StreamWriter(path);
+                sw.Write(generatedCode.ToString());
             }
             catch (Exception ex)
             {
