@@ -364,42 +364,42 @@ namespace JustGenerate.Classes
         private string ProcessTemplate(String spTemplate, SPStructure spStruct)
         {
             if (!String.IsNullOrEmpty(spStruct.TableName))
-                spTemplate = spTemplate.Replace("*$TABLENAME$*", Helper.CapitaliseFirstChar(spStruct.TableName).Trim().Replace(" ", "_"));
-            spTemplate = spTemplate.Replace("*$SETIDENTITYCLAUSE$*", spStruct.SetIdentityClause);
+                spTemplate = spTemplate.Replace(Substitutes.TABLE_NAME, Helper.CapitaliseFirstChar(spStruct.TableName).Trim().Replace(" ", "_"));
+            spTemplate = spTemplate.Replace(Substitutes.SET_IDENTITY_CLAUSE, spStruct.SetIdentityClause);
 
             if (!String.IsNullOrEmpty(spStruct.UpdateSetList))
-                spTemplate = spTemplate.Replace("*$UPDATESETLIST$*", spStruct.UpdateSetList);
+                spTemplate = spTemplate.Replace(Substitutes.UPDATE_SET_LIST, spStruct.UpdateSetList);
             
             if(!String.IsNullOrEmpty(spStruct.PKWhereClause))
-                spTemplate = spTemplate.Replace("*$PKWHERECLAUSE$*", spStruct.PKWhereClause);
+                spTemplate = spTemplate.Replace(Substitutes.PK_WHERE_CLAUSE, spStruct.PKWhereClause);
             
             if (!String.IsNullOrEmpty(spStruct.ParamList))
-                spTemplate = spTemplate.Replace("*$PARAM$*", spStruct.ParamList);
+                spTemplate = spTemplate.Replace(Substitutes.PARAMETER_LIST, spStruct.ParamList);
 
             if (!String.IsNullOrEmpty(spStruct.InsertColumnNameList))
-                spTemplate = spTemplate.Replace("*$INSERTCOLUMNNAMELIST$*", spStruct.InsertColumnNameList);
+                spTemplate = spTemplate.Replace(Substitutes.INSERT_COLUMN_NAME_LIST, spStruct.InsertColumnNameList);
             
             if (!String.IsNullOrEmpty(spStruct.PKParam))
-                spTemplate = spTemplate.Replace("*$PKPARAM$*", spStruct.PKParam);
+                spTemplate = spTemplate.Replace(Substitutes.PK_PARAM, spStruct.PKParam);
             
             if (!string.IsNullOrEmpty(spStruct.ParamValueList))
-                spTemplate = spTemplate.Replace("*$PARAMVALUELIST$*", spStruct.ParamValueList);
+                spTemplate = spTemplate.Replace(Substitutes.PARAM_VALUE_LIST, spStruct.ParamValueList);
             
             if (!string.IsNullOrEmpty(spStruct.PKID))
-                spTemplate = spTemplate.Replace("*$PKID$*", spStruct.PKID);
+                spTemplate = spTemplate.Replace(Substitutes.PKID, spStruct.PKID);
 
             if (!string.IsNullOrEmpty(spStruct.DBNAME))
-                spTemplate = spTemplate.Replace("*$DBNAME$*", spStruct.DBNAME);
+                spTemplate = spTemplate.Replace(Substitutes.DBNAME, spStruct.DBNAME);
 
             // A schema "dbo" gives "dbo." so templates can write *$SCHEMA$*Table without a
             // separator of their own.
             if (!string.IsNullOrEmpty(schema))
-                spTemplate = spTemplate.Replace("*$SCHEMA$*", schema + ".");
+                spTemplate = spTemplate.Replace(Substitutes.SCHEMA, schema + ".");
             else
-                spTemplate = spTemplate.Replace("*$SCHEMA$*", "");
+                spTemplate = spTemplate.Replace(Substitutes.SCHEMA, "");
 
             if (!string.IsNullOrEmpty(spStruct.SelectList))
-                spTemplate = spTemplate.Replace("*$SELECTPARAM$*", spStruct.SelectList);
+                spTemplate = spTemplate.Replace(Substitutes.SELECTPARAM, spStruct.SelectList);
 
             return spTemplate;
         }
@@ -458,22 +458,22 @@ namespace JustGenerate.Classes
             }
 
             if (!string.IsNullOrEmpty(spName))
-                spTemplate = spTemplate.Replace("*$CUSTOMSTOREDPROCNAME$*", spName);
+                spTemplate = spTemplate.Replace(Substitutes.CUSTOM_STORED_PROC_NAME, spName);
 
-            spTemplate = spTemplate.Replace("*$CUSTOMSTOREDPROCPARAMS$*", String.Join(",", argList.ToArray()));
+            spTemplate = spTemplate.Replace(Substitutes.CUSTOM_STORED_PROC_PARAMS, String.Join(",", argList.ToArray()));
             // With two custom fields A and B on SQL Server this gives "[A] = @A and [B] = @B".
             // With none the clause is empty.
-            spTemplate = spTemplate.Replace("*$CUSTOMSTOREDPROCWHERECLAUSE$*", String.Join(" and ", whereClause.ToArray()));
-            spTemplate = spTemplate.Replace("*$DBNAME$*", DBNAME);
-            spTemplate = spTemplate.Replace("*$TABLENAME$*", TABLENAME);
-                               spTemplate = spTemplate.Replace("*$UPDATESETLIST$*", String.Join(", ",updateList.ToArray()));
+            spTemplate = spTemplate.Replace(Substitutes.CUSTOM_STORED_PROC_WHERE_CLAUSE, String.Join(" and ", whereClause.ToArray()));
+            spTemplate = spTemplate.Replace(Substitutes.DBNAME, DBNAME);
+            spTemplate = spTemplate.Replace(Substitutes.TABLE_NAME, TABLENAME);
+                               spTemplate = spTemplate.Replace(Substitutes.UPDATE_SET_LIST, String.Join(", ",updateList.ToArray()));
             if (!string.IsNullOrEmpty(schema))
-                spTemplate = spTemplate.Replace("*$SCHEMA$*", schema + ".");
+                spTemplate = spTemplate.Replace(Substitutes.SCHEMA, schema + ".");
             else
-                spTemplate = spTemplate.Replace("*$SCHEMA$*", schema);
+                spTemplate = spTemplate.Replace(Substitutes.SCHEMA, schema);
 
             if (!string.IsNullOrEmpty(selectColumnList))
-                spTemplate = spTemplate.Replace("*$SELECTPARAM$*", selectColumnList);
+                spTemplate = spTemplate.Replace(Substitutes.SELECTPARAM, selectColumnList);
             return spTemplate;
         }
 
