@@ -626,251 +626,211 @@ namespace JustGenerate.Forms
             {
                 schema = "dbo";
             }
-            {
-                //main gen
-                {
-                    //sp gen
-                    {
-                        StoredProcGenerator spGenerate = new StoredProcGenerator(_dbVersion, tables.ToArray(), customMethods, crudOption, schema);
+            //main gen
+            //sp gen
+            StoredProcGenerator spGenerate = new StoredProcGenerator(_dbVersion, tables.ToArray(), customMethods, crudOption, schema);
 
+            try
+            {
+                spGenerate.StatusMessageUpdate += new StoredProcGenerator.UpdateStatusEventHandler(spGenerate1_StatusMessageUpdate);
+                // spCount stays 0 if procedure generation throws, and the final
+                // message then reports no procedures.
+                spCount = spGenerate.Create();
+            }
+            catch (Exception ex)
+            {
+                summarySB.AppendLine("An interruption occurred during generation of stored procedures. Partial code may result");
+                ExceptionLogger.LogException(ex);
+            }
+
+            // Expected number of UpdateUI messages, used as the progress denominator.
+            // Each enabled layer counts one file per item, and the last term counts
+            // the data access pass that WCF alone forces below. Example: 3 items with
+            // business objects and WCF but no data access give 3 + 3 + 3 = 9. Stored
+            // procedures are not counted, because their messages go to WriteUIMessage
+            // and never advance generatedCount.
+            totalItemsToGen = ((hasBusinessObject) ? (itemsToGen.Count) : 0) +
+                ((hasBusinessLayer) ? (itemsToGen.Count) : 0) +
+                ((hasDataAccess) ? (itemsToGen.Count) : 0) +
+                ((hasWCF) ? (itemsToGen.Count) : 0) +
+                ((hasWCF && !hasDataAccess) ? (itemsToGen.Count) : 0);
+            for (int i = 0; i < itemsToGen.Count; i++)
+            {
+                if (itemsToGen.Count > 0 && itemsToGen[i].Active)
+                {
+                    //business object gen
+                    if (hasBusinessObject)
+                    {
                         try
                         {
-                            spGenerate.StatusMessageUpdate += new StoredProcGenerator.UpdateStatusEventHandler(spGenerate1_StatusMessageUpdate);
-                            // spCount stays 0 if procedure generation throws, and the final
-                            // message then reports no procedures.
-                            spCount = spGenerate.Create();
+                            WriteUIMessage("Creating Objects ... ");
+                            BusinessObjectGenerator boGenerator = new BusinessObjectGenerator(GetTargetDB(), itemsToGen[i].ObjectName.ToString(), this._namespace, metaData.GetFieldsFromTableStructure(itemsToGen[i].Item.ToString(), _dbVersion), null, GetDotNetVersion(), hasWCF, languageType, cbComplexObject.Checked);
+                            boGenerator.UpdateUI += new BusinessObjectGenerator.UIEventHandler(boGen_UpdateUI);
+                            boGenerator.Create();
                         }
                         catch (Exception ex)
                         {
-                            summarySB.AppendLine("An interruption occurred during generation of stored procedures. Partial code may result");
+                            // Sets a flag instead of stopping, so the remaining
+                            // layers and tables still run. The summary line is
+                            // added once, after the loop.
+                            boerr = true;
                             ExceptionLogger.LogException(ex);
                         }
-
-                        // Expected number of UpdateUI messages, used as the progress denominator.
-                        // Each enabled layer counts one file per item, and the last term counts
-                        // the data access pass that WCF alone forces below. Example: 3 items with
-                        // business objects and WCF but no data access give 3 + 3 + 3 = 9. Stored
-                        // procedures are not counted, because their messages go to WriteUIMessage
-                        // and never advance generatedCount.
-                        totalItemsToGen = ((hasBusinessObject) ? (itemsToGen.Count) : 0) +
-                            ((hasBusinessLayer) ? (itemsToGen.Count) : 0) +
-                            ((hasDataAccess) ? (itemsToGen.Count) : 0) +
-                            ((hasWCF) ? (itemsToGen.Count) : 0) +
-                            ((hasWCF && !hasDataAccess) ? (itemsToGen.Count) : 0);
+                    }
+                    //biz mgr layer gen
+                    if (hasBusinessLayer)
+                    {
+                        try
                         {
-                            {
-                                for (int i = 0; i < itemsToGen.Count; i++)
-                                {
-                                    if (itemsToGen.Count > 0 && itemsToGen[i].Active)
-                                    {
-                                        //business object gen
-                                        if (hasBusinessObject)
-                                        {
-                                            {
-                                                try
-                                                {
-                                                    WriteUIMessage("Creating Objects ... ");
-                                                    BusinessObjectGenerator boGenerator = new BusinessObjectGenerator(GetTargetDB(), itemsToGen[i].ObjectName.ToString(), this._namespace, metaData.GetFieldsFromTableStructure(itemsToGen[i].Item.ToString(), _dbVersion), null, GetDotNetVersion(), hasWCF, languageType, cbComplexObject.Checked);
-                                                    boGenerator.UpdateUI += new BusinessObjectGenerator.UIEventHandler(boGen_UpdateUI);
-                                                    boGenerator.Create();
-                                                }
-                                                catch (Exception ex)
-                                                {
-                                                    // Sets a flag instead of stopping, so the remaining
-                                                    // layers and tables still run. The summary line is
-                                                    // added once, after the loop.
-                                                    boerr = true;
-                                                    ExceptionLogger.LogException(ex);
-                                                }
-                                            }
-                                        }
-                                        //biz mgr layer gen
-                                        if (hasBusinessLayer)
-                                        {
-                                            {
-                                                try
-                                                {
-                                                    WriteUIMessage("Creating Business Manager Classes ... ");
-                                                    BusinessManagerGenerator bmGen = new BusinessManagerGenerator(GetTargetDB(), itemsToGen[i].ObjectName.ToString(), _namespace, metaData.GetFieldsFromTableStructure(itemsToGen[i].Item.ToString(), _dbVersion), null, GetDotNetVersion(), crudOption, languageType, customMethods);
-                                                    bmGen.UpdateUI += new BusinessManagerGenerator.UIEventHandler(bmGen_UpdateUI);
-                                                    bmGen.Create();
-                                                }
-                                                catch (Exception ex)
-                                                {
-                                                    buerr = true;
-                                                    ExceptionLogger.LogException(ex);
-                                                }
-                                            }
-                                        }
-                                        //DAL
-                                        if (hasDataAccess || hasWCF)
-                                        {
-                                            {
-                                                {
-                                                    try
-                                                    {
-                                                        WriteUIMessage("Creating Data Access Classes ... ");
-                                                        DataAccessGenerator daGenerator = new DataAccessGenerator(GetTargetDB(), itemsToGen[i].ObjectName.ToString(), itemsToGen[i].Item.ToString(), _namespace,
-                                                            metaData.GetFieldsFromTableStructure(itemsToGen[i].Item.ToString(), _dbVersion), new string[] { }, GetDotNetVersion(), crudOption, hasTransactions, hasWCF, customMethods,
-                                                            languageType, hasLoggingException, schema, cbUseEntLib.Checked);
-                                                        daGenerator.UpdateUI += new DataAccessGenerator.UIEventHandler(daGen_UpdateUI);
-                                                        daGenerator.Create();
-                                                    }
-                                                    catch (Exception ex)
-                                                    {
-                                                        daerr = true;
-                                                        ExceptionLogger.LogException(ex);
-                                                    }
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-
-                                if (boerr)
-                                {
-                                    summarySB.AppendLine("An interruption occurred during generation of business objects. Partial code may result");
-                                }
-                                if (buerr)
-                                {
-                                    summarySB.AppendLine("An interruption occurred during generation of business layer. Partial code may result");
-                                }
-                                if (daerr)
-                                {
-                                    summarySB.AppendLine("An interruption occurred during generation of data access items. Partial code may result");
-                                }
-                                //helper class
-                                {
-                                    //no helper class for EntLib
-                                    if (generatedCount > 0 && !cbUseEntLib.Checked)
-                                    {
-                                        //helper class generation
-                                        {
-                                            try
-                                            {
-                                                WriteUIMessage("Creating Helper Class ... ");
-                                                HelperClassGenerator helpClGen = new HelperClassGenerator(GetTargetDB(), null, _namespace, null, null, GetDotNetVersion(), languageType);
-                                                helpClGen.Create();
-                                            }
-                                            catch (Exception ex)
-                                            {
-                                                summarySB.AppendLine("An interruption occurred during generation of helper class. None or partial code may result");
-                                                ExceptionLogger.LogException(ex);
-                                            }
-                                        }
-                                    }
-                                    //logging
-                                    {
-                                        //exception and logging class generation
-                                        {
-                                            if (hasLoggingException)
-                                            {
-                                                //logging
-                                                {
-                                                    // The logging and exception classes share one try,
-                                                    // so a failure in the logging class skips the
-                                                    // exception class too.
-                                                    try
-                                                    {
-                                                        LoggingClassGenerator logGen = new LoggingClassGenerator(GetTargetDB(), null, _namespace, null, null, GetDotNetVersion(), languageType);
-                                                        logGen.Create();
-                                                        //exception
-                                                        {
-                                                            ExceptionClassGenerator exGen = new ExceptionClassGenerator(GetTargetDB(), null, _namespace, null, null, GetDotNetVersion(), languageType);
-                                                            exGen.Create();
-                                                        }
-                                                    }
-                                                    catch (Exception ex)
-                                                    {
-                                                        summarySB.AppendLine("An interruption occurred during generation of logging and custom exception code. None or partial code may result");
-                                                        ExceptionLogger.LogException(ex);
-                                                    }
-                                                }
-                                            }
-                                        }
-                                        //configuration file
-                                        {
-                                            {
-                                                try
-                                                {
-                                                    // Stays null unless WCF is ticked, so the config
-                                                    // generator then gets no service entries.
-                                                    Dictionary<string, string> serviceProfileMap = null;
-                                                    if (itemsToGen.Count > 0 && hasWCF)
-                                                    {
-                                                        serviceProfileMap = new Dictionary<string, string>();
-                                                        foreach (GenerationItem item in itemsToGen)
-                                                        {
-                                                            if (!serviceProfileMap.ContainsKey(Helper.CapitaliseFirstChar(item.ToString())))
-                                                            {
-                                                                // Maps the capitalised object name to its interface
-                                                                // name. Object "customer" in namespace "Acme" gives
-                                                                // "Customer" -> "Acme.ICustomer".
-                                                                serviceProfileMap.Add(Helper.CapitaliseFirstChar(item.ObjectName.ToString()), _namespace + ".I" + Helper.CapitaliseFirstChar(item.ObjectName.ToString()));
-                                                            }
-                                                        }
-                                                    }
-                                                    // The SQL Server connection string is the default,
-                                                    // and a DB2 target replaces it.
-                                                    string dbConnection = Properties.Settings.Default.SqlServerConnection;
-
-                                                    if (_dbVersion == Enums.DBVersion.DB2)
-                                                    {
-                                                        dbConnection = Properties.Settings.Default.DB2Connection;
-                                                    }
-
-                                                    ConfigurationFileGenerator cfgGenerator = new ConfigurationFileGenerator(dbConnection, serviceProfileMap, _namespace, cbUseEntLib.Checked, _dbVersion);
-                                                    cfgGenerator.Create();
-                                                }
-                                                catch (Exception ex)
-                                                {
-                                                    summarySB.AppendLine("An interruption occurred during generation of app.config file. None or partial code may result");
-                                                    ExceptionLogger.LogException(ex);
-                                                }
-                                            }
-                                        }
-                                        {
-                                            {
-                                                // The server update runs only after every file has
-                                                // been written, and only when the auto update box is
-                                                // ticked.
-                                                if (spGenerate != null && cbAutoUpdate.Checked)
-                                                {
-                                                    WriteUIMessage("Updating Database server procedures");
-                                                    spGenerate.UpdateServer();
-                                                }
-
-
-                                                // Example: 2 items with business objects and data
-                                                // access give 4 class files. With 10 procedures the
-                                                // total is 4 + 10 + 1 = 15, where the 1 is
-                                                // App.config. Helper, logging and exception classes
-                                                // are not counted.
-                                                WriteUIMessage(string.Format("Generation Finished. {0} artifacts generated ({1} Class files, 1 App.config, {2} Stored Procedures)", (totalItemsToGen + spCount + 1).ToString(), totalItemsToGen.ToString(), spCount.ToString()));
-
-                                                ctx.Send(delegate
-                                                        {
-                                                            this.progressBar1.Visible = false;
-                                                        }, null);
-                                                {
-                                                    // An empty summary means no step recorded a failure.
-                                                    if (summarySB.Length > 0)
-                                                    {
-                                                        return summarySB.ToString();
-                                                    }
-                                                    else
-                                                    {
-                                                        return "All artifacts were successfully generated";
-                                                    }
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
+                            WriteUIMessage("Creating Business Manager Classes ... ");
+                            BusinessManagerGenerator bmGen = new BusinessManagerGenerator(GetTargetDB(), itemsToGen[i].ObjectName.ToString(), _namespace, metaData.GetFieldsFromTableStructure(itemsToGen[i].Item.ToString(), _dbVersion), null, GetDotNetVersion(), crudOption, languageType, customMethods);
+                            bmGen.UpdateUI += new BusinessManagerGenerator.UIEventHandler(bmGen_UpdateUI);
+                            bmGen.Create();
+                        }
+                        catch (Exception ex)
+                        {
+                            buerr = true;
+                            ExceptionLogger.LogException(ex);
+                        }
+                    }
+                    //DAL
+                    if (hasDataAccess || hasWCF)
+                    {
+                        try
+                        {
+                            WriteUIMessage("Creating Data Access Classes ... ");
+                            DataAccessGenerator daGenerator = new DataAccessGenerator(GetTargetDB(), itemsToGen[i].ObjectName.ToString(), itemsToGen[i].Item.ToString(), _namespace,
+                                metaData.GetFieldsFromTableStructure(itemsToGen[i].Item.ToString(), _dbVersion), new string[] { }, GetDotNetVersion(), crudOption, hasTransactions, hasWCF, customMethods,
+                                languageType, hasLoggingException, schema, cbUseEntLib.Checked);
+                            daGenerator.UpdateUI += new DataAccessGenerator.UIEventHandler(daGen_UpdateUI);
+                            daGenerator.Create();
+                        }
+                        catch (Exception ex)
+                        {
+                            daerr = true;
+                            ExceptionLogger.LogException(ex);
                         }
                     }
                 }
+            }
+
+            if (boerr)
+            {
+                summarySB.AppendLine("An interruption occurred during generation of business objects. Partial code may result");
+            }
+            if (buerr)
+            {
+                summarySB.AppendLine("An interruption occurred during generation of business layer. Partial code may result");
+            }
+            if (daerr)
+            {
+                summarySB.AppendLine("An interruption occurred during generation of data access items. Partial code may result");
+            }
+            //helper class
+            //no helper class for EntLib
+            if (generatedCount > 0 && !cbUseEntLib.Checked)
+            {
+                //helper class generation
+                try
+                {
+                    WriteUIMessage("Creating Helper Class ... ");
+                    HelperClassGenerator helpClGen = new HelperClassGenerator(GetTargetDB(), null, _namespace, null, null, GetDotNetVersion(), languageType);
+                    helpClGen.Create();
+                }
+                catch (Exception ex)
+                {
+                    summarySB.AppendLine("An interruption occurred during generation of helper class. None or partial code may result");
+                    ExceptionLogger.LogException(ex);
+                }
+            }
+            //logging
+            //exception and logging class generation
+            if (hasLoggingException)
+            {
+                //logging
+                // The logging and exception classes share one try,
+                // so a failure in the logging class skips the
+                // exception class too.
+                try
+                {
+                    LoggingClassGenerator logGen = new LoggingClassGenerator(GetTargetDB(), null, _namespace, null, null, GetDotNetVersion(), languageType);
+                    logGen.Create();
+                    //exception
+                    ExceptionClassGenerator exGen = new ExceptionClassGenerator(GetTargetDB(), null, _namespace, null, null, GetDotNetVersion(), languageType);
+                    exGen.Create();
+                }
+                catch (Exception ex)
+                {
+                    summarySB.AppendLine("An interruption occurred during generation of logging and custom exception code. None or partial code may result");
+                    ExceptionLogger.LogException(ex);
+                }
+            }
+            //configuration file
+            try
+            {
+                // Stays null unless WCF is ticked, so the config
+                // generator then gets no service entries.
+                Dictionary<string, string> serviceProfileMap = null;
+                if (itemsToGen.Count > 0 && hasWCF)
+                {
+                    serviceProfileMap = new Dictionary<string, string>();
+                    foreach (GenerationItem item in itemsToGen)
+                    {
+                        if (!serviceProfileMap.ContainsKey(Helper.CapitaliseFirstChar(item.ToString())))
+                        {
+                            // Maps the capitalised object name to its interface
+                            // name. Object "customer" in namespace "Acme" gives
+                            // "Customer" -> "Acme.ICustomer".
+                            serviceProfileMap.Add(Helper.CapitaliseFirstChar(item.ObjectName.ToString()), _namespace + ".I" + Helper.CapitaliseFirstChar(item.ObjectName.ToString()));
+                        }
+                    }
+                }
+                // The SQL Server connection string is the default,
+                // and a DB2 target replaces it.
+                string dbConnection = Properties.Settings.Default.SqlServerConnection;
+
+                if (_dbVersion == Enums.DBVersion.DB2)
+                {
+                    dbConnection = Properties.Settings.Default.DB2Connection;
+                }
+
+                ConfigurationFileGenerator cfgGenerator = new ConfigurationFileGenerator(dbConnection, serviceProfileMap, _namespace, cbUseEntLib.Checked, _dbVersion);
+                cfgGenerator.Create();
+            }
+            catch (Exception ex)
+            {
+                summarySB.AppendLine("An interruption occurred during generation of app.config file. None or partial code may result");
+                ExceptionLogger.LogException(ex);
+            }
+            // The server update runs only after every file has
+            // been written, and only when the auto update box is
+            // ticked.
+            if (spGenerate != null && cbAutoUpdate.Checked)
+            {
+                WriteUIMessage("Updating Database server procedures");
+                spGenerate.UpdateServer();
+            }
+
+
+            // Example: 2 items with business objects and data
+            // access give 4 class files. With 10 procedures the
+            // total is 4 + 10 + 1 = 15, where the 1 is
+            // App.config. Helper, logging and exception classes
+            // are not counted.
+            WriteUIMessage(string.Format("Generation Finished. {0} artifacts generated ({1} Class files, 1 App.config, {2} Stored Procedures)", (totalItemsToGen + spCount + 1).ToString(), totalItemsToGen.ToString(), spCount.ToString()));
+
+            ctx.Send(delegate
+                    {
+                        this.progressBar1.Visible = false;
+                    }, null);
+            // An empty summary means no step recorded a failure.
+            if (summarySB.Length > 0)
+            {
+                return summarySB.ToString();
+            }
+            else
+            {
+                return "All artifacts were successfully generated";
             }
         }
 
@@ -1086,25 +1046,23 @@ namespace JustGenerate.Forms
                 {
                     field.SpName = this.txtGetByName.Text;
                 }
+                for (int i = 0; i < fieldList.Count; i++)
                 {
-                    for (int i = 0; i < fieldList.Count; i++)
-                    {
-                        Field tempField = new Field();
-                        tempField.DBDataType = fieldList[i].DBDataType;
-                        tempField.FK = fieldList[i].FK;
-                        tempField.length = fieldList[i].length;
-                        tempField.Name = fieldList[i].Name;
-                        tempField.Nullable = fieldList[i].Nullable;
-                        tempField.PK = fieldList[i].PK;
-                        CustomField tempCustomField = new CustomField(tempField);
-                        newFieldList.Add(tempCustomField);
-                        newFieldList[i].DbName = fieldList[i].DbName;
-                        newFieldList[i].IsCustom = fieldList[i].IsCustom;
-                        newFieldList[i].MethodFamily = fieldList[i].MethodFamily;
-                        newFieldList[i].SpName = fieldList[i].SpName;
-                        newFieldList[i].TableName = fieldList[i].TableName;
-                        fieldList[i].IsCustom = false;
-                    }
+                    Field tempField = new Field();
+                    tempField.DBDataType = fieldList[i].DBDataType;
+                    tempField.FK = fieldList[i].FK;
+                    tempField.length = fieldList[i].length;
+                    tempField.Name = fieldList[i].Name;
+                    tempField.Nullable = fieldList[i].Nullable;
+                    tempField.PK = fieldList[i].PK;
+                    CustomField tempCustomField = new CustomField(tempField);
+                    newFieldList.Add(tempCustomField);
+                    newFieldList[i].DbName = fieldList[i].DbName;
+                    newFieldList[i].IsCustom = fieldList[i].IsCustom;
+                    newFieldList[i].MethodFamily = fieldList[i].MethodFamily;
+                    newFieldList[i].SpName = fieldList[i].SpName;
+                    newFieldList[i].TableName = fieldList[i].TableName;
+                    fieldList[i].IsCustom = false;
                 }
 
                 this.customMethods.Add(this.txtGetByName.Text, newFieldList);
