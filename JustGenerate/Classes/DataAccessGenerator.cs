@@ -2995,14 +2995,14 @@ namespace JustGenerate.Classes
 
         private string GetReaderMethodProperty(Enums.DBVersion _dBVersion, string dbDataType)
         {
-            string returnGetMethod = "";
+            string returnProperty = "";
 
             if (_dBVersion == Enums.DBVersion.DB2)
             {
                 switch (dbDataType)
                 {
                     case "xml":
-                        returnGetMethod = ".GetString()";
+                        returnProperty = ".GetString()";
                         break;
                     case "real":
                     case "integer":
@@ -3016,10 +3016,10 @@ namespace JustGenerate.Classes
                     case "clob":
                     case "blob":
                     case "dbclob":
-                        returnGetMethod = ".Value";
+                        returnProperty = ".Value";
                         break;
                     default:
-                        returnGetMethod = "";
+                        returnProperty = "";
                         break;
                 }
             }
@@ -3033,11 +3033,11 @@ namespace JustGenerate.Classes
                     case "binary(1)":
                     case "binary":
                     case "rowversion":
-                        returnGetMethod = ".Value";
+                        returnProperty = ".Value";
                         break;
                 }
             }
-            return returnGetMethod;
+            return returnProperty;
         }
 
         private void AppendPrivateFields(StringBuilder generatedCode)
