@@ -626,7 +626,6 @@ namespace JustGenerate.Forms
             {
                 schema = "dbo";
             }
-            //main gen
             //sp gen
             StoredProcGenerator spGenerate = new StoredProcGenerator(_dbVersion, tables.ToArray(), customMethods, crudOption, schema);
 
@@ -726,7 +725,6 @@ namespace JustGenerate.Forms
             {
                 summarySB.AppendLine("An interruption occurred during generation of data access items. Partial code may result");
             }
-            //helper class
             //no helper class for EntLib
             if (generatedCount > 0 && !cbUseEntLib.Checked)
             {
@@ -743,11 +741,9 @@ namespace JustGenerate.Forms
                     ExceptionLogger.LogException(ex);
                 }
             }
-            //logging
             //exception and logging class generation
             if (hasLoggingException)
             {
-                //logging
                 // The logging and exception classes share one try,
                 // so a failure in the logging class skips the
                 // exception class too.
