@@ -299,8 +299,12 @@ public class SqlServerJobsTests : GenerationJobs
         {
             var seen = Ui.Answering(() => Ui.Click(form, "mnOpenProject_Click"), Ui.FileName(path));
             Assert.Equal(2, seen.Count);
-            Assert.Equal("Verification Complete|Changes made to the Database produced the following:\nDatabase table Discontinued does not exist or was renamed. REMEDY : Removed object Discontinued from items to generate" + Environment.NewLine +
-                "Missing or renamed column colour in table Gadget. REMEDY : Removed custom method GadgetGetBycolour" + Environment.NewLine, seen[1]);
+            // The warnings come in the project's table order, which follows the catalog's.
+            string heading = "Verification Complete|Changes made to the Database produced the following:\n";
+            Assert.StartsWith(heading, seen[1]);
+            Assert.Equal(new[] { "Database table Discontinued does not exist or was renamed. REMEDY : Removed object Discontinued from items to generate",
+                "Missing or renamed column colour in table Gadget. REMEDY : Removed custom method GadgetGetBycolour" },
+                seen[1].Substring(heading.Length).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(n => n));
             Assert.EndsWith(" - project.xml", form.Text);
             Assert.Equal(new[] { "Customer", "Gadget" }, Ui.Get<GenerationItemData>(form, "_generationItemDataSet").TableObjectMapping.Select(r => r.DBTableName).OrderBy(n => n));
             Assert.Empty(Ui.Get<ListBox>(form, "lbxCustomMethod").Items);
