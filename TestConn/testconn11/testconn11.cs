@@ -483,9 +483,9 @@ namespace TestConn
 
                         try
                         {
-                            DB2ConnPool.InternalOperation16(dbname, bndFile, 
-                                                             host, port, 
-                                                             username, pw);
+                            DB2ConnPool.BindPkg(dbname, bndFile, 
+                                                host, port, 
+                                                username, pw);
                             retVal = 1;
                         }
                         catch (Exception e)
@@ -572,7 +572,7 @@ namespace TestConn
             DB2ConnPool connPool = new DB2ConnPool();
             DB2ConnPool.DB2_PROV_FUNC sqlFunctions  = DB2ConnPool.GetProvFunc();
             Console.WriteLine("\tCapability bits: " + sqlFunctions.ToString());
-            String sBuild = DB2ConnPool.InternalOperation9();
+            String sBuild = DB2ConnPool.GetVersion();
             Console.WriteLine("\tBuild: " + sBuild);
         }
 
@@ -591,7 +591,7 @@ namespace TestConn
                 IfxConnPool connPool = new IfxConnPool();
                 IfxConnPool.IFX_PROV_FUNC sqlFunctions = IfxConnPool.GetProvFunc();
                 Console.WriteLine("\tCapability bits: " + sqlFunctions.ToString());
-                String sBuild = IfxConnPool.InternalOperation9();
+                String sBuild = IfxConnPool.GetVersion();
                 Console.WriteLine("\tBuild: " + sBuild);
             }
             else
@@ -612,7 +612,7 @@ namespace TestConn
         {
             Console.WriteLine("Running discover ...");
             int numInstances = 0;
-            ArrayList al = DB2Enumerator.InternalOperation3(0);
+            ArrayList al = DB2Enumerator.EnumInstances();
             IEnumerator ie = al.GetEnumerator();
 
             while (ie.MoveNext())
@@ -1054,7 +1054,7 @@ namespace TestConn
                 if (temp.IndexOf("SQL0998") != -1)                  
                 {                                                
                     String curPath = 
-                        DB2ConnPool.InternalOperation7();
+                        DB2ConnPool.GetHome();
                     // A trailing backslash is trimmed so the path joins cleanly. For example,
                     // "C:\SQLLIB\" becomes "C:\SQLLIB\bin\db2app.dll".
                     if (curPath.EndsWith("\\"))

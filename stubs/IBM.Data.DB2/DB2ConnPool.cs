@@ -26,30 +26,15 @@ namespace IBM.Data.DB2
             return Build(typeof(DB2ConnPool).Assembly);
         }
 
-        public static string InternalOperation9()
-        {
-            return GetVersion();
-        }
-
         /// <summary>The provider's home: the folder it was installed in (not a shadow copy's), which also holds its directory file and CLI bind list.</summary>
         public static string GetHome()
         {
             return Path.GetDirectoryName(new Uri(typeof(DB2ConnPool).Assembly.CodeBase).LocalPath);
         }
 
-        public static string InternalOperation7()
-        {
-            return GetHome();
-        }
-
         public static void BindPkg(string dbName, string bndFile, string host, string port, string uid, string pwd)
         {
             DB2Bind.Bind(dbName, bndFile, host, port, uid, pwd);
-        }
-
-        public static void InternalOperation16(string dbName, string bndFile, string host, string port, string uid, string pwd)
-        {
-            BindPkg(dbName, bndFile, host, port, uid, pwd);
         }
 
         internal static long Capabilities(Assembly provider, string prefix, Type flags)

@@ -29,11 +29,6 @@ namespace IBM.Data.DB2
                 instances.Add(new DB2EnumInstance(entry[1], entry.Length > 2 ? entry[2] : null));
             return instances;
         }
-
-        public static ArrayList InternalOperation3(int flags)
-        {
-            return EnumInstances();
-        }
     }
 
     /// <summary>The directory file db2dir.txt in the provider's home: one entry a line, its kind first.</summary>

@@ -22,11 +22,6 @@ namespace IBM.Data.Informix
         {
             return DB2ConnPool.Build(typeof(IfxConnPool).Assembly);
         }
-
-        public static string InternalOperation9()
-        {
-            return GetVersion();
-        }
     }
 
     public static class IfxMetaDataCollectionNames
