@@ -114,7 +114,7 @@ namespace TestConn
         }
     }
 
-    public class myClassName
+    public class Program
     {
         /// <summary>
         /// Step counter shown in the "Step N:" headings. Each step method increments it as it
@@ -1049,9 +1049,9 @@ namespace TestConn
             catch (Exception e)                                        
             {                                                    
                 Console.WriteLine("        SubCOM: Failed to open connection to database!");
-                String temp = e.ToString();                                      
-                Console.WriteLine(temp + "\n");                                  
-                if (temp.IndexOf("SQL0998") != -1)                  
+                String errText = e.ToString();                                      
+                Console.WriteLine(errText + "\n");                                  
+                if (errText.IndexOf("SQL0998") != -1)                  
                 {                                                
                     String curPath = 
                         DB2ConnPool.GetHome();
@@ -1063,14 +1063,14 @@ namespace TestConn
                     Console.WriteLine("        Looking for XADLL key for " + curPath);
                     String masterKey = "SOFTWARE\\Microsoft\\MSDTC\\XADLL";
                     String[] keys = 
-                        myClassName.GetRegistryKeys(masterKey);
+                        Program.GetRegistryKeys(masterKey);
                     if (keys != null)
                     {
                         // The value name is the DLL's full path, and its data is expected to equal
                         // that same path.
                         String val = 
-                            myClassName.GetRegistryValue(masterKey, 
-                                                         curPath);
+                            Program.GetRegistryValue(masterKey, 
+                                                     curPath);
 
                         if (val != null)
                             if (val.Equals(curPath))
