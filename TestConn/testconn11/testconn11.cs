@@ -217,8 +217,8 @@ namespace TestConn
 
             stepEnd = System.DateTime.Now;
             elapsedTime = stepEnd.Subtract(stepStart);
-            Console.WriteLine(Convert.ToString("        Elapsed: " + 
-                                               elapsedTime.TotalSeconds));
+            Console.WriteLine("        Elapsed: " + 
+                              elapsedTime.TotalSeconds);
             // stepNum has already been incremented by the step just run. With -maxstep 1, it is
             // now 2 and the run stops after the version step.
             if ((maxStep > 0) && (stepNum > maxStep))
@@ -231,8 +231,8 @@ namespace TestConn
 
             stepEnd = System.DateTime.Now;
             elapsedTime = stepEnd.Subtract(stepStart);
-            Console.WriteLine(Convert.ToString("        Elapsed: " + 
-                                               elapsedTime.TotalSeconds));
+            Console.WriteLine("        Elapsed: " + 
+                              elapsedTime.TotalSeconds);
             if ((maxStep > 0) && (stepNum > maxStep))
                 goto done;
 
@@ -243,8 +243,8 @@ namespace TestConn
 
             stepEnd = System.DateTime.Now;
             elapsedTime = stepEnd.Subtract(stepStart);
-            Console.WriteLine(Convert.ToString("        Elapsed: " + 
-                                               elapsedTime.TotalSeconds));
+            Console.WriteLine("        Elapsed: " + 
+                              elapsedTime.TotalSeconds);
             if ((maxStep > 0) && (stepNum > maxStep))
                 goto done;
 
@@ -260,8 +260,8 @@ namespace TestConn
 
                 stepEnd = System.DateTime.Now;
                 elapsedTime = stepEnd.Subtract(stepStart);
-                Console.WriteLine(Convert.ToString("        Elapsed: " + 
-                                                   elapsedTime.TotalSeconds));
+                Console.WriteLine("        Elapsed: " + 
+                                  elapsedTime.TotalSeconds);
                 if ((maxStep > 0) && (stepNum > maxStep))
                     goto done;
             }
@@ -280,8 +280,8 @@ namespace TestConn
 
                 stepEnd = System.DateTime.Now;
                 elapsedTime = stepEnd.Subtract(stepStart);
-                Console.WriteLine(Convert.ToString("        Elapsed: " + 
-                                                   elapsedTime.TotalSeconds));
+                Console.WriteLine("        Elapsed: " + 
+                                  elapsedTime.TotalSeconds);
             }
 
             if (bASP == true)
