@@ -11,7 +11,7 @@ public class TestConnTests
     static string Run(string program, params string[] args)
     {
         DirectoryInfo bin = new FileInfo(new System.Uri(typeof(TestConnTests).Assembly.CodeBase).LocalPath).Directory;
-        string folder = Path.Combine(Root(), program == "testconn11" ? Path.Combine("TestConn", "testconn11") : Path.Combine("003_TestConn", "src"), "bin", bin.Parent.Name, bin.Name);
+        string folder = Path.Combine(Root(), "TestConn", program, "bin", bin.Parent.Name, bin.Name);
         ProcessStartInfo start = new ProcessStartInfo("mono", program + ".exe")
         {
             WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
