@@ -16,7 +16,7 @@ using Microsoft.Win32;
 
 namespace TestConn
 {
-   public class myClassName
+   public class Program
    {
       private static DB2Connection conn;
       private static IBM.Data.Informix.IfxConnection iconn;
@@ -562,7 +562,7 @@ namespace TestConn
          // Both "user id" and "userid" are accepted. The USERID hint only appears when neither one
          // matches.
          searchString = "(?in:(?<a>\\s*userid\\s*=)(?<b>[^;]*);?)";  
-         Regex exp_id_Regex = new Regex(searchString);
+         Regex userid_Regex = new Regex(searchString);
 
          searchString = "(?in:(?<a>\\s*password\\s*=)(?<b>[^;]*);?)";  
          Regex passwordRegex = new Regex(searchString);
@@ -597,7 +597,7 @@ namespace TestConn
                   Console.WriteLine("\tServer keyword likely missing.");
                if (!databaseRegex.IsMatch(connStr))
                   Console.WriteLine("\tDatabase keyword likely missing.");
-               if (!user_id_Regex.IsMatch(connStr) && !exp_id_Regex.IsMatch(connStr))
+               if (!user_id_Regex.IsMatch(connStr) && !userid_Regex.IsMatch(connStr))
                   Console.WriteLine("\tUSERID keyword likely missing.");
                if (!passwordRegex.IsMatch(connStr))
                   Console.WriteLine("\tPassword keyword likely missing.");
@@ -838,9 +838,9 @@ namespace TestConn
          {
             Console.WriteLine("        SubCOM: Failed to open connection to database!");
             String errText;
-            String cfgKey;
-            String[] ips;
-            String cfgVal;
+            String curPath;
+            String[] keys;
+            String masterKey;
 
             errText = e.ToString();
             Console.WriteLine(errText + "\n");
@@ -849,25 +849,25 @@ namespace TestConn
             // the exception.
             if (errText.IndexOf("SQL0998") != -1)
             {
-                cfgKey = DB2ConnPool.GetHome();
+                curPath = DB2ConnPool.GetHome();
                 // Trims the trailing backslash so the path does not get a doubled separator. A
                 // home of "C:\\SQLLIB\\" gives "C:\\SQLLIB\\bin\\db2app.dll".
-                if (cfgKey.EndsWith("\\"))
-                    cfgKey = cfgKey.TrimEnd(new Char[] { '\\' });
-                cfgKey += "\\bin\\db2app.dll"; 
-                Console.WriteLine("        Looking for XADLL key for " + cfgKey);
+                if (curPath.EndsWith("\\"))
+                    curPath = curPath.TrimEnd(new Char[] { '\\' });
+                curPath += "\\bin\\db2app.dll"; 
+                Console.WriteLine("        Looking for XADLL key for " + curPath);
 
 
-                cfgVal = "SOFTWARE\\Microsoft\\MSDTC\\XADLL";
-                ips = myClassName.GetRegistryKeys(cfgVal); 
-                if (ips != null)
+                masterKey = "SOFTWARE\\Microsoft\\MSDTC\\XADLL";
+                keys = Program.GetRegistryKeys(masterKey); 
+                if (keys != null)
                 {
                     // Under the XADLL key, the value name is the full DLL path, and its data must
                     // be exactly that same path.
-                    string v = myClassName.GetRegistryValue(cfgVal, cfgKey);
+                    string v = Program.GetRegistryValue(masterKey, curPath);
                    if (v != null)
                    {
-                      if (v.Equals(cfgKey))
+                      if (v.Equals(curPath))
                       {
                          Console.WriteLine("           Correct entry found");
                          Console.WriteLine("        Check if XA Transactions are enabled:");
@@ -876,18 +876,18 @@ namespace TestConn
                       }
                       else
                       {
-                         Console.WriteLine("        Incorrect registry entry for " + cfgKey + " in " + cfgVal);
-                         Console.WriteLine("           is: " + v + ", should be " + cfgKey);
+                         Console.WriteLine("        Incorrect registry entry for " + curPath + " in " + masterKey);
+                         Console.WriteLine("           is: " + v + ", should be " + curPath);
                       }
                    }
                    else
                    {
-                         Console.WriteLine("        Missing registry entry for " + cfgKey + " in " + cfgVal);
+                         Console.WriteLine("        Missing registry entry for " + curPath + " in " + masterKey);
                    }
                 }
                 else
                 {
-                     Console.WriteLine("        Missing registry key set " + cfgVal);
+                     Console.WriteLine("        Missing registry key set " + masterKey);
                 }
             }
 
