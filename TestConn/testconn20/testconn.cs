@@ -93,7 +93,7 @@ namespace TestConn
 
          DateTime end = DateTime.Now; 
          TimeSpan difference = end.Subtract(start); 
-         Console.WriteLine(Convert.ToString("        Elapsed: " + difference.TotalSeconds)); 
+         Console.WriteLine("        Elapsed: " + difference.TotalSeconds); 
 
          // Each step increments stepNum when it starts, so this stops once maxStep steps have run.
          // With -maxstep 2, version info and connect run, stepNum becomes 3, and 3 > 2 ends the
@@ -105,7 +105,7 @@ namespace TestConn
          if (rc != 0) goto EXIT;
          end = DateTime.Now;
          difference = end.Subtract(start);
-         Console.WriteLine(Convert.ToString("        Elapsed: " + difference.TotalSeconds));
+         Console.WriteLine("        Elapsed: " + difference.TotalSeconds);
          if (maxStep > 0 && stepNum > maxStep) goto EXIT;
 
          start = DateTime.Now; 
@@ -113,7 +113,7 @@ namespace TestConn
          if (rc != 0) goto EXIT;
          end = DateTime.Now;
          difference = end.Subtract(start); 
-         Console.WriteLine(Convert.ToString("        Elapsed: " + difference.TotalSeconds)); 
+         Console.WriteLine("        Elapsed: " + difference.TotalSeconds); 
          if (maxStep > 0 && stepNum > maxStep) goto EXIT;
 
          // currently, this is not meaningfull
@@ -124,7 +124,7 @@ namespace TestConn
             if (rc != 0) goto EXIT;
             end = DateTime.Now;
             difference = end.Subtract(start);
-            Console.WriteLine(Convert.ToString("        Elapsed: " + difference.TotalSeconds));
+            Console.WriteLine("        Elapsed: " + difference.TotalSeconds);
             if (maxStep > 0 && stepNum > maxStep) goto EXIT;
         } 
          else
@@ -139,7 +139,7 @@ namespace TestConn
             if (rc != 0) goto EXIT;
             end = DateTime.Now;
             difference = end.Subtract(start);
-            Console.WriteLine(Convert.ToString("        Elapsed: "+difference.TotalSeconds));
+            Console.WriteLine("        Elapsed: "+difference.TotalSeconds);
          }
          
          if (bASP) 
